@@ -1,0 +1,170 @@
+using System;
+using System.Linq;
+
+public static class dnaTools
+{
+    public static char[,] convertAT(int n, int l, int k1, int k4)
+    {   
+        char[,] sigma = DetWordGenerator.DetWords(n, l, k1, k4);
+        foreach(int i in Enumerable.Range(0, sigma.GetLength(0))){
+            foreach(int j in Enumerable.Range(0, sigma.GetLength(1))){
+                if(sigma[i,j] == '0'){sigma[i,j] = 'A';}
+                else{sigma[i,j] = 'T';}
+            }
+        }
+
+        return sigma;
+    }
+
+    public static char[,] appendC(char[,] M, int k2, int k3, int k5, int k6)
+    {
+        int cLim = 0;
+        for(int ii = 0; ii < 4; ii++){
+
+        int lk = k2 < k3 ? k3 : k2;
+        int wk = k5 < k6 ? k6 : k5;
+        
+        if(lk >= wk){cLim = lk; continue;}
+
+        int lk2 = k3 < k5 ? k5 : k3;
+        int wk2 = k2 < k6 ? k6 : k2;
+        if(lk2 >= wk2){cLim = lk2; continue;}
+
+        int lk3 = k5 < k6 ? k6 : k5;
+        int wk3 = k2 < k3 ? k3 : k2;
+        if(lk3 >= wk3){cLim = lk3;}
+        }
+        
+        int m1 = M.GetLength(0);
+        int m2 = M.GetLength(1);
+
+        char[,] M0 = Microsoft.FSharp.Collections.Array2DModule.Initialize(m1, m2 + cLim, new FillWithB());
+
+        foreach(int i in Enumerable.Range(0, m1)){
+            for(int j = 0; j < cLim; j++){
+                    M0[i,j] = 'C';    
+                }
+            for(int j = Math.Max(cLim, 0); j < m2 + cLim; j++){
+                    M0[i,j] = M[i,j - cLim];    
+                }
+        }
+
+        return M0;
+    }
+
+    public static char[,] appendK(int n, int l, int k1, int k2, int k3, int k4, int k5, int k6)
+    {
+        int a= 0;
+        for(int ii = 0; ii < 4; ii++){
+
+            int lk = k2 < k3 ? k3 : k2;
+            int wk = k5 < k6 ? k6 : k5;
+
+            if(lk >= wk){a = lk; continue;}
+
+            int lk2 = k3 < k5 ? k5 : k3;
+            int wk2 = k2 < k6 ? k6 : k2;
+            if(lk2 >= wk2){a = lk2; continue;}
+
+            int lk3 = k5 < k6 ? k6 : k5;
+            int wk3 = k2 < k3 ? k3 : k2;
+            if(lk3 >= wk3){a = lk3;}
+        }
+        
+        char[,] sigma = DetWordGenerator.DetWords(n, l, k1, k4);
+
+        char[,] sigmasigma = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l + a + a, new FillWithZero());
+
+        foreach(int i in Enumerable.Range(0, n)){
+            for(int j = 0; j < a; j++){
+                    sigmasigma[i,j] = '1';    
+                }
+            for(int j = Math.Max(a, 0); j < l + a; j++){
+                    sigmasigma[i,j] = sigma[i,j - a];    
+                }
+            for(int j = Math.Max(l + a, 0); j < l + a + a; j++){
+                    sigmasigma[i,j] = '1';    
+                }
+        }
+
+        return sigmasigma;
+    }
+
+    public static char[,] convertACG(char[,] B, double y)
+    {
+        char[,] A = B;
+        int n = A.GetLength(0);
+        int l = A.GetLength(1);
+        int count = (int) Math.Floor(l/y);
+        int[] rowInsert = Microsoft.FSharp.Collections.ArrayModule.Initialize(count, new ZeroIndexFunction());
+        for (int i = 0; i < rowInsert.Length; i++)
+        {
+            rowInsert[i] = (int) y * (i + 1);
+        }
+        foreach (int i in Enumerable.Range(0, n))
+        {
+            foreach (int j in rowInsert)
+            {
+                if (A[i, j - 1] == '0')
+                {
+                    A[i, j - 1] = 'C';
+                }
+                else if (A[i, j - 1] == '1')
+                {
+                    A[i, j - 1] = 'G';
+                }
+            }
+            foreach (int j in Enumerable.Range(0, l))
+            {
+                if (A[i, j] == '0')
+                {
+                    A[i, j] = 'A';
+                }
+                else if (A[i, j] == '1')
+                {
+                    A[i, j] = 'T';
+                }
+            }
+        }
+        return A;
+    }
+
+    [Serializable]
+    internal class FillWithB : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
+    {
+        internal FillWithB()
+        {
+        }
+
+        public override char Invoke(int i, int j)
+        {
+            return 'B';
+        }
+    }
+
+    [Serializable]
+    internal class FillWithZero : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
+    {
+        internal FillWithZero()
+        {
+        }
+
+        public override char Invoke(int i, int j)
+        {
+            return '0';
+        }
+    }
+
+    [Serializable]
+    internal class ZeroIndexFunction : Microsoft.FSharp.Core.FSharpFunc<int, int>
+    {
+        internal ZeroIndexFunction()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return 0;
+        }
+    }
+}

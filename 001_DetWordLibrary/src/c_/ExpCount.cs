@@ -1,0 +1,263 @@
+using System;
+using System.Globalization;
+
+public static partial class ExpCount {
+  public static int factorial(int a) {
+    if (a < 0)
+    {
+      return 0;
+    } else
+    {
+      int x = 1;
+      int i = 1;
+      if (i <= a) {
+        do {
+          x = (x * i);
+          i = (i + 1);
+        } while (i <= a);
+      }
+      return x;
+    }
+  }
+  public static int combinations(int a, int b) {
+    if (((b > a) || (a <= 0)) || (b < 0)) {
+      return 0;
+    } else {
+      int x = 1;
+      int i = 0;
+      if (i <= (b - 1)) {
+        do {
+          x = ((x * (a - i)) / (i + 1));
+          i = (i + 1);
+        } while (i <= (b - 1));
+      }
+      return x;
+    }
+  }
+  public static double Exp1(char[] a, char[] b, int k, int glueNumber) {
+    int x1 = (a.Length);
+    int x2 = (b.Length);
+    if ((x1 != x2)) {
+      IssueError("The two char arrays are of different lengths");
+      return -1.0;
+    } else if ((k < 0)) {
+      IssueError("k, the constraint, cannot be negative");
+      return -1.0;
+    } else if ((glueNumber <= 0)) {
+      IssueError("The number of different glues must be greater than negative");
+      return -1.0;
+    } else {
+      int x = (k - HammingDistance(a, b));
+      int unkownMatch = 0;
+      int i = 0;
+      if ((i <= (a.Length - 1))) {
+        do {
+          if (((a[i] == unknown) || (b[i] == unknown))) {
+            unkownMatch = (unkownMatch + 1);
+          }
+          i = (i + 1);
+        } while ((i <= (a.Length - 1)));
+      }
+      double runningSum = 0.0;
+      double p = (1.0 - (1.0 / glueNumber));
+      int startingPoint = x;
+      if ((startingPoint < 0)) {
+        runningSum = 0.0;
+      } else {
+        int com = combinations(unkownMatch, startingPoint);
+        int i0 = startingPoint;
+        if ((i0 <= unkownMatch)) {
+          do {
+            double x0 = ((com * Math.Pow(p, i0)) * Math.Pow((1.0 - p), (unkownMatch - i0)));
+            runningSum = (runningSum + x0);
+            com = ((com * (unkownMatch - i0)) / (i0 + 1));
+            i0 = (i0 + 1);
+          } while ((i0 <= unkownMatch));
+        }
+      }
+      return runningSum;
+    }
+  }
+  public static double Exp4(char[] a, char[] b, int k, int glueNumber) {
+    int x1 = (a.Length);
+    int x2 = (b.Length);
+    if ((x1 != x2)) {
+      IssueError("The two char arrays are of different lengths");
+      return -1.0;
+    } else if ((k < 0)) {
+      IssueError("k, the constraint, cannot be negative");
+      return -1.0;
+    } else if ((glueNumber <= 0)) {
+      IssueError("The number of different glues must be greater than negative");
+      return -1.0;
+    } else {
+      int y = (a.Length);
+      double runningSum = 0.0;
+      int i2 = (y - k + 1);
+      if ((i2 <= (y - 1))) {
+        do {
+          char[] head = new char[i2];
+          Array.Copy(a, 0, head, 0, i2);
+          char[] tail = new char[i2];
+          Array.Copy(b, (y - i2), tail, 0, i2);
+          runningSum = (runningSum + Exp1(head, tail, i2 - y + k, glueNumber));
+          i2 = (i2 + 1);
+        } while ((i2 <= (y - 1)));
+      }
+      return runningSum;
+    }
+  }
+  public static double TotalProbability(char[,] M, int k1, int k4, int glueNumber) {
+    int k;
+    if ((k1 < k4)) {
+      k = k1;
+    } else {
+      k = k4;
+    }
+    int rows = M.GetLength(0);
+    int columns = M.GetLength(1);
+    Func<int, char[]> readRow = row => {
+      char[] values = new char[columns];
+      for (int x = 0; x < columns; x++) {
+        values[x] = M[row, x];
+      }
+      return values;
+    };
+    double runningSum = 0.0;
+    for (int i = 0; i <= rows - 2; i++) {
+      for (int j = i + 1; j <= rows - 1; j++) {
+        runningSum = (runningSum + Exp1(readRow(i), readRow(j), k, glueNumber));
+      }
+    }
+    for (int i = 0; i <= rows - 1; i++) {
+      for (int j = 0; j <= rows - 1; j++) {
+        if (i != j) {
+          runningSum = (runningSum + Exp4(readRow(i), readRow(j), k4, glueNumber));
+        }
+      }
+    }
+    return runningSum;
+  }
+  public static double ExpCount2(int n, int el, int k1, int k4) {
+    if ((el < k4)) {
+      IssueError("el must be greater than or equal to k4");
+      return -1.0;
+    } else if ((el <= 0)) {
+      IssueError("el must be greater than 0");
+      return -1.0;
+    } else if ((n < 0)) {
+      IssueError("n cannot be negative");
+      return -1.0;
+    } else if (((k1 < 0) || (k4 < 0))) {
+      IssueError("k1 and k4, the constraints, cannot be negative");
+      return -1.0;
+    } else {
+      double runningSum = 0.0;
+      int com = 1;
+      int i = 0;
+      {
+        int j = k1;
+        int k = k4;
+        int bound;
+        if ((j < k)) {
+          bound = k;
+        } else {
+          bound = j;
+        }
+        int l = (bound - 1);
+        if ((i <= l)) {
+          do {
+            double x = (com * Math.Pow(2.0, -(el)));
+            runningSum = (runningSum + x);
+            com = ((com * (el - i)) / (i + 1));
+            i = (i + 1);
+          } while ((i <= l));
+        }
+      }
+      double runningSum2 = 0.0;
+      {
+        int i0 = (el - k4 + 1);
+        int upper = (el - 1);
+        if ((i0 <= upper)) {
+          do {
+            {
+              com = 1;
+              int j0 = 0;
+              int last = (k4 - el + i0 - 1);
+              if ((j0 <= last)) {
+                do {
+                  double y = (com * Math.Pow(2.0, -(i0)));
+                  runningSum2 = (runningSum2 + y);
+                  com = ((com * (i0 - j0)) / (j0 + 1));
+                  j0 = (j0 + 1);
+                } while ((j0 <= last));
+              }
+            }
+            i0 = (i0 + 1);
+          } while ((i0 <= upper));
+        }
+      }
+      return ((runningSum + (2.0 * runningSum2)) * (double)(combinations(n, 2)));
+    }
+  }
+  public static int findOptimalL(int n, int l_star, int k1, int k4) {
+    if ((l_star < k4)) {
+      IssueError("l_star must be greater than or equal to k4");
+      return -1;
+    } else if ((l_star <= 0)) {
+      IssueError("l_star must be greater than 0");
+      return -1;
+    } else if ((n < 0)) {
+      IssueError("n cannot be negative");
+      return -1;
+    } else if (((k1 < 0) || (k4 < 0))) {
+      IssueError("k1 and k4, the constraints, cannot be negative");
+      return -1;
+    } else {
+      int j = k4;
+      int k = l_star;
+      int l = ((j + k + 1) / 2);
+      int old = 0;
+      double min = 1.0;
+      while ((l != old)) {
+        old = l;
+        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "OptimalL {0:F6}:{1:F6}", min, ExpCount2(n, l, k1, k4)));
+        if ((((double)(ExpCount2(n, l, k1, k4))) < min)) {
+          k = l;
+          l = ((j + k + 1) / 2);
+          Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "a:{0}:{1}", j, k));
+        } else {
+          j = l;
+          l = ((j + k + 1) / 2);
+          Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "b:{0}:{1}", j, k));
+        }
+      }
+      return l;
+    }
+  }
+  public static int findExhuastiveOptimalL(int n, int l_star, int k1, int k4) {
+    if ((l_star < k4)) {
+      IssueError("l_star must be greater than or equal to k4");
+      return -1;
+    } else if ((l_star <= 0)) {
+      IssueError("l_star must be greater than 0");
+      return -1;
+    } else if ((n < 0)) {
+      IssueError("n cannot be negative");
+      return -1;
+    } else if (((k1 < 0) || (k4 < 0))) {
+      IssueError("k1 and k4, the constraints, cannot be negative");
+      return -1;
+    } else {
+      int l = k4;
+      double min = ExpCount2(n, l, k1, k4);
+      double x = 1;
+      Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "OptimalL {0}:{1:F6}", l, ExpCount2(n, l, k1, k4)));
+      while ((((double)(ExpCount2(n, l, k1, k4))) >= x)) {
+        l = (l + 1);
+        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "OptimalL {0}:{1:F6}", l, ExpCount2(n, l, k1, k4)));
+      }
+      return l;
+    }
+  }
+}

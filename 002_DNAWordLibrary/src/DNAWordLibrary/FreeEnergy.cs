@@ -1,0 +1,764 @@
+using System;
+using System.IO;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+
+//This code will configure it for special poly templates
+
+public static partial class FreeEnergy
+{
+    public static int[,] ConvertArray2DInt(int[] a, int width, int length)
+    {
+        int[,] b = Array2DModule.Initialize<int>(width, length, new FlatIntMatrixInitializer(a, length));
+        return b;
+    }
+
+    public static char[,] ConvertArray2DChar(char[] a, int width, int length)
+    {
+        char[,] b = Array2DModule.Initialize<char>(width, length, new FlatCharMatrixInitializer(a, length));
+        return b;
+    }
+
+    //computes freeEnergy given a poly configured as an int
+    //generates the sum of the energies over whole string
+    public static int getFE(int[] a, int[,] glueMatrix)
+    {
+        int sum = 0;
+        for (int i = 0; i <= a.Length - 2; i++)
+        {
+            sum = sum + glueMatrix[a[i], a[i + 1]];
+        }
+        return sum;
+    }
+
+    //written to take in an integer and convert it to a certain base
+    public static int[] convertToBase(int x, int b)
+    {
+        int i = x;
+        int[] digits = new int[0];
+        while (i > 0)
+        {
+            digits = ArrayModule.Append<int>(digits, new int[] { i % b });
+            i = i / b;
+        }
+        return digits;
+    }
+
+    public static int[] Poly1(int el, int a, int b, int[,] glueMatrix)
+    {
+        if (el < 1)
+        {
+            IssueError("The length of the poly is less than 1");
+            return new int[0];
+        }
+        int[] p;
+        if (el == 1) //this checks if el is 1 for cases where only one glue in the poly
+        {
+            p = new int[] { a };
+        }
+        else
+        {
+            int[] body = ArrayModule.Initialize<int>(el - 2, new ConstantUnknown2Func());
+            p = ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body), new int[] { b });
+        }
+        return CountFreePairs(p, glueMatrix);
+    }
+
+    public static int[] Poly2(int el, int a, int b, int d1, int d2, int[,] glueMatrix)
+    {
+        //a1'a2'a3'...a1d1bd2b'an'...a3'a2'a1'
+        if (el < 1)
+        {
+            IssueError("The length of the poly is less than 1");
+            return new int[0];
+        }
+        int[] template;
+        if (el == 1) //this checks if el is 1 for cases where only one glue in the poly
+        {
+            template = new int[] { a };
+        }
+        else
+        {
+            int[] body1 = ArrayModule.Initialize<int>(el / 2 - 2, new ConstantUnknown2FuncB());
+            int[] template1 = ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body1), new int[] { d1 });
+            int[] mab = new int[] { d2 };
+            int[] body2 = ArrayModule.Initialize<int>(el / 2 - 2, new ConstantUnknown2FuncC());
+            template = ArrayModule.Append<int>(template1, ArrayModule.Append<int>(ArrayModule.Append<int>(mab, body2), new int[] { b }));
+        }
+        return CountFreePairs(template, glueMatrix);
+    }
+
+    public static int[] Poly3(int el, int a, int b, int d1, int d3, int d2, int[,] glueMatrix)
+    {
+        //a1'a2'a3'a4'...a2d1b1bb2di...b4'a3'a2'a1' 
+        if (el < 1)
+        {
+            IssueError("The length of the poly is less than 1");
+            return new int[0];
+        }
+        int[] template;
+        if (el == 1) //this checks if el is 1 for cases where only one glue in the poly
+        {
+            template = new int[] { a };
+        }
+        else
+        {
+            int[] body1 = ArrayModule.Initialize<int>(el / 2 - 2, new ConstantUnknown2FuncD());
+            int[] template1 = ArrayModule.Append<int>(ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body1), new int[] { d1 }), new int[] { d3 });
+            int[] mab = new int[] { d2 };
+            int[] body2 = ArrayModule.Initialize<int>(el / 2 - 2, new ConstantUnknown2FuncE());
+            template = ArrayModule.Append<int>(template1, ArrayModule.Append<int>(ArrayModule.Append<int>(mab, body2), new int[] { b }));
+        }
+        return CountFreePairs(template, glueMatrix);
+    }
+
+    public static int[] PolyMultiply(int[] a, int[] b)
+    {
+        int[] prod = ArrayModule.Initialize<int>(a.Length + b.Length - 1, new ConstantZeroFuncC());
+        for (int i = 0; i < a.Length; i++)
+        {
+            for (int j = 0; j < b.Length; j++)
+            {
+                prod[i + j] = prod[i + j] + a[i] * b[j];
+            }
+        }
+        return prod;
+    }
+
+    public static double l_star(int n, int k1, int k4, double delta)
+    {
+        double c = 2d + delta;
+        double A = c / ((c - 2d) * Math.Log(2d));
+        double B = c / 2d * (Math.Log(A) / Math.Log(2d)) + 2.5 - 1d / Math.Log(2d);
+        double lpart1 = c * (Math.Log((double)n) / Math.Log(2d));
+        double lpart2 = B;
+        int lpart3 = Math.Max(k1, k4);
+        return Math.Ceiling(lpart1 + lpart2 * lpart3);
+    }
+
+    public static int[,] ConvertToIntMatrix(char[,] a, char[] glueSet)
+    {
+        int[] convert = ArrayModule.Initialize<int>(256, new GlueSetIndexOf(glueSet));
+        return Array2DModule.Initialize<int>(a.GetLength(0), a.GetLength(1), new ConvertedCharMatrixLookup(a, convert));
+    }
+
+    public static int[] SpecialConcatenate(int[] x, int[] y)
+    {
+        int takeIndex = 0;
+        int takeEndIndex = y.Length / 2 - 1;
+        int[] take = new int[takeEndIndex - takeIndex + 1];
+        for (int i = 0; i < take.Length; i++)
+        {
+            take[i] = y[takeIndex + i];
+        }
+        int[] concat = ArrayModule.Append<int>(take, x);
+
+        int takeIndex2 = y.Length / 2;
+        int takeEndIndex2 = y.Length - 1;
+        int[] take2 = new int[takeEndIndex2 - takeIndex2 + 1];
+        for (int i = 0; i < take2.Length; i++)
+        {
+            take2[i] = y[takeIndex2 + i];
+        }
+        return ArrayModule.Append<int>(concat, take2);
+    }
+
+    public static char[,] FastDWD(double delta, int n, int k1, int k2, int k3, int k4, int k5, int k6, int[,] glueMatrix)
+    {
+        char[] glueSet = new char[] { 'A', 'C', 'G', 'T' };
+        if (glueMatrix.GetLength(0) != 4 || glueMatrix.GetLength(1) != 4)
+        {
+            IssueError("'glueMatrix must be a 4 by 4 matrix for DNA bases");
+            return Array2DModule.Initialize<char>(0, 0, new UnknownCharFunc());
+        }
+
+        int l = ExpCount.findOptimalL(n, (int)l_star(n, k1, k4, delta), k1, k4);
+        char[,] ppdwd = dnaTools.FastDWD1to6(n, l, k1, k2, k3, k4, k5, k6);
+        int[,] intConversion = ConvertToIntMatrix(ppdwd, glueSet);
+        int ceiling = getMaxLocalFE(intConversion, glueMatrix);
+        int floor = getMinLocalFE(intConversion, glueMatrix);
+        FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>> printer =
+            ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>>>(
+                new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, int>>("%d:%d=%d"));
+        FSharpFunc<int, int>.InvokeFast<int, Unit>(new PrintStepOuter(printer), ceiling, floor, 3 * getD(glueMatrix));
+        if (ceiling - floor <= 3 * getD(glueMatrix))
+        {
+            return ppdwd;
+        }
+
+        int k = l * 2;
+        int widthMatrix = glueMatrix.GetLength(0);
+        int factor = 1;
+        for (int i = 1; i <= k; i++)
+        {
+            factor = factor * widthMatrix;
+        }
+
+        int[][] rows = ArrayModule.Initialize<int[]>(intConversion.GetLength(0), new MintRowBuilder(intConversion));
+        char[,] prefix = Array2DModule.Initialize<char>(intConversion.GetLength(0), k, new PlaceholderCharFunc());
+        ArrayPadder pad = new ArrayPadder();
+
+        int[] previous = pad.Invoke(convertToBase(0, widthMatrix), k);
+        int[] current = pad.Invoke(convertToBase(1, widthMatrix), k);
+        int[] energies = new int[] { getFE(current, glueMatrix), getFE(previous, glueMatrix) };
+        int tolerance = Math.Abs(getFE(current, glueMatrix) - getFE(previous, glueMatrix));
+        for (int i = 2; i <= factor - 1; i++)
+        {
+            previous = current;
+            current = pad.Invoke(convertToBase(i, widthMatrix), k);
+            energies = ArrayModule.Append<int>(energies, new int[] { getFE(current, glueMatrix) });
+            int step = getFE(current, glueMatrix) - getFE(previous, glueMatrix);
+            tolerance = tolerance < step ? step : tolerance;
+        }
+
+        for (int row = 0; row < rows.Length; row++)
+        {
+            int[] suffix = new int[0];
+            int j = factor - 1;
+            bool searching = true;
+            while (j > 0 && searching)
+            {
+                j = j - 1;
+                if (Math.Abs(energies[j] - getFE(rows[row], glueMatrix)) <= tolerance)
+                {
+                    searching = false;
+                    suffix = pad.Invoke(convertToBase(j, widthMatrix), k);
+                    ExtraTopLevelOperators.PrintFormatLine<Unit>(new PrintfFormat<Unit, TextWriter, Unit, Unit, Unit>("WOOT"));
+                }
+            }
+            if (suffix.Length > 0)
+            {
+                int[] conc = SpecialConcatenate(rows[row], suffix);
+                for (int c = 0; c < k; c++)
+                {
+                    prefix[row, c] = glueSet[conc[c]];
+                }
+            }
+        }
+
+        FSharpFunc<int[][], Unit> dump = ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int[][], Unit>>(
+            new PrintfFormat<FSharpFunc<int[][], Unit>, TextWriter, Unit, Unit, int[][]>("%A\n\n\n"));
+        dump.Invoke(rows);
+        return prefix;
+    }
+
+    [Serializable]
+    internal class FlatIntMatrixInitializer : OptimizedClosures.FSharpFunc<int, int, int>
+    {
+        public int[] Values;
+        public int length;
+
+        internal FlatIntMatrixInitializer(int[] values, int length)
+        {
+            this.Values = values;
+            this.length = length;
+        }
+
+        public override int Invoke(int i, int j)
+        {
+            return Values[i * length + j];
+        }
+    }
+
+    [Serializable]
+    internal class FlatCharMatrixInitializer : OptimizedClosures.FSharpFunc<int, int, char>
+    {
+        public char[] Values;
+        public int length;
+
+        internal FlatCharMatrixInitializer(char[] values, int length)
+        {
+            this.Values = values;
+            this.length = length;
+        }
+
+        public override char Invoke(int i, int j)
+        {
+            return Values[i * length + j];
+        }
+    }
+
+    [Serializable]
+    internal class MatrixRowLookup : FSharpFunc<int, int>
+    {
+        public int[,] Matrix;
+        public int Row;
+
+        internal MatrixRowLookup(int[,] matrix, int row)
+        {
+            this.Matrix = matrix;
+            this.Row = row;
+        }
+
+        public override int Invoke(int j)
+        {
+            return Matrix[Row, j];
+        }
+    }
+
+    [Serializable]
+    internal class MatrixRowsBuilder : FSharpFunc<int, int[]>
+    {
+        public int[,] Matrix;
+
+        internal MatrixRowsBuilder(int[,] matrix)
+        {
+            this.Matrix = matrix;
+        }
+
+        public override int[] Invoke(int i)
+        {
+            return ArrayModule.Initialize<int>(Matrix.GetLength(1), new MatrixRowLookup(Matrix, i));
+        }
+    }
+
+    [Serializable]
+    internal class FoldingEnergyOfSequence : FSharpFunc<int[], int>
+    {
+        public int[,] glueMatrix;
+
+        internal FoldingEnergyOfSequence(int[,] glueMatrix)
+        {
+            this.glueMatrix = glueMatrix;
+        }
+
+        public override int Invoke(int[] i)
+        {
+            return FreeEnergy.getFE(i, glueMatrix);
+        }
+    }
+
+    [Serializable]
+    internal class MatrixRowAccessor : FSharpFunc<int, int>
+    {
+        public int[,] Matrix;
+        public int Row;
+
+        internal MatrixRowAccessor(int[,] matrix, int row)
+        {
+            this.Matrix = matrix;
+            this.Row = row;
+        }
+
+        public override int Invoke(int j)
+        {
+            return Matrix[Row, j];
+        }
+    }
+
+    [Serializable]
+    internal class MatrixRowsBuilderAlt : FSharpFunc<int, int[]>
+    {
+        public int[,] Matrix;
+
+        internal MatrixRowsBuilderAlt(int[,] matrix)
+        {
+            this.Matrix = matrix;
+        }
+
+        public override int[] Invoke(int i)
+        {
+            return ArrayModule.Initialize<int>(Matrix.GetLength(1), new MatrixRowAccessor(Matrix, i));
+        }
+    }
+
+    [Serializable]
+    internal class FoldingEnergyOfSequenceCopy : FSharpFunc<int[], int>
+    {
+        public int[,] glueMatrix;
+
+        internal FoldingEnergyOfSequenceCopy(int[,] glueMatrix)
+        {
+            this.glueMatrix = glueMatrix;
+        }
+
+        public override int Invoke(int[] i)
+        {
+            return FreeEnergy.getFE(i, glueMatrix);
+        }
+    }
+
+    [Serializable]
+    internal class GlueRowLookup : FSharpFunc<int, int>
+    {
+        public int[,] glueMatrix;
+        public int Row;
+
+        internal GlueRowLookup(int[,] glueMatrix, int row)
+        {
+            this.glueMatrix = glueMatrix;
+            this.Row = row;
+        }
+
+        public override int Invoke(int j)
+        {
+            return glueMatrix[Row, j];
+        }
+    }
+
+    [Serializable]
+    internal class GlueRowBuilder : FSharpFunc<int, int[]>
+    {
+        public int[,] glueMatrix;
+
+        internal GlueRowBuilder(int[,] glueMatrix)
+        {
+            this.glueMatrix = glueMatrix;
+        }
+
+        public override int[] Invoke(int i)
+        {
+            return ArrayModule.Initialize<int>(glueMatrix.GetLength(1), new GlueRowLookup(glueMatrix, i));
+        }
+    }
+
+    [Serializable]
+    internal partial class UnusedSequenceEnergy : FSharpFunc<int[], int>
+    {
+        internal UnusedSequenceEnergy()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class GlueRowLookupAlt : FSharpFunc<int, int>
+    {
+        public int[,] glueMatrix;
+        public int Row;
+
+        internal GlueRowLookupAlt(int[,] glueMatrix, int row)
+        {
+            this.glueMatrix = glueMatrix;
+            this.Row = row;
+        }
+
+        public override int Invoke(int j)
+        {
+            return glueMatrix[Row, j];
+        }
+    }
+
+    [Serializable]
+    internal class GlueRowBuilderAlt : FSharpFunc<int, int[]>
+    {
+        public int[,] glueMatrix;
+
+        internal GlueRowBuilderAlt(int[,] glueMatrix)
+        {
+            this.glueMatrix = glueMatrix;
+        }
+
+        public override int[] Invoke(int i)
+        {
+            return ArrayModule.Initialize<int>(glueMatrix.GetLength(1), new GlueRowLookupAlt(glueMatrix, i));
+        }
+    }
+
+    [Serializable]
+    internal partial class UnusedSequenceEnergyAlt : FSharpFunc<int[], int>
+    {
+        internal UnusedSequenceEnergyAlt()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class MatchesUnknownFlag : FSharpFunc<int, int>
+    {
+        internal MatchesUnknownFlag()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            if (i == FreeEnergy.unknown2)
+            {
+                return 1;
+            }
+            return 0;
+        }
+    }
+
+    [Serializable]
+    internal class ConstantZeroFunc : FSharpFunc<int, int>
+    {
+        internal ConstantZeroFunc()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return 0;
+        }
+    }
+
+    [Serializable]
+    internal class ConstantZeroFuncB : FSharpFunc<int, int>
+    {
+        internal ConstantZeroFuncB()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return 0;
+        }
+    }
+
+    [Serializable]
+    internal class ConstantUnknown2Func : FSharpFunc<int, int>
+    {
+        internal ConstantUnknown2Func()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return FreeEnergy.unknown2;
+        }
+    }
+
+    [Serializable]
+    internal class ConstantUnknown2FuncB : FSharpFunc<int, int>
+    {
+        internal ConstantUnknown2FuncB()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return FreeEnergy.unknown2;
+        }
+    }
+
+    [Serializable]
+    internal class ConstantUnknown2FuncC : FSharpFunc<int, int>
+    {
+        internal ConstantUnknown2FuncC()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return FreeEnergy.unknown2;
+        }
+    }
+
+    [Serializable]
+    internal class ConstantUnknown2FuncD : FSharpFunc<int, int>
+    {
+        internal ConstantUnknown2FuncD()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return FreeEnergy.unknown2;
+        }
+    }
+
+    [Serializable]
+    internal class ConstantUnknown2FuncE : FSharpFunc<int, int>
+    {
+        internal ConstantUnknown2FuncE()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return FreeEnergy.unknown2;
+        }
+    }
+
+    [Serializable]
+    internal class ConstantZeroFuncC : FSharpFunc<int, int>
+    {
+        internal ConstantZeroFuncC()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return 0;
+        }
+    }
+
+    [Serializable]
+    internal class GlueSetIndexOf : FSharpFunc<int, int>
+    {
+        public char[] glueSet;
+
+        internal GlueSetIndexOf(char[] glueSet)
+        {
+            this.glueSet = glueSet;
+        }
+
+        public override int Invoke(int i)
+        {
+            int index = -1;
+            for (int j = 0; j < glueSet.Length; j++)
+            {
+                if (i == glueSet[j])
+                {
+                    index = j;
+                }
+            }
+            return index;
+        }
+    }
+
+    [Serializable]
+    internal class ConvertedCharMatrixLookup : OptimizedClosures.FSharpFunc<int, int, int>
+    {
+        public char[,] Chars;
+        public int[] convert;
+
+        internal ConvertedCharMatrixLookup(char[,] chars, int[] convert)
+        {
+            this.Chars = chars;
+            this.convert = convert;
+        }
+
+        public override int Invoke(int i, int j)
+        {
+            return convert[(int)Chars[i, j]];
+        }
+    }
+
+    [Serializable]
+    internal class UnknownCharFunc : OptimizedClosures.FSharpFunc<int, int, char>
+    {
+        internal UnknownCharFunc()
+        {
+        }
+
+        public override char Invoke(int i, int j)
+        {
+            return FreeEnergy.unknown;
+        }
+    }
+
+    [Serializable]
+    internal class PrintStepInner : FSharpFunc<int, Unit>
+    {
+        public FSharpFunc<int, Unit> InnerClosure;
+
+        internal PrintStepInner(FSharpFunc<int, Unit> innerClosure)
+        {
+            this.InnerClosure = innerClosure;
+        }
+
+        public override Unit Invoke(int arg30)
+        {
+            return InnerClosure.Invoke(arg30);
+        }
+    }
+
+    [Serializable]
+    internal class PrintStepMiddle : FSharpFunc<int, FSharpFunc<int, Unit>>
+    {
+        public FSharpFunc<int, FSharpFunc<int, Unit>> MiddleClosure;
+
+        internal PrintStepMiddle(FSharpFunc<int, FSharpFunc<int, Unit>> middleClosure)
+        {
+            this.MiddleClosure = middleClosure;
+        }
+
+        public override FSharpFunc<int, Unit> Invoke(int arg20)
+        {
+            FSharpFunc<int, Unit> a = MiddleClosure.Invoke(arg20);
+            return new PrintStepInner(a);
+        }
+    }
+
+    [Serializable]
+    internal class PrintStepOuter : FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>>
+    {
+        public FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>> OuterClosure;
+
+        internal PrintStepOuter(FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>> outerClosure)
+        {
+            this.OuterClosure = outerClosure;
+        }
+
+        public override FSharpFunc<int, FSharpFunc<int, Unit>> Invoke(int arg10)
+        {
+            FSharpFunc<int, FSharpFunc<int, Unit>> a = OuterClosure.Invoke(arg10);
+            return new PrintStepMiddle(a);
+        }
+    }
+
+    [Serializable]
+    internal class MintRowLookup : FSharpFunc<int, int>
+    {
+        public int[,] Mint;
+        public int Row;
+
+        internal MintRowLookup(int[,] mint, int row)
+        {
+            this.Mint = mint;
+            this.Row = row;
+        }
+
+        public override int Invoke(int j)
+        {
+            return Mint[Row, j];
+        }
+    }
+
+    [Serializable]
+    internal class MintRowBuilder : FSharpFunc<int, int[]>
+    {
+        public int[,] Mint;
+
+        internal MintRowBuilder(int[,] mint)
+        {
+            this.Mint = mint;
+        }
+
+        public override int[] Invoke(int i)
+        {
+            return ArrayModule.Initialize<int>(Mint.GetLength(1), new MintRowLookup(Mint, i));
+        }
+    }
+
+    [Serializable]
+    internal class PlaceholderCharFunc : OptimizedClosures.FSharpFunc<int, int, char>
+    {
+        internal PlaceholderCharFunc()
+        {
+        }
+
+        public override char Invoke(int i, int j)
+        {
+            return '?';
+        }
+    }
+
+    [Serializable]
+    internal class ConstantZeroFuncE : FSharpFunc<int, int>
+    {
+        internal ConstantZeroFuncE()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return 0;
+        }
+    }
+
+    [Serializable]
+    internal class ArrayPadder : OptimizedClosures.FSharpFunc<int[], int, int[]>
+    {
+        internal ArrayPadder()
+        {
+        }
+
+        public override int[] Invoke(int[] a, int desiredLength)
+        {
+            int[] padding = ArrayModule.Initialize<int>(desiredLength - a.Length, new ConstantZeroFuncE());
+            return ArrayModule.Append<int>(a, padding);
+        }
+    }
+}

@@ -1,0 +1,484 @@
+using System;
+using System.Linq;
+using App.Diagnostics;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+public static partial class tester
+{
+    public static char[] TileSet { get { return NucleotideAlphabet.Bases; } }
+    public static int TileSize { get { return NucleotideAlphabet.TileCount; } }
+
+    public static int[] ExpCounting<a, b>(a n, b l, int k1, int k2)
+    {
+        FSharpFunc<int, int> func = new IncrementInt();
+
+        int[] intArray = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(1, 1, k1 * k2)));
+        if(intArray == null){ Operators.Raise<Unit>(new ArgumentNullException("array")); }
+
+        int count = intArray.Length;
+        int[] result = new int[count];
+        for (int i = 0, loopTo = count - 1; i <= loopTo; i++)
+            result[i] = func.Invoke(intArray[i]);
+        return result;
+    }
+
+// COMPLEMENTS
+    public static char getComplement(char dnaBase)
+    {
+        char dnaBase_ = dnaBase;
+
+        switch (dnaBase_)
+        {
+            case 'A':
+                return 'T';
+
+            case 'C':
+                break;
+            default:
+                switch (dnaBase_)
+                {
+                    case 'G':
+                        return 'C';
+
+                    case 'T':
+                        return 'A';
+
+                    default:
+                        return 'F';
+                }
+        }
+        return 'G';
+    }
+
+    public static char[] generateComplement(char[] word)
+    {
+        char[] array = word;
+        FSharpFunc<char, char> func = new ComplementFunction();
+
+        char[] intArray = array;
+        if(intArray == null){ Operators.Raise<Unit>(new ArgumentNullException("array")); }
+
+        int count = intArray.Length;
+        char[] result = new char[count];
+        for (int i = 0, loopTo = count - 1; i <= loopTo; i++)
+            result[i] = func.Invoke(intArray[i]);
+        return result;
+    }
+
+    private static char[] slice(char[] array, int start, int finish)
+    {
+        int count = finish - start + 1;
+        char[] result = new char[count];
+        for (int n = 0; n < count; n++)
+            result[n] = array[start + n];
+        return result;
+    }
+
+// CONSTRAINTS
+    public static int hammingDistance(char[] x, char[] y)
+    {
+        int sum = 0;
+
+        int loopTo = x.GetLength(0) - 1;
+        for (int i = 0; i <= loopTo; i++)
+        {
+            if (x[i] != y[i])
+            {
+                sum += 1;
+            }
+        }
+
+        return sum;
+    }
+
+    public static void testBasicHammingConstraint(char[][] words, int k1)
+    {
+        FSharpFunc<char[], FSharpFunc<char[], int>> func = new HammingDistanceFunction();
+
+        int loopTo = words.GetLength(0) - 1;
+        for (int i = 1; i <= loopTo; i++)
+        {
+            int dist = FSharpFunc<char[], char[]>.InvokeFast<int>(func, words[i - 1], words[i]);
+            if (dist < k1)
+            {
+                Operators.FailWith<Unit>(string.Format("Basic Hamming Constraint failed on index {0} and {1}", i - 1, i));
+            }
+        }
+    }
+
+    public static void testReverseComplementaryConstraint(char[][] words, int k2)
+    {
+        FSharpFunc<char[], FSharpFunc<char[], int>> func = new ReverseComplementaryDistance();
+
+        int loopTo = words.GetLength(0) - 1;
+        for (int i = 1; i <= loopTo; i++)
+        {
+            int dist = FSharpFunc<char[], char[]>.InvokeFast<int>(func, words[i - 1], words[i]);
+            if (dist < k2)
+            {
+                Operators.FailWith<Unit>(string.Format("Reverse Complementary Constraint failed on index {0} and {1}", i - 1, i));
+            }
+        }
+    }
+
+    public static void testSelfReverseComplementaryConstraint(char[][] words, int k3)
+    {
+        FSharpFunc<char[], int> func = new SelfReverseComplementaryDistance();
+
+        int loopTo = words.GetLength(0) - 1;
+        for (int i = 0; i <= loopTo; i++)
+        {
+            int dist = func.Invoke(words[i]);
+            if (dist < k3)
+            {
+                Operators.FailWith<Unit>(string.Format("Self Reverse Complementary Constraint failed on index {0}", i));
+            }
+        }
+    }
+
+    public static void testShiftingHammingConstraint(char[][] words, int k4)
+    {
+        int length = words[0].GetLength(0);
+        int upperLimit = words[0].GetLength(0) - k4;
+
+        FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> func = new ShiftingHammingDistance(length);
+
+        int loopTo = words.GetLength(0) - 1;
+        for (int i = 1; i <= loopTo; i++)
+        {
+            for (int j = upperLimit, loopTo1 = length; j <= loopTo1; j++)
+            {
+                int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(func, words[i - 1], words[i], j);
+                if (dist < k4 - (length - j) - 1)
+                {
+                    Operators.FailWith<Unit>(string.Format("Shifting Hammond Constraint failed on index {0} and {1}", i - 1, i));
+                }
+            }
+        }
+    }
+
+    public static void testShiftingReverseComplementaryConstraint(char[][] words, int k5)
+    {
+        int length = words[0].GetLength(0);
+        int upperLimit = words[0].GetLength(0) - k5;
+
+        // IMPLEMENT TEST A
+        {
+            FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> func = new ShiftingReverseComplementaryDistanceA();
+
+
+            int loopTo = words.GetLength(0) - 1;
+            for (int i = 1; i <= loopTo; i++)
+            {
+                for (int j = upperLimit, loopTo1 = length; j <= loopTo1; j++)
+                {
+                    int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(func, words[i - 1], words[i], j);
+                    if (dist < k5 - (length - j) - 1)
+                    {
+                        Operators.FailWith<Unit>(string.Format("Shifting Reverse Complementary Constraint failed test A on index {0} and {1}", i - 1, i));
+                    }
+                }
+            }
+        }
+
+        // IMPLEMENT TEST B
+        {
+            FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> func1 = new ShiftingReverseComplementaryDistanceB();
+
+            int loopTo = words.GetLength(0) - 1;
+            for (int i = 1; i <= loopTo; i++)
+            {
+                for (int j = upperLimit, loopTo1 = length; j <= loopTo1; j++)
+                {
+                    int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(func1, words[i - 1], words[i], j);
+                    if (dist < k5 - (length - j) - 1)
+                    {
+                        Operators.FailWith<Unit>(string.Format("Shifting Reverse Complementary Constraint failed test B on index {0} and {1}", i - 1, i));
+                    }
+                }
+            }
+        }
+    }
+
+    public static void testShiftingSelfReverseComplementaryConstraint(char[][] words, int k6)
+    {
+        int length = words[0].GetLength(0);
+        int upperLimit = words[0].GetLength(0) - k6;
+
+        // IMPLEMENT TEST A
+        {
+            FSharpFunc<char[], FSharpFunc<int, int>> func = new ShiftingSelfReverseComplementaryDistanceA();
+
+            int loopTo = words.GetLength(0) - 1;
+            for (int i = 0; i <= loopTo; i++)
+            {
+                for (int j = upperLimit, loopTo1 = length; j <= loopTo1; j++)
+                {
+                    int dist = FSharpFunc<char[], int>.InvokeFast<int>(func, words[i], j);
+
+                    if (dist < k6 - (length - j))
+                    {
+                        Operators.FailWith<Unit>(string.Format("Shifting Self Reverse Complementary Constraint failed test A on index {0}", i));
+                    }
+                }
+            }
+        }
+
+        // IMPLEMENT TEST B
+        {
+            FSharpFunc<char[], FSharpFunc<int, int>> func = new ShiftingSelfReverseComplementaryDistanceB(length);
+
+            int loopTo = words.GetLength(0) - 1;
+            for (int i = 0; i <= loopTo; i++)
+            {
+                for (int j = upperLimit; j <= length; j++)
+                {
+                    int dist = FSharpFunc<char[], int>.InvokeFast<int>(func, words[i], j);
+
+                    if (dist < k6 - (length - j))
+                    {
+                        Operators.FailWith<Unit>(string.Format("Shifting Self Reverse Complementary Constraint failed test B on index {0}", i));
+                    }
+                }
+            }
+        }
+    }
+
+    public static void testGCContentConstraint(char[][] words, double gamma)
+    {
+        if (gamma > 1d)
+        {
+            Operators.FailWith<Unit>("gamma must be a fractional float");
+        }
+
+        FSharpFunc<char[], Tuple<double, double>> func = new GcContentFunction(words);
+
+        int loopTo = words.GetLength(0) - 1;
+        for (int i = 0; i <= loopTo; i++)
+        {
+            Tuple<double, double> tuple = func.Invoke(words[i]);
+
+            if (Operators.Fst<double, double>(tuple) > gamma || Operators.Snd<double, double>(tuple) > gamma)
+            {
+                Operators.FailWith<Unit>(string.Format("GC Content Constraint failed test on index {0}", i));
+            }
+        }
+    }
+
+    public static string testConsecutiveBaseConstraint(char[][] words, int d)
+    {
+        if (d < 2)
+        {
+            Operators.FailWith<Unit>("d must be 2 or greater");
+        }
+
+        return "blah";
+    }
+
+    internal class IncrementInt : FSharpFunc<int, int>
+    {
+        internal IncrementInt()
+        {
+        }
+
+        public override int Invoke(int i)
+        {
+            return i + 1;
+        }
+    }
+
+    internal class ComplementFunction : FSharpFunc<char, char>
+    {
+        internal ComplementFunction()
+        {
+        }
+
+        public override char Invoke(char elem)
+        {
+            return getComplement(elem);
+        }
+    }
+
+    internal class HammingDistanceFunction : OptimizedClosures.FSharpFunc<char[], char[], int>
+    {
+        internal HammingDistanceFunction()
+        {
+        }
+
+        public override int Invoke(char[] x, char[] y)
+        {
+            return hammingDistance(x, y);
+        }
+    }
+
+    internal class ReverseComplementaryDistance : OptimizedClosures.FSharpFunc<char[], char[], int>
+    {
+        internal ReverseComplementaryDistance()
+        {
+        }
+
+        public override int Invoke(char[] x, char[] y)
+        {
+            char[] a = ArrayModule.Reverse<char>(tester.generateComplement(x));
+            return ExpCount.HammingDistance(a, y);
+        }
+    }
+
+    internal class SelfReverseComplementaryDistance : FSharpFunc<char[], int>
+    {
+        internal SelfReverseComplementaryDistance()
+        {
+        }
+
+        public override int Invoke(char[] y)
+        {
+            char[] a = ArrayModule.Reverse<char>(tester.generateComplement(y));
+            return ExpCount.HammingDistance(a, y);
+        }
+    }
+
+    internal class ShiftingHammingDistance : OptimizedClosures.FSharpFunc<char[], char[], int, int>
+    {
+        public int upperLimit;
+
+        internal ShiftingHammingDistance(int upperLimit)
+        {
+            this.upperLimit = upperLimit;
+        }
+
+        public override int Invoke(char[] x, char[] y, int i)
+        {
+            // This is basically the hamming distance of some substring; this substring is always from 0 to the index 'i'
+            char[] x1 = slice(y, 0, i - 1);
+
+            // This is this the same but everything is starting from 'upper' index 'i'
+            char[] y1 = slice(x, upperLimit - i, upperLimit - 1);
+
+            return ExpCount.HammingDistance(x1, y1);
+        }
+    }
+
+    internal class ShiftingReverseComplementaryDistanceA : OptimizedClosures.FSharpFunc<char[], char[], int, int>
+    {
+        internal ShiftingReverseComplementaryDistanceA()
+        {
+        }
+
+        public override int Invoke(char[] x0, char[] y0, int i)
+        {
+            // First generate reverse complement
+            char[] x = ArrayModule.Reverse<char>(tester.generateComplement(x0));
+
+            // This is basically the hamming distance of some substring: this substring is always from 0 to the index 'i'
+            char[] x1 = slice(y0, 0, i - 1);
+
+            // This is this the same but everything is starting from 'upper' index i, 
+            char[] y1 = slice(x, 0, i - 1);
+
+            return ExpCount.HammingDistance(x1, y1);
+        }
+    }
+
+    internal class ShiftingReverseComplementaryDistanceB : OptimizedClosures.FSharpFunc<char[], char[], int, int>
+    {
+        internal ShiftingReverseComplementaryDistanceB()
+        {
+        }
+
+        public override int Invoke(char[] x, char[] y0, int i)
+        {
+            // First generate reverse complement
+            char[] y = ArrayModule.Reverse<char>(tester.generateComplement(x));
+
+            // This is basically the hamming distance of some substring:
+            // the substring is always from 0 to the index 'i' where i is from the upper bound
+            char[] x1 = slice(y0, y0.GetLength(0) - i, y0.GetLength(0) - 1);
+
+            // The same applies here for y
+            char[] y1 = slice(y, y.GetLength(0) - i, y.GetLength(0) - 1);
+
+            return ExpCount.HammingDistance(x1, y1);
+        }
+    }
+
+    internal class ShiftingSelfReverseComplementaryDistanceA : OptimizedClosures.FSharpFunc<char[], int, int>
+    {
+        internal ShiftingSelfReverseComplementaryDistanceA()
+        {
+        }
+
+        public override int Invoke(char[] y0, int i)
+        {
+            // First generate reverse complement
+            char[] y = ArrayModule.Reverse<char>(tester.generateComplement(y0));
+
+            char[] x1 = slice(y0, 0, i - 1);
+            char[] y1 = slice(y, 0, i - 1);
+
+            return ExpCount.HammingDistance(x1, y1);
+        }
+    }
+
+    internal class ShiftingSelfReverseComplementaryDistanceB : OptimizedClosures.FSharpFunc<char[], int, int>
+    {
+        public int upperLimit;
+
+        internal ShiftingSelfReverseComplementaryDistanceB(int upperLimit)
+        {
+            this.upperLimit = upperLimit;
+        }
+
+        public override int Invoke(char[] y0, int i)
+        {
+            char[] y = ArrayModule.Reverse<char>(tester.generateComplement(y0));
+
+            char[] x1 = slice(y0, upperLimit - i, upperLimit - 1);
+            char[] y1 = slice(y, upperLimit - i, upperLimit - 1);
+
+            return ExpCount.HammingDistance(x1, y1);
+        }
+    }
+
+    internal class IsGuanine : FSharpFunc<char, int>
+    {
+        internal IsGuanine()
+        {
+        }
+
+        public override int Invoke(char elem)
+        {
+            if (elem == 'G')
+            {
+                return 1;
+            }
+            return 0;
+        }
+    }
+
+    internal class IsCytosine : FSharpFunc<char, int>
+    {
+        internal IsCytosine()
+        {
+        }
+
+        public override int Invoke(char elem)
+        {
+            if (elem == 'C')
+            {
+                return 1;
+            }
+            return 0;
+        }
+    }
+
+    internal partial class GcContentFunction : FSharpFunc<char[], Tuple<double, double>>
+    {
+        public char[][] words;
+
+        internal GcContentFunction(char[][] words)
+        {
+            this.words = words;
+        }
+    }
+}

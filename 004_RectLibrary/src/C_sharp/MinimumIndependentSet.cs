@@ -1,0 +1,148 @@
+using System;
+using System.Linq;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp;
+using Microsoft.FSharp.Control;
+
+//Implementation of the minimum indepenedent set algorithm. 
+public static class MinimumIndependentSet
+{
+    public static bool ListContainsElem<a>(a x, a[] list)
+    {
+        bool tupledArg = false;
+        int index = 0;
+        int length = list.Length;
+
+        while (tupledArg == false && index < length)
+        {
+            a elem = list[index];
+            if (Equals(elem, x))
+            {
+                tupledArg = true;
+                index = index + 1;
+            }
+            else
+            {
+                index = index + 1;
+            }
+        }
+        return tupledArg;
+    }
+
+    public static int[][] FindLongestAugmentedPath(int[][] possibleMatches, int vertex)
+    {
+        int[][] tupledArg = new int[1][];
+        tupledArg[0] = new int[] { vertex };
+        int k = possibleMatches.Length;
+        bool isNonEmpty = true;
+        while (isNonEmpty && k > 0)
+        {
+            k = k - 1;
+            int[][] paths = tupledArg;
+            Func<Tuple<int, int>[], Tuple<int, int>[]> selector = (Tuple<int, int>[] x) => x;
+            Func<Tuple<int, int>[], bool> predicate = (Tuple<int, int>[] x) => x.Length > 0;
+
+            Tuple<int, int>[][] array = Enumerable.ToArray(Enumerable.Range(0, paths.Length)).Select(delegate(int i)
+            {
+                int[] route = paths[i];
+                if (route.Length > 0)
+                {
+                    int origin = route[route.Length - 1];
+                    int[] array2 = (from x in possibleMatches[origin]
+                                    where !ListContainsElem<int>(x, route)
+                                    select x).ToArray();
+                    if (array2.Length > 0)
+                    {
+                        return (from j in Enumerable.Range(0, array2.Length).ToArray<int>()
+                                select new Tuple<int, int>(i, j)).ToArray<Tuple<int, int>>();
+                    }
+                    else
+                    {
+                        return new Tuple<int, int>[0];
+                    }
+                }
+                else
+                {
+                    return new Tuple<int, int>[0];
+                }
+            }).Where(predicate).ToArray<Tuple<int, int>[]>();
+     
+            Tuple<int, int>[] tupledArg2 = array.SelectMany(selector).ToArray<Tuple<int, int>>();
+
+            isNonEmpty = tupledArg2.Length > 0;
+            if (tupledArg2.Length > 0)
+            {
+                Func<int[], bool> predicate2 = (int[] x) => x.Length > 0;
+
+                int[][] array3 = tupledArg2.Select(delegate(Tuple<int, int> t)
+                {
+                    int item = t.Item1;
+                    int item2 = t.Item2;
+                    Tuple<int, int> tupledArg3 = new Tuple<int, int>(item, item2);
+                    int[] route = paths[tupledArg3.Item1];
+                    if (route.Length > 0)
+                    {
+                        int origin = route[route.Length - 1];
+                        int[] source = (from x in possibleMatches[origin]
+                                        where !ListContainsElem<int>(x, route)
+                                        select x).ToArray();
+                        return route.Concat(new int[] { source[tupledArg3.Item2] }).ToArray<int>();
+                    }
+                    else
+                    {
+                        return new int[0];
+                    }
+                }).Where(predicate2).ToArray<int[]>();
+
+                tupledArg = array3;
+            }
+            else
+            {
+                continue;
+            }
+        }
+        return tupledArg;
+    }
+
+    public static int[] MaximumMatching(int[][] left, int[][] right)
+    {
+        Func<int, int> selector = (int j) => j + left.Length;
+        Func<int[], int[]> selector2 =
+            delegate(int[] i)
+            {
+                return i.Select(selector).ToArray<int>();
+            };
+        int[][] array = left.Select(selector2).ToArray<int[]>();
+        int[][] possibleMatches = Enumerable.ToArray(array.Concat(right));
+
+        Func<int, int[]> selector3 = (int i) => FindLongestAugmentedPath(possibleMatches, i).
+                                                SelectMany(x => x).ToArray();
+
+        int[] maxMatching = Enumerable.ToArray(Enumerable.Range(0, left.Length)).
+                                Select(selector3).ToArray().SelectMany(x => x).ToArray();
+
+        Func<int, int> selector2_2 = delegate(int i)
+        {
+            return Enumerable.ToArray(Enumerable.Range(0, (maxMatching.Length + 1) / 2).Select(n => 2 * n)).Aggregate<int, int>(-1, delegate(int acc, int elem)
+            {
+                if (maxMatching[elem] == i && elem < (maxMatching.Length - 1))
+                {
+                    return maxMatching[elem + 1];
+                }
+                else
+                {
+                    return acc;
+                }
+            });
+        };
+
+        return Enumerable.ToArray(Enumerable.Range(0, left.Length)).Select(selector2_2).ToArray<int>();
+    }
+    public static int[] FindIndependentSet(int[][] left, int[][] right)
+    {
+        int[] matches = MaximumMatching(left, right);
+        return Enumerable.ToArray(Enumerable.Range(0, matches.Length)).
+                    Select(i => (matches[i] < 0 ? i : matches[i])).ToArray<int>().OrderBy(j => j).ToArray();
+    }
+}

@@ -1,0 +1,1392 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+[CompilationMapping(SourceConstructFlags.Module)]
+public static partial class tilingTools
+{
+    [CompilationMapping(SourceConstructFlags.Value)]
+    public static consoleApp.consoleWindow conWindow
+    {
+        get
+        {
+            return DnaTiling.TileLayouts.Console;
+        }
+    }
+
+    public static Tuple<int, int>[][] sortVertices(Tuple<int, int>[][] V)
+    {
+        Tuple<int, int>[][] v = V;
+        int num = v.GetLength(0);
+        Tuple<int, int>[][] tupleArrays = new Tuple<int, int>[0][];
+        for (int i = 0; i <= num - 1; i++)
+        {
+            Tuple<int, int>[] item = ArrayModule.Sort<Tuple<int, int>>(v[i]);
+            Tuple<int, int>[] tupleArrays1 = new Tuple<int, int>[] { ArrayModule.Find<Tuple<int, int>>(new tilingTools.TopRightCornerTest(item), item), item[item.GetLength(0) + -1], ArrayModule.Find<Tuple<int, int>>(new tilingTools.BottomLeftCornerTest(item), item), item[0] };
+            tupleArrays = ArrayModule.Append<Tuple<int, int>[]>(tupleArrays, new Tuple<int, int>[][] { tupleArrays1 });
+        }
+        Tuple<int, int>[][] tupleArrays2 = new Tuple<int, int>[0][];
+        for (int i = 0; i <= num - 1; i++)
+        {
+            Tuple<int, int>[] item = tupleArrays[i];
+            int num1 = (from el in item select el.Item1).Max();
+            int num2 = (from el in item select el.Item2).Max();
+            for (int j = 0; j < 3 + 1; j++)
+            {
+                if (Operators.Fst(item[j]) == num1 && Operators.Snd(item[j]) == num2)
+                    item[j] = new Tuple<int, int>(Operators.Fst(item[j]) - 1, Operators.Snd(item[j]) - 1);
+                else if (Operators.Fst(item[j]) == num1)
+                    item[j] = new Tuple<int, int>(Operators.Fst(item[j]) - 1, Operators.Snd(item[j]));
+                if (Operators.Snd(item[j]) == num2)
+                    item[j] = new Tuple<int, int>(Operators.Fst(item[j]), Operators.Snd(item[j]) - 1);
+            }
+            tupleArrays2 = ArrayModule.Append<Tuple<int, int>[]>(tupleArrays2, new Tuple<int, int>[][] { item });
+        }
+        conTextAdd(string.Concat("newArray: ", ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Tuple<int, int>[][], string>>(new PrintfFormat<FSharpFunc<Tuple<int, int>[][], string>, Unit, string, string, Tuple<int, int>[][]>("%A")).Invoke(tupleArrays)));
+        conTextAdd(string.Concat("finishedArray: ", ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Tuple<int, int>[][], string>>(new PrintfFormat<FSharpFunc<Tuple<int, int>[][], string>, Unit, string, string, Tuple<int, int>[][]>("%A")).Invoke(tupleArrays2)));
+        return tupleArrays2;
+    }
+
+    public static string[][] createTiles(Tuple<int, int>[][] V)
+    {
+        Tuple<int, int>[][] v = V;
+        int num = v.GetLength(0);
+        string[][] strArrays = new string[0][];
+
+        FSharpFunc<string, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>>>> detGlueType = new tilingTools.GlueTypeDetectorFactory();
+        FSharpFunc<int, FSharpFunc<int, FSharpList<int>>> createXside = new tilingTools.XRangeBuilder();
+        FSharpFunc<int, FSharpFunc<int, FSharpList<int>>> createYside = new tilingTools.YRangeBuilder();
+        FSharpFunc<Tuple<int, int>[], Tuple<int, int>[][]> drawBorders = new tilingTools.BorderBuilder(createXside, createYside);
+        FSharpFunc<Tuple<int, int>[][], Tuple<int, int>[]> produceGrid = new tilingTools.GridProducer(createYside);
+
+        string[][] strArrays1 = new string[0][];
+        for (int i = 0; i <= num - 1; i++)
+        {
+            Tuple<int, int>[] tupleArrays = produceGrid.Invoke(drawBorders.Invoke(v[i]));
+            Tuple<int, int>[][] tupleArrays1 = ArrayModule.Filter<Tuple<int, int>[]>(new tilingTools.NotEqualToRowFilter(v, i), v);
+            FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]> bordersToGrid = new tilingTools.BorderToGridPipeline(drawBorders, produceGrid);
+            Tuple<int, int>[][] tupleArrays2 = ArrayModule.Map<Tuple<int, int>[], Tuple<int, int>[]>(bordersToGrid, tupleArrays1);
+            FSharpFunc<Tuple<int, int>, string[]> buildTileRow = new tilingTools.TileRowBuilder(detGlueType, i, tupleArrays, tupleArrays2);
+            strArrays = ArrayModule.Map<Tuple<int, int>, string[]>(buildTileRow, tupleArrays);
+            strArrays1 = ArrayModule.Append<string[]>(strArrays1, strArrays);
+        }
+
+        FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string[][], int>>>>> findTile = new tilingTools.MatchingTileIndexFinder();
+
+        string[][] finalTiles = ArrayModule.Copy<string[]>(strArrays1);
+        string[][] stats = ArrayModule.Initialize<string[]>(ArrayModule.Length<string[]>(finalTiles), new tilingTools.TileRowFromCoordinates(finalTiles));
+        int countA = 0;
+        int countB = 0;
+        int countF = 0;
+
+        for (int j = 0; j <= ArrayModule.Length<string[]>(stats) - 1; j++)
+        {
+            if (!string.Equals(finalTiles[j][3], "0X") && string.Equals(stats[j][3], ""))
+            {
+                ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile north of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][3]);
+                int item3 = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "North", stats[j][1], stats[j][2], finalTiles[j][3], finalTiles);
+                if (string.Equals(finalTiles[j][3], "2N"))
+                {
+                    stats[j][3] = string.Concat("A", (countA.ToString()));
+                    stats[item3][5] = string.Concat("A", (countA.ToString()), "c");
+                    countA = countA + 1;
+                }
+                else if (string.Equals(finalTiles[j][3], "2B"))
+                {
+                    stats[j][3] = string.Concat("B", (countB.ToString()));
+                    stats[item3][5] = string.Concat("B", (countB.ToString()), "c");
+                    countB = countB + 1;
+                }
+                else if (string.Equals(finalTiles[j][3], "1F"))
+                {
+                    stats[j][3] = string.Concat("F", (countF.ToString()));
+                    stats[item3][5] = string.Concat("F", (countF.ToString()), "c");
+                }
+            }
+            else if (string.Equals(finalTiles[j][3], "0X") && string.Equals(stats[j][3], ""))
+            {
+                stats[j][3] = ("N0X");
+            }
+            if (!string.Equals(finalTiles[j][4], "0X") && string.Equals(stats[j][4], ""))
+            {
+                ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile east of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][4]);
+                int item4 = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "East", stats[j][1], stats[j][2], finalTiles[j][4], finalTiles);
+                if (string.Equals(finalTiles[j][4], "2N"))
+                {
+                    stats[j][4] = (string.Concat("A", (countA.ToString())));
+                    stats[item4][6] = (string.Concat("A", (countA.ToString()), "c"));
+                    countA = countA + 1;
+                }
+                else if (string.Equals(finalTiles[j][4], "2B"))
+                {
+                    stats[j][4] = (string.Concat("B", (countB.ToString())));
+                    stats[item4][6] = (string.Concat("B", (countB.ToString()), "c"));
+                    countB = countB + 1;
+                }
+                else if (string.Equals(finalTiles[j][4], "1F"))
+                {
+                    stats[j][4] = (string.Concat("F", (countF.ToString())));
+                    stats[item4][6] = (string.Concat("F", (countF.ToString()), "c"));
+                }
+            }
+            else if (string.Equals(finalTiles[j][4], "0X") && string.Equals(stats[j][4], ""))
+            {
+                stats[j][4] = ("N0X");
+            }
+            if (!string.Equals(finalTiles[j][5], "0X") && string.Equals(stats[j][5], ""))
+            {
+                ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile south of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][5]);
+                int item5 = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "South", stats[j][1], stats[j][2], finalTiles[j][5], finalTiles);
+                if (string.Equals(finalTiles[j][5], "2N"))
+                {
+                    stats[j][5] = (string.Concat("A", (countA.ToString())));
+                    stats[item5][3] = (string.Concat("A", (countA.ToString()), "c"));
+                    countA = countA + 1;
+                }
+                else if (string.Equals(finalTiles[j][5], "2B"))
+                {
+                    stats[j][5] = (string.Concat("B", (countB.ToString())));
+                    stats[item5][3] = (string.Concat("B", (countB.ToString()), "c"));
+                    countB = countB + 1;
+                }
+                else if (string.Equals(finalTiles[j][5], "1F"))
+                {
+                    stats[j][5] = (string.Concat("F", (countF.ToString())));
+                    stats[item5][3] = (string.Concat("F", (countF.ToString()), "c"));
+                }
+            }
+            else if (string.Equals(finalTiles[j][5], "0X") && string.Equals(stats[j][5], ""))
+            {
+                stats[j][5] = ("N0X");
+            }
+            if (!string.Equals(finalTiles[j][6], "0X") && string.Equals(stats[j][6], ""))
+            {
+                ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile west of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][6]);
+                int item6 = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "West", stats[j][1], stats[j][2], finalTiles[j][6], finalTiles);
+                if (string.Equals(finalTiles[j][6], "2N"))
+                {
+                    stats[j][6] = (string.Concat("A", (countA.ToString())));
+                    stats[item6][4] = (string.Concat("A", (countA.ToString()), "c"));
+                    countA = countA + 1;
+                }
+                else if (string.Equals(finalTiles[j][6], "2B"))
+                {
+                    stats[j][6] = (string.Concat("B", (countB.ToString())));
+                    stats[item6][4] = (string.Concat("B", (countB.ToString()), "c"));
+                    countB = countB + 1;
+                }
+                else if (string.Equals(finalTiles[j][6], "1F"))
+                {
+                    stats[j][6] = (string.Concat("F", (countF.ToString())));
+                    stats[item6][4] = (string.Concat("F", (countF.ToString()), "c"));
+                }
+            }
+            else if (string.Equals(finalTiles[j][6], "0X") && string.Equals(stats[j][6], ""))
+            {
+                stats[j][6] = ("N0X");
+            }
+        }
+        string[][] item = stats;
+        string[][] strArrays4 = new string[][] {
+        new string[] { "Statistics:", "A = ", (countA.ToString()), "B = ", (countB.ToString()), "F = ", (countF + 1).ToString() }, };
+
+        strArrays = ArrayModule.Append<string[]>(item, strArrays4);
+        string[][] strArrays5 = strArrays;
+        return strArrays5;
+    }
+
+    [CompilationMapping(SourceConstructFlags.Value)]
+    public static Tuple<int, int>[][] TestTiles
+    {
+        get
+        {
+            return DnaTiling.TileLayouts.Polygons;
+        }
+    }
+
+    [Serializable]
+    internal class TopRightCornerTest : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int>[] sortedV;
+
+        internal TopRightCornerTest(Tuple<int, int>[] sortedV)
+        {
+            this.sortedV = sortedV;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(sortedV[sortedV.GetLength(0) - 1]) && Operators.Fst(elem) == Operators.Fst(sortedV[0]);
+        }
+    }
+
+    [Serializable]
+    internal class BottomLeftCornerTest : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int>[] sortedV;
+
+        internal BottomLeftCornerTest(Tuple<int, int>[] sortedV)
+        {
+            this.sortedV = sortedV;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(sortedV[sortedV.GetLength(0) - 1]) && Operators.Snd(elem) == Operators.Snd(sortedV[0]);
+        }
+    }
+
+    [Serializable]
+    internal class NorthNeighbourTest : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal NorthNeighbourTest(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) + 1 && Operators.Fst(elem) == Operators.Fst(point);
+        }
+    }
+
+    [Serializable]
+    internal class EastNeighbourTest : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal EastNeighbourTest(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) + 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTest : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTest(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) - 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class NorthNeighbourAltTest : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal NorthNeighbourAltTest(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) + 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class EastNeighbourAltTest : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal EastNeighbourAltTest(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) + 1 && Operators.Fst(elem) == Operators.Fst(point) && !elem.Equals(point);
+        }
+    }
+
+    [Serializable]
+    internal class EastNeighbourTestB : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal EastNeighbourTestB(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) + 1 && Operators.Snd(elem) == Operators.Snd(point);
+        }
+    }
+
+    [Serializable]
+    internal class NorthNeighbourTestB : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal NorthNeighbourTestB(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) + 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class SouthNeighbourTest : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal SouthNeighbourTest(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) - 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class EastNeighbourTestC : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal EastNeighbourTestC(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) + 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class EastNeighbourTestD : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal EastNeighbourTestD(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) + 1 && Operators.Snd(elem) == Operators.Snd(point) && !elem.Equals(point);
+        }
+    }
+
+    [Serializable]
+    internal class SouthNeighbourTestB : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal SouthNeighbourTestB(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) - 1 && Operators.Fst(elem) == Operators.Fst(point);
+        }
+    }
+
+    [Serializable]
+    internal class EastNeighbourTestE : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal EastNeighbourTestE(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) + 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestB : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestB(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) - 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class SouthNeighbourTestC : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal SouthNeighbourTestC(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) - 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class SouthNeighbourTestD : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal SouthNeighbourTestD(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) - 1 && Operators.Fst(elem) == Operators.Fst(point) && !elem.Equals(point);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestC : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestC(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) - 1 && Operators.Snd(elem) == Operators.Snd(point);
+        }
+    }
+
+    [Serializable]
+    internal class NorthNeighbourTestC : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal NorthNeighbourTestC(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) + 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestD : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestD(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) - 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestE : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestE(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) - 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestF : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestF(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) - 1 && Operators.Snd(elem) == Operators.Snd(point) && !elem.Equals(point);
+        }
+    }
+
+    [Serializable]
+    internal class EastNeighbourTestF : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal EastNeighbourTestF(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) + 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestG : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestG(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) - 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class NorthNeighbourTestD : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal NorthNeighbourTestD(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) + 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class NorthNeighbourTestE : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal NorthNeighbourTestE(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) + 1 && Operators.Fst(elem) == Operators.Fst(point) && !elem.Equals(point);
+        }
+    }
+
+    [Serializable]
+    internal class EastNeighbourTestG : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal EastNeighbourTestG(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) + 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestH : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestH(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) - 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class EastNeighbourTestH : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal EastNeighbourTestH(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) + 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class EastNeighbourTestI : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal EastNeighbourTestI(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) + 1 && Operators.Snd(elem) == Operators.Snd(point) && !elem.Equals(point);
+        }
+    }
+
+    [Serializable]
+    internal class NorthNeighbourTestF : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal NorthNeighbourTestF(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) + 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestI : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestI(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) - 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestJ : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestJ(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) - 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestK : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestK(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) - 1 && Operators.Fst(elem) == Operators.Fst(point) && !elem.Equals(point);
+        }
+    }
+
+    [Serializable]
+    internal class NorthNeighbourTestG : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal NorthNeighbourTestG(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) + 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestL : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestL(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Snd(elem) == Operators.Snd(point) - 1 && !elem.Equals(point) && Operators.Fst(point) == Operators.Fst(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestM : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestM(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) - 1 && !elem.Equals(point) && Operators.Snd(point) == Operators.Snd(elem);
+        }
+    }
+
+    [Serializable]
+    internal class WestNeighbourTestN : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public Tuple<int, int> point;
+
+        internal WestNeighbourTestN(Tuple<int, int> point)
+        {
+            this.point = point;
+        }
+
+        public override bool Invoke(Tuple<int, int> elem)
+        {
+            return Operators.Fst(elem) == Operators.Fst(point) - 1 && Operators.Snd(elem) == Operators.Snd(point) && !elem.Equals(point);
+        }
+    }
+
+    [Serializable]
+    internal class GlueTypeDetector : OptimizedClosures.FSharpFunc<Tuple<int, int>[], Tuple<int, int>[][], string>
+    {
+        public string direction;
+        public int OriginX;
+        public int OriginY;
+
+        internal GlueTypeDetector(string direction, int originX, int originY)
+        {
+            this.direction = direction;
+            this.OriginX = originX;
+            this.OriginY = originY;
+        }
+
+        private static bool Exists(FSharpFunc<Tuple<int, int>, bool> test, Tuple<int, int>[] points)
+        {
+            return ArrayModule.TryFind<Tuple<int, int>>(test, points) != null;
+        }
+
+        public override string Invoke(Tuple<int, int>[] currentArray, Tuple<int, int>[][] pointArray)
+        {
+            Tuple<int, int> point = new Tuple<int, int>(OriginX, OriginY);
+            string glueType = "0X";
+            int count = pointArray.GetLength(0);
+            if (pointArray.GetLength(0) != 0)
+            {
+                for (int polygonIndex = 0; polygonIndex <= count - 1; polygonIndex++)
+                {
+                    if (string.Equals(direction, "North"))
+                    {
+                        if (Exists(new NorthNeighbourTest(point), pointArray[polygonIndex]))
+                            glueType = "2N";
+                        else if ((!Exists(new EastNeighbourTest(point), currentArray) || !Exists(new WestNeighbourTest(point), currentArray)) && Exists(new NorthNeighbourAltTest(point), currentArray))
+                            glueType = "2B";
+                        else if (Exists(new EastNeighbourAltTest(point), currentArray))
+                            glueType = "1F";
+                    }
+                    else if (string.Equals(direction, "East"))
+                    {
+                        if (Exists(new EastNeighbourTestB(point), pointArray[polygonIndex]))
+                            glueType = "2N";
+                        else if ((!Exists(new NorthNeighbourTestB(point), currentArray) || !Exists(new SouthNeighbourTest(point), currentArray)) && Exists(new EastNeighbourTestC(point), currentArray))
+                            glueType = "2B";
+                        else if (Exists(new EastNeighbourTestD(point), currentArray))
+                            glueType = "1F";
+                    }
+                    else if (string.Equals(direction, "South"))
+                    {
+                        if (Exists(new SouthNeighbourTestB(point), pointArray[polygonIndex]))
+                            glueType = "2N";
+                        else if ((!Exists(new EastNeighbourTestE(point), currentArray) || !Exists(new WestNeighbourTestB(point), currentArray)) && Exists(new SouthNeighbourTestC(point), currentArray))
+                            glueType = "2B";
+                        else if (Exists(new SouthNeighbourTestD(point), currentArray))
+                            glueType = "1F";
+                    }
+                    else if (string.Equals(direction, "West"))
+                    {
+                        if (Exists(new WestNeighbourTestC(point), pointArray[polygonIndex]))
+                            glueType = "2N";
+                        else if ((!Exists(new NorthNeighbourTestC(point), currentArray) || !Exists(new WestNeighbourTestD(point), currentArray)) && Exists(new WestNeighbourTestE(point), currentArray))
+                            glueType = "2B";
+                        else if (Exists(new WestNeighbourTestF(point), currentArray))
+                            glueType = "1F";
+                    }
+                }
+            }
+            else
+            {
+                if (string.Equals(direction, "North"))
+                {
+                    if ((!Exists(new EastNeighbourTestF(point), currentArray) || !Exists(new WestNeighbourTestG(point), currentArray)) && Exists(new NorthNeighbourTestD(point), currentArray))
+                        glueType = "2B";
+                    else if (Exists(new NorthNeighbourTestE(point), currentArray))
+                        glueType = "1F";
+                }
+                else if (string.Equals(direction, "East"))
+                {
+                    if ((!Exists(new EastNeighbourTestG(point), currentArray) || !Exists(new WestNeighbourTestH(point), currentArray)) && Exists(new EastNeighbourTestH(point), currentArray))
+                        glueType = "2B";
+                    else if (Exists(new EastNeighbourTestI(point), currentArray))
+                        glueType = "1F";
+                }
+                else if (string.Equals(direction, "South"))
+                {
+                    if ((!Exists(new NorthNeighbourTestF(point), currentArray) || !Exists(new WestNeighbourTestI(point), currentArray)) && Exists(new WestNeighbourTestJ(point), currentArray))
+                        glueType = "2B";
+                    else if (Exists(new WestNeighbourTestK(point), currentArray))
+                        glueType = "1F";
+                }
+                else if (string.Equals(direction, "West"))
+                {
+                    if ((!Exists(new NorthNeighbourTestG(point), currentArray) || !Exists(new WestNeighbourTestL(point), currentArray)) && Exists(new WestNeighbourTestM(point), currentArray))
+                        glueType = "2B";
+                    else if (Exists(new WestNeighbourTestN(point), currentArray))
+                        glueType = "1F";
+                }
+            }
+            return glueType;
+        }
+    }
+
+    [Serializable]
+    internal class GlueTypeDetectorFactory : OptimizedClosures.FSharpFunc<string, Tuple<int, int>, FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>>>
+    {
+        internal GlueTypeDetectorFactory()
+        {
+        }
+
+        public override FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>> Invoke(string direction, Tuple<int, int> tupledArg)
+        {
+            return new GlueTypeDetector(direction, tupledArg.Item1, tupledArg.Item2);
+        }
+    }
+
+    [Serializable]
+    internal sealed class DescendingXSequenceFromX0 : IEnumerable<int>
+    {
+        public int BaseX;
+        public int Distance;
+
+        internal DescendingXSequenceFromX0(int baseX, int distance)
+        {
+            this.BaseX = baseX;
+            this.Distance = distance;
+        }
+
+        public IEnumerator<int> GetEnumerator()
+        {
+            for (int index = 0; index <= Math.Abs(Distance); index++)
+                yield return BaseX - index;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    [Serializable]
+    internal sealed class DescendingXSequenceFromX1 : IEnumerable<int>
+    {
+        public int BaseX;
+        public int Distance;
+
+        internal DescendingXSequenceFromX1(int baseX, int distance)
+        {
+            this.BaseX = baseX;
+            this.Distance = distance;
+        }
+
+        public IEnumerator<int> GetEnumerator()
+        {
+            for (int index = 0; index <= Math.Abs(Distance); index++)
+                yield return BaseX - index;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    [Serializable]
+    internal class XRangeBuilder : OptimizedClosures.FSharpFunc<int, int, FSharpList<int>>
+    {
+        internal XRangeBuilder()
+        {
+        }
+
+        public override FSharpList<int> Invoke(int x0, int x1)
+        {
+            int distance = x1 - x0;
+            if (distance < 0)
+                return SeqModule.ToList<int>(new DescendingXSequenceFromX0(x0, distance));
+            return SeqModule.ToList<int>(new DescendingXSequenceFromX1(x1, distance));
+        }
+    }
+
+    [Serializable]
+    internal sealed class DescendingYSequenceFromY0 : IEnumerable<int>
+    {
+        public int BaseY;
+        public int Distance;
+
+        internal DescendingYSequenceFromY0(int baseY, int distance)
+        {
+            this.BaseY = baseY;
+            this.Distance = distance;
+        }
+
+        public IEnumerator<int> GetEnumerator()
+        {
+            for (int index = 0; index <= Math.Abs(Distance); index++)
+                yield return BaseY - index;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    [Serializable]
+    internal sealed class DescendingYSequenceFromY1 : IEnumerable<int>
+    {
+        public int BaseY;
+        public int Distance;
+
+        internal DescendingYSequenceFromY1(int baseY, int distance)
+        {
+            this.BaseY = baseY;
+            this.Distance = distance;
+        }
+
+        public IEnumerator<int> GetEnumerator()
+        {
+            for (int index = 0; index <= Math.Abs(Distance); index++)
+                yield return BaseY - index;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    [Serializable]
+    internal class YRangeBuilder : OptimizedClosures.FSharpFunc<int, int, FSharpList<int>>
+    {
+        internal YRangeBuilder()
+        {
+        }
+
+        public override FSharpList<int> Invoke(int y0, int y1)
+        {
+            int distance = y1 - y0;
+            if (distance < 0)
+                return SeqModule.ToList<int>(new DescendingYSequenceFromY0(y0, distance));
+            return SeqModule.ToList<int>(new DescendingYSequenceFromY1(y1, distance));
+        }
+    }
+
+    [Serializable]
+    internal class HorizontalEdgePoint : FSharpFunc<int, Tuple<int, int>>
+    {
+        public int FixedY;
+        public FSharpList<int> side;
+
+        internal HorizontalEdgePoint(int fixedY, FSharpList<int> side)
+        {
+            this.FixedY = fixedY;
+            this.side = side;
+        }
+
+        public override Tuple<int, int> Invoke(int index)
+        {
+            return new Tuple<int, int>(side[index], FixedY);
+        }
+    }
+
+    [Serializable]
+    internal class VerticalEdgePoint : FSharpFunc<int, Tuple<int, int>>
+    {
+        public int FixedX;
+        public FSharpList<int> side;
+
+        internal VerticalEdgePoint(int fixedX, FSharpList<int> side)
+        {
+            this.FixedX = fixedX;
+            this.side = side;
+        }
+
+        public override Tuple<int, int> Invoke(int index)
+        {
+            return new Tuple<int, int>(FixedX, side[index]);
+        }
+    }
+
+    [Serializable]
+    internal class BorderBuilder : FSharpFunc<Tuple<int, int>[], Tuple<int, int>[][]>
+    {
+        public FSharpFunc<int, FSharpFunc<int, FSharpList<int>>> createXside;
+        public FSharpFunc<int, FSharpFunc<int, FSharpList<int>>> createYside;
+
+        internal BorderBuilder(FSharpFunc<int, FSharpFunc<int, FSharpList<int>>> createXside, FSharpFunc<int, FSharpFunc<int, FSharpList<int>>> createYside)
+        {
+            this.createXside = createXside;
+            this.createYside = createYside;
+        }
+
+        public override Tuple<int, int>[][] Invoke(Tuple<int, int>[] V)
+        {
+            Tuple<int, int>[] vertices = V;
+            Tuple<int, int>[][] borders = new Tuple<int, int>[0][];
+            Tuple<int, int>[] closedVertices = ArrayModule.Append<Tuple<int, int>>(vertices, new Tuple<int, int>[] { vertices[0] });
+            int count = closedVertices.Length;
+            tilingTools.conWindow.addText(string.Concat("Determining " + (count - 1).ToString(CultureInfo.InvariantCulture), " borders..."));
+            Tuple<int, int>[] border = new Tuple<int, int>[0];
+            for (int k = 1; k < 1 + 4; k++)
+            {
+                tilingTools.conTextAdd(string.Concat("Determining border " + k.ToString(CultureInfo.InvariantCulture), "..."));
+                int x0 = Operators.Fst(closedVertices[k - 1]);
+                int y0 = Operators.Snd(closedVertices[k - 1]);
+                int x1 = Operators.Fst(closedVertices[k]);
+                int y1 = Operators.Snd(closedVertices[k]);
+                if (x0 != x1 && y0 == y1)
+                {
+                    FSharpList<int> side = FSharpFunc<int, int>.InvokeFast<FSharpList<int>>(createXside, x0, x1);
+                    border = ArrayModule.Initialize<Tuple<int, int>>(side.Length, new HorizontalEdgePoint(y0, side));
+                }
+                else if (x0 == x1 && y0 != y1)
+                {
+                    FSharpList<int> side = FSharpFunc<int, int>.InvokeFast<FSharpList<int>>(createYside, y0, y1);
+                    border = ArrayModule.Initialize<Tuple<int, int>>(side.Length, new VerticalEdgePoint(x0, side));
+                }
+                borders = ArrayModule.Append<Tuple<int, int>[]>(borders, new Tuple<int, int>[][] { border });
+            }
+            ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<Tuple<int, int>[][], Unit>>(new PrintfFormat<FSharpFunc<Tuple<int, int>[][], Unit>, TextWriter, Unit, Unit, Tuple<int, int>[][]>("borders: %A")).Invoke(borders);
+            return borders;
+        }
+    }
+
+    [Serializable]
+    internal class VerticalEdgePointCopy : FSharpFunc<int, Tuple<int, int>>
+    {
+        public int FixedX;
+        public FSharpList<int> side;
+
+        internal VerticalEdgePointCopy(int fixedX, FSharpList<int> side)
+        {
+            this.FixedX = fixedX;
+            this.side = side;
+        }
+
+        public override Tuple<int, int> Invoke(int index)
+        {
+            return new Tuple<int, int>(FixedX, side[index]);
+        }
+    }
+
+    [Serializable]
+    internal class GridProducer : FSharpFunc<Tuple<int, int>[][], Tuple<int, int>[]>
+    {
+        public FSharpFunc<int, FSharpFunc<int, FSharpList<int>>> createYside;
+
+        internal GridProducer(FSharpFunc<int, FSharpFunc<int, FSharpList<int>>> createYside)
+        {
+            this.createYside = createYside;
+        }
+
+        public override Tuple<int, int>[] Invoke(Tuple<int, int>[][] borders)
+        {
+            int count = borders[0].GetLength(0);
+            Tuple<int, int>[] grid = new Tuple<int, int>[0];
+            for (int d = 0; d <= count - 1; d++)
+            {
+                int x0 = Operators.Fst(borders[2][d]);
+                int y0 = Operators.Snd(borders[2][d]);
+                int x1 = Operators.Fst(borders[0][d]);
+                int y1 = Operators.Snd(borders[0][d]);
+                if (x0 == x1 && y0 != y1)
+                {
+                    FSharpList<int> side = FSharpFunc<int, int>.InvokeFast<FSharpList<int>>(createYside, y0, y1);
+                    Tuple<int, int>[] column = ArrayModule.Initialize<Tuple<int, int>>(side.Length, new VerticalEdgePointCopy(x0, side));
+                    grid = ArrayModule.Append<Tuple<int, int>>(grid, column);
+                }
+                else
+                {
+                    tilingTools.conTextAdd("error in assumption of order.");
+                }
+            }
+            return grid;
+        }
+    }
+
+    [Serializable]
+    internal class NotEqualToRowFilter : FSharpFunc<Tuple<int, int>[], bool>
+    {
+        public Tuple<int, int>[][] Rows;
+        public int Index;
+
+        internal NotEqualToRowFilter(Tuple<int, int>[][] rows, int index)
+        {
+            this.Rows = rows;
+            this.Index = index;
+        }
+
+        public override bool Invoke(Tuple<int, int>[] elem)
+        {
+            return !LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<Tuple<int, int>[]>(elem, Rows[Index]);
+        }
+    }
+
+    [Serializable]
+    internal class BorderToGridPipeline : FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>
+    {
+        public FSharpFunc<Tuple<int, int>[], Tuple<int, int>[][]> drawBorders;
+        public FSharpFunc<Tuple<int, int>[][], Tuple<int, int>[]> produceGrid;
+
+        internal BorderToGridPipeline(FSharpFunc<Tuple<int, int>[], Tuple<int, int>[][]> drawBorders, FSharpFunc<Tuple<int, int>[][], Tuple<int, int>[]> produceGrid)
+        {
+            this.drawBorders = drawBorders;
+            this.produceGrid = produceGrid;
+        }
+
+        public override Tuple<int, int>[] Invoke(Tuple<int, int>[] elem)
+        {
+            return produceGrid.Invoke(drawBorders.Invoke(elem));
+        }
+    }
+
+    [Serializable]
+    internal class TileRowBuilder : FSharpFunc<Tuple<int, int>, string[]>
+    {
+        public FSharpFunc<string, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>>>> detGlueType;
+        public int Index;
+        public Tuple<int, int>[] currentArray;
+        public Tuple<int, int>[][] pointsArray;
+
+        internal TileRowBuilder(FSharpFunc<string, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>>>> detGlueType, int index, Tuple<int, int>[] currentArray, Tuple<int, int>[][] pointsArray)
+        {
+            this.detGlueType = detGlueType;
+            this.Index = index;
+            this.currentArray = currentArray;
+            this.pointsArray = pointsArray;
+        }
+
+        public override string[] Invoke(Tuple<int, int> tupledArg)
+        {
+            Tuple<int, int> point = new Tuple<int, int>(tupledArg.Item1, tupledArg.Item2);
+            string[] row = new string[7];
+            row[0] = string.Concat("B", Index.ToString(CultureInfo.InvariantCulture));
+            row[1] = Operators.Fst(point).ToString(CultureInfo.InvariantCulture);
+            row[2] = Operators.Snd(point).ToString(CultureInfo.InvariantCulture);
+            row[3] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "North", point, currentArray, pointsArray);
+            row[4] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "East", point, currentArray, pointsArray);
+            row[5] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "South", point, currentArray, pointsArray);
+            row[6] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "West", point, currentArray, pointsArray);
+            return row;
+        }
+    }
+
+    [Serializable]
+    internal class TileAboveMatcher : FSharpFunc<string[], bool>
+    {
+        public string currTileX;
+        public string currTileY;
+        public string currTileGlue;
+
+        internal TileAboveMatcher(string currTileX, string currTileY, string currTileGlue)
+        {
+            this.currTileX = currTileX;
+            this.currTileY = currTileY;
+            this.currTileGlue = currTileGlue;
+        }
+
+        public override bool Invoke(string[] elem)
+        {
+            return string.Equals(elem[5], currTileGlue)
+                && string.Equals(elem[1], currTileX)
+                && string.Equals(elem[2], (LanguagePrimitives.ParseInt32(currTileY) + 1).ToString(CultureInfo.InvariantCulture));
+        }
+    }
+
+    [Serializable]
+    internal class TileRightMatcher : FSharpFunc<string[], bool>
+    {
+        public string currTileX;
+        public string currTileY;
+        public string currTileGlue;
+
+        internal TileRightMatcher(string currTileX, string currTileY, string currTileGlue)
+        {
+            this.currTileX = currTileX;
+            this.currTileY = currTileY;
+            this.currTileGlue = currTileGlue;
+        }
+
+        public override bool Invoke(string[] elem)
+        {
+            return string.Equals(elem[6], currTileGlue)
+                && string.Equals(elem[1], (LanguagePrimitives.ParseInt32(currTileX) + 1).ToString(CultureInfo.InvariantCulture))
+                && string.Equals(elem[2], currTileY);
+        }
+    }
+
+    [Serializable]
+    internal class TileBelowMatcher : FSharpFunc<string[], bool>
+    {
+        public string currTileX;
+        public string currTileY;
+        public string currTileGlue;
+
+        internal TileBelowMatcher(string currTileX, string currTileY, string currTileGlue)
+        {
+            this.currTileX = currTileX;
+            this.currTileY = currTileY;
+            this.currTileGlue = currTileGlue;
+        }
+
+        public override bool Invoke(string[] elem)
+        {
+            return string.Equals(elem[3], currTileGlue)
+                && string.Equals(elem[1], currTileX)
+                && string.Equals(elem[2], (LanguagePrimitives.ParseInt32(currTileY) - 1).ToString(CultureInfo.InvariantCulture));
+        }
+    }
+
+    [Serializable]
+    internal class TileLeftMatcher : FSharpFunc<string[], bool>
+    {
+        public string currTileX;
+        public string currTileY;
+        public string currTileGlue;
+
+        internal TileLeftMatcher(string currTileX, string currTileY, string currTileGlue)
+        {
+            this.currTileX = currTileX;
+            this.currTileY = currTileY;
+            this.currTileGlue = currTileGlue;
+        }
+
+        public override bool Invoke(string[] elem)
+        {
+            return string.Equals(elem[4], currTileGlue)
+                && string.Equals(elem[1], (LanguagePrimitives.ParseInt32(currTileX) - 1).ToString(CultureInfo.InvariantCulture))
+                && string.Equals(elem[2], currTileY);
+        }
+    }
+
+    [Serializable]
+    internal class MatchingTileIndexFinder : OptimizedClosures.FSharpFunc<string, string, string, string, string[][], int>
+    {
+        internal MatchingTileIndexFinder()
+        {
+        }
+
+        public override int Invoke(string side, string currTileX, string currTileY, string currTileGlue, string[][] tiles)
+        {
+            int index = 0;
+            if (!string.Equals(currTileGlue, "0X"))
+            {
+                if (string.Equals(side, "North"))
+                    index = ArrayModule.FindIndex<string[]>(new TileAboveMatcher(currTileX, currTileY, currTileGlue), tiles);
+                else if (string.Equals(side, "East"))
+                    index = ArrayModule.FindIndex<string[]>(new TileRightMatcher(currTileX, currTileY, currTileGlue), tiles);
+                else if (string.Equals(side, "South"))
+                    index = ArrayModule.FindIndex<string[]>(new TileBelowMatcher(currTileX, currTileY, currTileGlue), tiles);
+                else if (string.Equals(side, "West"))
+                    index = ArrayModule.FindIndex<string[]>(new TileLeftMatcher(currTileX, currTileY, currTileGlue), tiles);
+                else
+                    Operators.FailWith<Unit>("No glue side specified.");
+            }
+            return index;
+        }
+    }
+
+    [Serializable]
+    internal class TileRowFromCoordinates : FSharpFunc<int, string[]>
+    {
+        public string[][] finalTiles;
+
+        internal TileRowFromCoordinates(string[][] finalTiles)
+        {
+            this.finalTiles = finalTiles;
+        }
+
+        public override string[] Invoke(int elem)
+        {
+            return new string[] { finalTiles[elem][0], finalTiles[elem][1], finalTiles[elem][2], "", "", "", "" };
+        }
+    }
+}

@@ -1,0 +1,273 @@
+using System;
+using System.Diagnostics;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+
+public static partial class Rectangulate
+  {
+    public static void benchmark(FSharpFunc<Unit, Unit> f, int loops)
+    {
+      Stopwatch stopwatch = new Stopwatch();
+      stopwatch.Start();
+      for(int loop = 0; loop <= loops; loop++)
+        {
+          f.Invoke(null);
+        }
+      Console.WriteLine($"Elapsed Time: {stopwatch.ElapsedMilliseconds}");
+    }
+
+    internal static bool pointIsInList<a>(a x, a[] list)
+    {
+      return ArrayModule.Fold<a, bool>(new ContainsFolder<a>(x), false, list);
+    }
+
+    public static int[][] FindLongestAugmentedPath(int[][] possibleMatches, int vertex)
+    {
+        int[][] fullPath = new int[][] { new int[] {vertex} };
+        int i = possibleMatches.Length;
+        bool continueLoop = true;
+        while(continueLoop && i > 0)
+        {
+            i--;
+            int[][] localPath = fullPath;
+            Tuple<int, int>[] remainingPath =
+              ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(
+                new AdjacentVertexSelector(),
+                ArrayModule.Filter<Tuple<int, int>[]>(
+                    new NonEmptyPerimeterTest(),
+                    ArrayModule.Map<int, Tuple<int, int>[]>(
+                      new AugmentedPathExpander(possibleMatches, localPath),
+                      SeqModule.ToArray<int>(
+                        Operators.CreateSequence<int>(
+                          Operators.OperatorIntrinsics.RangeInt32(0, 1, localPath.Length - 1))))));
+            continueLoop = remainingPath.Length > 0;
+            if(remainingPath.Length > 0)
+            {
+                fullPath =
+                    ArrayModule.Filter<int[]>(
+                      new NonEmptyPathTest(),
+                      ArrayModule.Map<Tuple<int, int>, int[]>(
+                        new PathExtender(possibleMatches, localPath),
+                        remainingPath));
+            }
+        }
+        return fullPath;
+    }
+
+    public static int[] MaximumMatching(int[][] left, int[][] right)
+    {
+        int[][] allItems =
+          ArrayModule.Append<int[]>(
+            ArrayModule.Map<int[], int[]>(
+              new LeftMatchMapper(left),
+              left),
+            right);
+        int[] matches = ArrayModule.Collect<int[], int>(
+          new IdentityIntPath(),
+          ArrayModule.Map<int, int[]>(new CollectAugmentedPaths(allItems),
+            SeqModule.ToArray<int>(
+              Operators.CreateSequence<int>
+              (Operators.OperatorIntrinsics.RangeInt32(0, 1, left.Length - 1)))));
+
+        return ArrayModule.Map<int, int>(
+          new FindMatchedPartner(matches),
+          SeqModule.ToArray<int>(
+            Operators.CreateSequence<int>(
+              Operators.OperatorIntrinsics.RangeInt32(0, 1, left.Length - 1))));
+    }
+
+    public static int[] MinimumIndependentSet(int[][] left, int[][] right)
+    {
+      int[] matches = MaximumMatching(left, right);
+      return ArrayModule.Sort<int>(
+        ArrayModule.Map<int, int>(
+          new IndependentSetLookup(matches),
+          SeqModule.ToArray<int>(
+            Operators.CreateSequence<int>(
+              Operators.OperatorIntrinsics.RangeInt32(0, 1, matches.Length - 1)))));
+    }
+
+    public static Tuple<int, int>[] MatrixToVertexList(int[,] shape)
+    {
+      return ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(new IdentityTuplePaths(),
+        ArrayModule.Map<int, Tuple<int, int>[]>(new FilledCellsInRow(shape),
+          SeqModule.ToArray<int>(
+            Operators.CreateSequence<int>(
+              Operators.OperatorIntrinsics.RangeInt32(0, 1, shape.GetLength(0) - 1)))));
+    }
+
+    public static int[,] ListToMatrix(Tuple<int, int>[] list)
+    {
+      int maxX = ArrayModule.Max<int>(
+        ArrayModule.Map<Tuple<int, int>, int>(
+          new RowIndexSelector(),
+          list));
+      int maxY = ArrayModule.Max<int>(
+        ArrayModule.Map<Tuple<int, int>, int>(
+          new ColumnIndexSelector(),
+          list));
+
+      int[,] matrix = Array2DModule.ZeroCreate<int>(maxX + 1, maxY + 1);
+      for(int pointCount = 0; pointCount < list.Length; pointCount++)
+        {
+          matrix[
+            Operators.Fst(list[pointCount]),
+            Operators.Snd(list[pointCount])] = 1;
+        }
+      return matrix;
+    }
+
+    public static int[,] TileMatrixToVertexMatrix(int[,] shape)
+    {
+      int up = shape.GetLength(0) - 1;
+      int right = shape.GetLength(1) - 1;
+      return Array2DModule.Initialize<int>(up + 2, right + 2,
+        new NeighborhoodOrCombiner(shape, up, right));
+    }
+
+    public static void print2D(int[,] ls)
+    {
+        for(int temp_iy = 0; temp_iy <= Array2DModule.Length2<int>(ls) - 1; temp_iy++)
+        {
+            for(int temp_ix = 0; temp_ix <= Array2DModule.Length1<int>(ls) - 1; temp_ix++)
+            {
+                Console.Write("{0}", ls[temp_ix, temp_iy]);
+            }
+            Console.WriteLine("");
+        }
+    }
+
+    public static Unit[] printVertexArrayList(Tuple<int, int>[][] list)
+    {
+        return
+          ArrayModule.Map<Tuple<int, int>[], Unit>(
+            new PrintMatrixFromList(),
+            list);
+    }
+
+    public static int[,] ListToMatrix2(Tuple<int, int, int>[] list)
+    {
+      int maxX = ArrayModule.Max<int>(
+        ArrayModule.Map<Tuple<int, int, int>, int>(
+          new RowIndexSelector3(),
+          list));
+      int maxY = ArrayModule.Max<int>(
+        ArrayModule.Map<Tuple<int, int, int>, int>(
+          new ColumnIndexSelector3(),
+          list));
+
+      int[,] matrix = Array2DModule.ZeroCreate<int>(maxX + 1, maxY + 1);
+      for(int pointCount = 0; pointCount < list.Length; pointCount++)
+        {
+          matrix[list[pointCount].Item1, list[pointCount].Item2] = list[pointCount].Item3;
+        }
+      return matrix;
+    }
+
+    public static a GetInitialPoint<a, b, c>(
+      a[] vertList,
+      FSharpFunc<a, b> fx,
+      FSharpFunc<a, c> fy)
+      {
+        c minY =
+          ArrayModule.Min<c>
+          (
+            ArrayModule.Map<a, c>(fy, vertList)
+          );
+        b minX =
+          ArrayModule.Min<b>(ArrayModule.Map<a, b>(fx, ArrayModule.Filter<a>(new MinimalKeyFilter<a, c>(fy, minY), vertList)));
+
+        return
+          ArrayModule.Filter<a>(new MinimalValueFilter<a, b>(fx, minX), ArrayModule.Filter<a>(new MinimalKeyFilter<a, c>(fy, minY), vertList))[0];
+      }
+
+    public static Tuple<int, int, int>[] TracePerimeter(int[,] polygon)
+    {
+
+      Tuple<int, int>[] allVertices = MatrixToVertexList(TileMatrixToVertexMatrix(polygon));
+      int maxX = polygon.GetLength(0);
+      int maxY = polygon.GetLength(1);
+
+      Tuple<int, int>[] exteriorVertices = ArrayModule.Filter<Tuple<int, int>>(
+        new BoundaryEdgeFilter(maxY, maxX),
+        allVertices);
+      FSharpFunc<Tuple<int, int>, int> getVertex = new CornerSumSelector(polygon);
+
+      FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Tuple<int, int, int>[]>>>>>
+        getLines
+          = new FilterAndTagRest(polygon, exteriorVertices);
+
+      Tuple<int, int, int>[] bottomEdges = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
+        getLines,
+        new HorizontalEdgeFilter(),
+        0,
+        1,
+        0,
+        0);
+
+      Tuple<int, int, int>[] rightEdges = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
+        getLines,
+        new IsRightEdgeTest(maxX),
+        1,
+        1,
+        1,
+        0);
+
+      Tuple<int, int, int>[] topEdges = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
+        getLines,
+        new IsBottomEdgeTest(),
+        1,
+        0,
+        0,
+        0);
+
+      Tuple<int, int, int>[] leftEdges = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
+        getLines,
+        new BottomEdgeFilter(maxY),
+        1,
+        1,
+        0,
+        1);
+
+      Tuple<int, int, int>[] middleEdges = ArrayModule.Map<Tuple<int, int>, Tuple<int, int, int>>(
+            new PerimeterEdgeMapper(getVertex),
+            ArrayModule.Filter<Tuple<int, int>>(
+              new InteriorFilter(maxY, maxX),
+              exteriorVertices));
+
+      Tuple<int, int> firstVertex =
+        GetInitialPoint<Tuple<int, int>, int, int>(allVertices,
+          new PairFirstSelector(),
+          new PairSecondSelector());
+      Tuple<int, int, int> firstPoint =
+        new Tuple<int, int, int>(Operators.Fst(firstVertex), Operators.Snd(firstVertex), 1);
+
+      Tuple<int, int, int>[] verticesWithPolygonInfo =
+          ArrayModule.Collect<Tuple<int, int, int>[], Tuple<int, int, int>>
+            (new FilterByVertex(allVertices),
+            new Tuple<int, int, int>[][]
+              {
+                new Tuple<int, int, int>[]
+                  {
+                    new Tuple<int, int, int>(maxX, 0, 1),
+                    new Tuple<int, int, int>(0, maxY, 1),
+                    new Tuple<int, int, int>(maxX, maxY, 1)
+                  },
+                bottomEdges, rightEdges, topEdges, leftEdges, middleEdges});
+
+      Tuple<int, int, int> startPoint =
+        GetInitialPoint<Tuple<int, int, int>, int, int>(verticesWithPolygonInfo,
+          new TripleFirst(),
+          new TripleSecond());
+
+      int[] indices =
+        SeqModule.ToArray<int>(
+          Operators.CreateSequence<int>(
+            Operators.OperatorIntrinsics.RangeInt32(1, 1, verticesWithPolygonInfo.Length - 1)));
+
+      return ArrayModule.Fold<int, Tuple<int, int, int>[]>(
+        new PathAccumulator(verticesWithPolygonInfo),
+        new Tuple<int, int, int>[] {firstPoint, startPoint},
+        indices);
+    }
+}

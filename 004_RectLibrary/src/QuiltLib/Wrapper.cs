@@ -1,0 +1,127 @@
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+using System;
+using System.IO;
+
+public static class Wrapper
+{
+    public static Tuple<int,int>[] testGiftWrap {get {return DnaTiling.TilingData.EdgeTable;}}
+    public static Tuple<int,int>[][] testCreateTiles {get {return DnaTiling.TilingData.TemplateSets;}}
+    public static Tuple<int,int>[][] Ltest {get {return DnaTiling.TilingData.AlternateSets;}}
+    public static Tuple<int,int>[][] seperateTopRight(Tuple<int,int>[] vertices)
+    {
+        int maxX = ArrayModule.Max(ArrayModule.Map(FSharpFunc<Tuple<int,int>, int>.FromConverter(elem => elem.Item1), vertices));
+        int maxY = ArrayModule.Max(ArrayModule.Map(FSharpFunc<Tuple<int,int>, int>.FromConverter(elem => elem.Item2), vertices));
+        Tuple<int,int> endVertex = ArrayModule.MaxBy(FSharpFunc<Tuple<int,int>, int>.FromConverter(elem => elem.Item1 * maxX + elem.Item2), vertices);
+        Tuple<int,int>[] lowerRight = new Tuple<int,int>[0];
+        Tuple<int,int>[] upperRight = new Tuple<int,int>[0];
+        Tuple<int,int>[] wrappedVertex = (Tuple<int,int>[])vertices.Clone();
+        bool cond = false;
+        bool startRight = false;
+        while(!(cond && startRight))
+        {
+            Tuple<int,int>[] list = wrappedVertex;
+            if(!startRight)
+            {
+                int index1 = ArrayModule.SortBy(FSharpFunc<int, int>.FromConverter(i => list[i].Item1 + list[i].Item2 * maxY),
+                    SeqModule.ToArray(Operators.CreateSequence(Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))))[0];
+                upperRight = ArrayModule.Append(upperRight, new Tuple<int,int>[] { list[index1] });
+                if(list[index1].Equals(endVertex))
+                {
+                    startRight = true;
+                }
+                wrappedVertex = ArrayModule.Append(ArrayModule.Sub(list, 0, index1),
+                    ArrayModule.Sub(list, index1 + 1, list.Length - index1 - 1));
+            }
+            if(!cond)
+            {
+                int index2 = ArrayModule.SortBy(FSharpFunc<int, int>.FromConverter(i => list[i].Item1 * maxX + list[i].Item2),
+                    SeqModule.ToArray(Operators.CreateSequence(Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))))[0];
+                
+                ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int,Unit>>(new PrintfFormat<FSharpFunc<int, Unit>, TextWriter, Unit, Unit, int>("%d")).Invoke(index2);
+                ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<Tuple<int,int>[],Unit>>(new PrintfFormat<FSharpFunc<Tuple<int, int>[], Unit>, TextWriter, Unit, Unit, Tuple<int,int>[]>("%A")).Invoke(list);
+                lowerRight = ArrayModule.Append(lowerRight, new Tuple<int,int>[] { list[index2] });
+                if(list[index2].Equals(endVertex))
+                {
+                    cond = true;
+                }
+                wrappedVertex = ArrayModule.Append(ArrayModule.Sub(list, 0, index2),
+                    ArrayModule.Sub(list, index2 + 1, list.Length - index2 - 1));
+            }
+        }
+        return new Tuple<int,int>[][] {lowerRight, upperRight};
+    }
+    public static int[,] inputBinMatrix {get {return DnaTiling.TilingData.BinMatrix;}}
+    public static Tuple<int, int>[] vertices {get {return DnaTiling.TilingData.FoundVertices;}}
+    public static Tuple<int,int>[] giftVerts {get {return DnaTiling.TilingData.WrappedPolygon;}}
+    public static Tuple<int,int>[][] rects {get {return DnaTiling.TilingData.RectangleSet;}}
+    public static string[][] tiles {get {return DnaTiling.TilingData.TileSet;}}
+    public static Tuple<int,int>[] updateTile(string tileID, Tuple<int,int>[] listTiles)
+    {
+        int position = tileID.IndexOf('x');
+        int x = LanguagePrimitives.ParseInt32(tileID.Substring(1, position - 1));
+        int y = LanguagePrimitives.ParseInt32(tileID.Substring(position + 1, tileID.Length - 1 - (position + 1) + 1));
+        return ArrayModule.Append(listTiles, new Tuple<int,int>[]{new Tuple<int,int> (x, y)});
+    
+    }
+    public static Tuple<int,int>[] removeTile(string tileID, Tuple<int,int>[] listTiles)
+    {
+        int position = tileID.IndexOf('x');
+        int x = LanguagePrimitives.ParseInt32(tileID.Substring(1, position - 1));
+        int y = LanguagePrimitives.ParseInt32(tileID.Substring(position + 1, tileID.Length - 1 - (position + 1) + 1));
+        
+        int removeIndex = ArrayModule.FindIndex(FSharpFunc<Tuple<int,int>, bool>.FromConverter(elem =>
+            elem.Item1 == x && elem.Item2 == y), listTiles);
+        
+        return ArrayModule.Append(ArrayModule.Sub(listTiles, 0, removeIndex),
+                        ArrayModule.Sub(listTiles, removeIndex + 1, listTiles.Length - removeIndex - 1));
+
+    }
+    public static int[,] produceBinMatrix(Tuple<int,int>[] listTiles)
+    {
+        int minX = ArrayModule.Min(ArrayModule.Map(FSharpFunc<Tuple<int,int>, int>.FromConverter(elem => elem.Item1), listTiles));
+        int minY = ArrayModule.Min(ArrayModule.Map(FSharpFunc<Tuple<int,int>, int>.FromConverter(elem => elem.Item2), listTiles));
+        int maxX = ArrayModule.Max(ArrayModule.Map(FSharpFunc<Tuple<int,int>, int>.FromConverter(elem => elem.Item1), listTiles));
+        int maxY = ArrayModule.Max(ArrayModule.Map(FSharpFunc<Tuple<int,int>, int>.FromConverter(elem => elem.Item2), listTiles));
+        int sizeX = maxX - minX + 1;
+        int sizeY = maxY - minY + 1;
+        Tuple<int,int>[] shiftTiles = 
+            ArrayModule.Map(FSharpFunc<Tuple<int, int>, Tuple<int,int>>.FromConverter(tupledArg =>
+                new Tuple<int,int>(tupledArg.Item1 - minX, tupledArg.Item2 - minY)), listTiles);
+        
+        int[,] bMatrix = new int[sizeX, sizeY];
+        for(int i =0; i < shiftTiles.Length; i += 1)
+        {
+            int itemItem1 = shiftTiles[i].Item1;
+            int itemItem2 = shiftTiles[i].Item2;
+            bMatrix[itemItem1, itemItem2] = 1;
+        }
+        return bMatrix;
+    }
+    
+    public static Tuple<int,int>[] produceVertArray(string vertsIn)
+    {
+        int[] intArray = new int[0];
+        int[] semiIndexArray = new int[]{0};
+        for(int jj = 0; jj < vertsIn.Length; jj += 1)
+        {
+            if(vertsIn[jj] == ',')
+            {
+                intArray = ArrayModule.Append(intArray, new int[]{jj});
+            }
+            else if(vertsIn[jj] == ';')
+            {
+                semiIndexArray = ArrayModule.Append(semiIndexArray, new int[]{jj});
+            }
+        }
+        Tuple<int,int>[] vertexArray = new Tuple<int,int>[]{};
+        for(int ii = 1; ii < intArray.Length; ii += 1)
+        {
+            Tuple<int,int>[] tupleArray = new Tuple<int,int>[]{new Tuple<int,int>(LanguagePrimitives.ParseInt32(vertsIn.Substring(semiIndexArray[ii - 1], intArray[ii - 1] - semiIndexArray[ii - 1] + 1)), LanguagePrimitives.ParseInt32(vertsIn.Substring(intArray[ii - 1], semiIndexArray[ii] - intArray[ii - 1] + 1)))};
+            vertexArray = ArrayModule.Append(vertexArray, tupleArray);
+        }
+        return vertexArray;
+    
+    }
+    
+}

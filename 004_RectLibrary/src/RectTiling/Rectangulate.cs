@@ -1,0 +1,809 @@
+using System;
+using System.Collections;
+using System.IO;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Core.CompilerServices;
+
+public static partial class Rectangulate
+{
+    internal partial class AugmentedPathExpander : FSharpFunc<int, Tuple<int, int>[]>
+    {
+        public override Tuple<int, int>[] Invoke(int i)
+        {
+            int[] array = this.list[i];
+            if (array.Length <= 0)
+            {
+                return new Tuple<int, int>[0];
+            }
+            int num = array[array.Length - 1];
+            int[] array2 = ArrayModule.Filter<int>(new Rectangulate.NotInRouteTest(array), this.possibleMatches[num]);
+            if (array2.Length <= 0)
+            {
+                return new Tuple<int, int>[0];
+            }
+            return ArrayModule.Map<int, Tuple<int, int>>(new Rectangulate.PairWithFirst(i), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, array2.Length - 1))));
+        }
+    }
+
+    [Serializable]
+    internal class NonEmptyPathTest : FSharpFunc<int[], bool>
+    {
+        internal NonEmptyPathTest()
+        {
+        }
+
+        public override bool Invoke(int[] x)
+        {
+            return x.Length > 0;
+        }
+    }
+
+    [Serializable]
+    internal class RouteExclusionTest : FSharpFunc<int, bool>
+    {
+        internal RouteExclusionTest(int[] route)
+        {
+            this.route = route;
+        }
+
+        public override bool Invoke(int elem)
+        {
+            return !Rectangulate.pointIsInList<int>(elem, this.route);
+        }
+
+        public int[] route;
+    }
+
+    [Serializable]
+    internal class PathExtender : FSharpFunc<Tuple<int, int>, int[]>
+    {
+        public override int[] Invoke(Tuple<int, int> tupledArg)
+        {
+            int item = tupledArg.Item1;
+            int item2 = tupledArg.Item2;
+            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
+            int[] array = this.list[tuple.Item1];
+            if (array.Length <= 0)
+            {
+                return new int[0];
+            }
+            int num = array[array.Length - 1];
+            int[] array2 = ArrayModule.Filter<int>(new Rectangulate.RouteExclusionTest(array), this.possibleMatches[num]);
+            return ArrayModule.Append<int>(array, new int[]
+            {
+                array2[tuple.Item2]
+            });
+        }
+
+        internal PathExtender(int[][] possibleMatches, int[][] list)
+        {
+            this.possibleMatches = possibleMatches;
+            this.list = list;
+        }
+
+        public int[][] possibleMatches;
+
+        public int[][] list;
+    }
+
+    [Serializable]
+    internal class OffsetByLeftLength : FSharpFunc<int, int>
+    {
+        public override int Invoke(int j)
+        {
+            return j + this.left.Length;
+        }
+
+        internal OffsetByLeftLength(int[][] left)
+        {
+            this.left = left;
+        }
+
+        public int[][] left;
+    }
+
+    [Serializable]
+    internal class LeftMatchMapper : FSharpFunc<int[], int[]>
+    {
+        public override int[] Invoke(int[] i)
+        {
+            return ArrayModule.Map<int, int>(new Rectangulate.OffsetByLeftLength(this.left), i);
+        }
+
+        internal LeftMatchMapper(int[][] left)
+        {
+            this.left = left;
+        }
+
+        public int[][] left;
+    }
+
+    [Serializable]
+    internal class IdentityIntPath : FSharpFunc<int[], int[]>
+    {
+        internal IdentityIntPath()
+        {
+        }
+
+        public override int[] Invoke(int[] x)
+        {
+            return x;
+        }
+    }
+
+    [Serializable]
+    internal class IdentityPathMapper : FSharpFunc<int[], int[]>
+    {
+        internal IdentityPathMapper()
+        {
+        }
+
+        public override int[] Invoke(int[] x)
+        {
+            return x;
+        }
+    }
+
+    [Serializable]
+    internal class CollectAugmentedPaths : FSharpFunc<int, int[]>
+    {
+        public override int[] Invoke(int i)
+        {
+            return ArrayModule.Collect<int[], int>(new Rectangulate.IdentityPathMapper(), Rectangulate.FindLongestAugmentedPath(this.possibleMatches, i));
+        }
+
+        internal CollectAugmentedPaths(int[][] possibleMatches)
+        {
+            this.possibleMatches = possibleMatches;
+        }
+
+        public int[][] possibleMatches;
+    }
+
+    [Serializable]
+    internal class NextMatchFold : OptimizedClosures.FSharpFunc<int, int, int>
+    {
+        public override int Invoke(int acc, int elem)
+        {
+            if (this.matches[elem] == this.TargetValue && elem < this.matches.Length - 1)
+            {
+                return this.matches[elem + 1];
+            }
+            return acc;
+        }
+
+        internal NextMatchFold(int[] matches, int i)
+        {
+            this.matches = matches;
+            this.TargetValue = i;
+        }
+
+        public int[] matches;
+
+        public int TargetValue;
+    }
+
+    [Serializable]
+    internal class FindMatchedPartner : FSharpFunc<int, int>
+    {
+        public override int Invoke(int i)
+        {
+            return ArrayModule.Fold<int, int>(new Rectangulate.NextMatchFold(this.matches, i), -1, SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 2, this.matches.Length - 1))));
+        }
+
+        internal FindMatchedPartner(int[] matches)
+        {
+            this.matches = matches;
+        }
+
+        public int[] matches;
+    }
+
+    [Serializable]
+    internal class IndependentSetLookup : FSharpFunc<int, int>
+    {
+        public override int Invoke(int i)
+        {
+            if (this.maxMatching[i] < 0)
+            {
+                return i;
+            }
+            return this.maxMatching[i];
+        }
+
+        internal IndependentSetLookup(int[] maxMatching)
+        {
+            this.maxMatching = maxMatching;
+        }
+
+        public int[] maxMatching;
+    }
+
+    [Serializable]
+    internal class IdentityTuplePaths : FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>
+    {
+        internal IdentityTuplePaths()
+        {
+        }
+
+        public override Tuple<int, int>[] Invoke(Tuple<int, int>[] x)
+        {
+            return x;
+        }
+    }
+
+    [Serializable]
+    internal class FilledCellTest : FSharpFunc<int, bool>
+    {
+        public override bool Invoke(int j)
+        {
+            return this.shape[this.Row, j] == 1;
+        }
+
+        internal FilledCellTest(int[,] shape, int i)
+        {
+            this.shape = shape;
+            this.Row = i;
+        }
+
+        public int[,] shape;
+
+        public int Row;
+    }
+
+    [Serializable]
+    internal class PairWithRow : FSharpFunc<int, Tuple<int, int>>
+    {
+        public override Tuple<int, int> Invoke(int j)
+        {
+            return new Tuple<int, int>(this.Row, j);
+        }
+
+        internal PairWithRow(int i)
+        {
+            this.Row = i;
+        }
+
+        public int Row;
+    }
+
+    [Serializable]
+    internal class FilledCellsInRow : FSharpFunc<int, Tuple<int, int>[]>
+    {
+        public override Tuple<int, int>[] Invoke(int i)
+        {
+            return ArrayModule.Map<int, Tuple<int, int>>(new Rectangulate.PairWithRow(i), ArrayModule.Filter<int>(new Rectangulate.FilledCellTest(this.shape, i), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, this.shape.GetLength(1) - 1)))));
+        }
+
+        internal FilledCellsInRow(int[,] shape)
+        {
+            this.shape = shape;
+        }
+
+        public int[,] shape;
+    }
+
+    [Serializable]
+    internal class RowIndexSelector : FSharpFunc<Tuple<int, int>, int>
+    {
+        public override int Invoke(Tuple<int, int> tupledArg)
+        {
+            int item = tupledArg.Item1;
+            int item2 = tupledArg.Item2;
+            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
+            return tuple.Item1;
+        }
+
+        internal RowIndexSelector()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class ColumnIndexSelector : FSharpFunc<Tuple<int, int>, int>
+    {
+        public override int Invoke(Tuple<int, int> tupledArg)
+        {
+            int item = tupledArg.Item1;
+            int item2 = tupledArg.Item2;
+            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
+            return tuple.Item2;
+        }
+
+        internal ColumnIndexSelector()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class NeighborhoodOrCombiner : OptimizedClosures.FSharpFunc<int, int, int>
+    {
+        public override int Invoke(int i, int j)
+        {
+            return this.shape[(i - 1 < 0) ? 0 : (i - 1), (j - 1 < 0) ? 0 : (j - 1)] | this.shape[(i < this.width) ? i : this.width, (j - 1 < 0) ? 0 : (j - 1)] | this.shape[(i - 1 < 0) ? 0 : (i - 1), (j < this.height) ? j : this.height] | this.shape[(i < this.width) ? i : this.width, (j < this.height) ? j : this.height];
+        }
+
+        internal NeighborhoodOrCombiner(int[,] shape, int width, int height)
+        {
+            this.shape = shape;
+            this.width = width;
+            this.height = height;
+        }
+
+        public int[,] shape;
+
+        public int width;
+
+        public int height;
+    }
+
+    [Serializable]
+    internal partial class ShapeClosure : OptimizedClosures.FSharpFunc<int, int, int>
+    {
+        internal ShapeClosure(int[,] shape)
+        {
+            this.shape = shape;
+        }
+
+        public int[,] shape;
+    }
+
+    [Serializable]
+    internal class PrintMatrixFromList : FSharpFunc<Tuple<int, int>[], Unit>
+    {
+        public override Unit Invoke(Tuple<int, int>[] i)
+        {
+            return ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int[,], Unit>>(new PrintfFormat<FSharpFunc<int[,], Unit>, TextWriter, Unit, Unit, int[,]>("%A\n")).Invoke(Rectangulate.ListToMatrix(i));
+        }
+
+        internal PrintMatrixFromList()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class RowIndexSelector3 : FSharpFunc<Tuple<int, int, int>, int>
+    {
+        public override int Invoke(Tuple<int, int, int> tupledArg)
+        {
+            int item = tupledArg.Item1;
+            int item2 = tupledArg.Item2;
+            int item3 = tupledArg.Item3;
+            Tuple<int, int, int> tuple = new Tuple<int, int, int>(item, item2, item3);
+            Tuple<int, int, int> tuple2 = tuple;
+            return tuple2.Item1;
+        }
+
+        internal RowIndexSelector3()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class ColumnIndexSelector3 : FSharpFunc<Tuple<int, int, int>, int>
+    {
+        public override int Invoke(Tuple<int, int, int> tupledArg)
+        {
+            int item = tupledArg.Item1;
+            int item2 = tupledArg.Item2;
+            int item3 = tupledArg.Item3;
+            Tuple<int, int, int> tuple = new Tuple<int, int, int>(item, item2, item3);
+            Tuple<int, int, int> tuple2 = tuple;
+            return tuple2.Item2;
+        }
+
+        internal ColumnIndexSelector3()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class ComparisonKeySelector<c, a> : FSharpFunc<a, c>
+    {
+        public override c Invoke(a t)
+        {
+            return this.Inner.Invoke(t);
+        }
+
+        internal ComparisonKeySelector(FSharpFunc<a, c> fy)
+        {
+            this.Inner = fy;
+        }
+
+        public FSharpFunc<a, c> Inner;
+    }
+
+    [Serializable]
+    internal class MinimalKeyFilter<a, c> : FSharpFunc<a, bool>
+    {
+        public override bool Invoke(a t)
+        {
+            c key = this.Projection.Invoke(t);
+            return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<c>(key, this.ystart);
+        }
+
+        internal MinimalKeyFilter(FSharpFunc<a, c> fy, c ystart)
+        {
+            this.Projection = fy;
+            this.ystart = ystart;
+        }
+
+        public FSharpFunc<a, c> Projection;
+
+        public c ystart;
+    }
+
+    [Serializable]
+    internal class ForwardingMapper<b, a> : FSharpFunc<a, b>
+    {
+        public override b Invoke(a t)
+        {
+            return this.Inner.Invoke(t);
+        }
+
+        internal ForwardingMapper(FSharpFunc<a, b> fx)
+        {
+            this.Inner = fx;
+        }
+
+        public FSharpFunc<a, b> Inner;
+    }
+
+    [Serializable]
+    internal class MinimalValueFilter<a, b> : FSharpFunc<a, bool>
+    {
+        public override bool Invoke(a t)
+        {
+            b value = this.Projection.Invoke(t);
+            return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<b>(value, this.xstart);
+        }
+
+        internal MinimalValueFilter(FSharpFunc<a, b> fx, b xstart)
+        {
+            this.Projection = fx;
+            this.xstart = xstart;
+        }
+
+        public FSharpFunc<a, b> Projection;
+
+        public b xstart;
+    }
+
+    [Serializable]
+    internal class BoundaryEdgeFilter : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public override bool Invoke(Tuple<int, int> t)
+        {
+            Tuple<int, int> tuple = t;
+            Tuple<int, int> other = new Tuple<int, int>(0, 0);
+            IEqualityComparer genericEqualityComparer = LanguagePrimitives.GenericEqualityComparer;
+            Tuple<int, int> tuple2 = tuple;
+            Tuple<int, int> tuple3 = other;
+            int item = tuple2.Item1;
+            int item2 = tuple2.Item2;
+            int item3 = tuple3.Item1;
+            int item4 = tuple3.Item2;
+            if (item != item3 || item2 != item4)
+            {
+                Tuple<int, int> tuple4 = t;
+                Tuple<int, int> other2 = new Tuple<int, int>(this.xmax, 0);
+                IEqualityComparer genericEqualityComparer2 = LanguagePrimitives.GenericEqualityComparer;
+                Tuple<int, int> tuple5 = tuple4;
+                Tuple<int, int> tuple6 = other2;
+                int item5 = tuple5.Item1;
+                int item6 = tuple5.Item2;
+                int item7 = tuple6.Item1;
+                int item8 = tuple6.Item2;
+                if (item5 != item7 || item6 != item8)
+                {
+                    Tuple<int, int> tuple7 = t;
+                    Tuple<int, int> other3 = new Tuple<int, int>(0, this.ymax);
+                    IEqualityComparer genericEqualityComparer3 = LanguagePrimitives.GenericEqualityComparer;
+                    Tuple<int, int> tuple8 = tuple7;
+                    Tuple<int, int> tuple9 = other3;
+                    int item9 = tuple8.Item1;
+                    int item10 = tuple8.Item2;
+                    int item11 = tuple9.Item1;
+                    int item12 = tuple9.Item2;
+                    if (item9 != item11 || item10 != item12)
+                    {
+                        Tuple<int, int> tuple10 = t;
+                        Tuple<int, int> other4 = new Tuple<int, int>(this.xmax, this.ymax);
+                        IEqualityComparer genericEqualityComparer4 = LanguagePrimitives.GenericEqualityComparer;
+                        Tuple<int, int> tuple11 = tuple10;
+                        Tuple<int, int> tuple12 = other4;
+                        int item13 = tuple11.Item1;
+                        int item14 = tuple11.Item2;
+                        int item15 = tuple12.Item1;
+                        int item16 = tuple12.Item2;
+                        return !(item13 == item15 && item14 == item16);
+                    }
+                }
+            }
+            return false;
+        }
+
+        internal BoundaryEdgeFilter(int ymax, int xmax)
+        {
+            this.ymax = ymax;
+            this.xmax = xmax;
+        }
+
+        public int ymax;
+
+        public int xmax;
+    }
+
+    [Serializable]
+    internal class CornerSumSelector : FSharpFunc<Tuple<int, int>, int>
+    {
+        public override int Invoke(Tuple<int, int> tupledArg)
+        {
+            int item = tupledArg.Item1;
+            int item2 = tupledArg.Item2;
+            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
+            return this.polygon[tuple.Item1 - 1, tuple.Item2 - 1] + this.polygon[tuple.Item1 - 1, tuple.Item2] + this.polygon[tuple.Item1, tuple.Item2 - 1] + this.polygon[tuple.Item1, tuple.Item2];
+        }
+
+        internal CornerSumSelector(int[,] polygon)
+        {
+            this.polygon = polygon;
+        }
+
+        public int[,] polygon;
+    }
+
+    [Serializable]
+    internal class PredicateWrapper : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public override bool Invoke(Tuple<int, int> t)
+        {
+            return this.test.Invoke(t);
+        }
+
+        internal PredicateWrapper(FSharpFunc<Tuple<int, int>, bool> test)
+        {
+            this.test = test;
+        }
+
+        public FSharpFunc<Tuple<int, int>, bool> test;
+    }
+
+    [Serializable]
+    internal class PointWithCornerValue : FSharpFunc<Tuple<int, int>, Tuple<int, int, int>>
+    {
+        public override Tuple<int, int, int> Invoke(Tuple<int, int> tupledArg)
+        {
+            int item = tupledArg.Item1;
+            int item2 = tupledArg.Item2;
+            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
+            return new Tuple<int, int, int>(tuple.Item1, tuple.Item2, this.polygon[tuple.Item1 - this.x0, tuple.Item2 - this.y0] + this.polygon[tuple.Item1 - this.x1, tuple.Item2 - this.y1]);
+        }
+
+        internal PointWithCornerValue(int[,] polygon, int x0, int y0, int x1, int y1)
+        {
+            this.polygon = polygon;
+            this.x0 = x0;
+            this.y0 = y0;
+            this.x1 = x1;
+            this.y1 = y1;
+        }
+
+        public int[,] polygon;
+
+        public int x0;
+
+        public int y0;
+
+        public int x1;
+
+        public int y1;
+    }
+
+    [Serializable]
+    internal class FilterAndTagRest : OptimizedClosures.FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int, int, int, int, Tuple<int, int, int>[]>
+    {
+        public override Tuple<int, int, int>[] Invoke(FSharpFunc<Tuple<int, int>, bool> test, int x0, int y0, int x1, int y1)
+        {
+            return ArrayModule.Map<Tuple<int, int>, Tuple<int, int, int>>(new Rectangulate.PointWithCornerValue(this.polygon, x0, y0, x1, y1), ArrayModule.Filter<Tuple<int, int>>(new Rectangulate.PredicateWrapper(test), this.rest));
+        }
+
+        internal FilterAndTagRest(int[,] polygon, Tuple<int, int>[] rest)
+        {
+            this.polygon = polygon;
+            this.rest = rest;
+        }
+
+        public int[,] polygon;
+
+        public Tuple<int, int>[] rest;
+    }
+
+    [Serializable]
+    internal class HorizontalEdgeFilter : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public override bool Invoke(Tuple<int, int> t)
+        {
+            return Operators.Fst<int, int>(t) == 0;
+        }
+
+        internal HorizontalEdgeFilter()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class IsRightEdgeTest : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public override bool Invoke(Tuple<int, int> t)
+        {
+            return Operators.Fst<int, int>(t) == this.xmax;
+        }
+
+        internal IsRightEdgeTest(int xmax)
+        {
+            this.xmax = xmax;
+        }
+
+        public int xmax;
+    }
+
+    [Serializable]
+    internal class IsBottomEdgeTest : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public override bool Invoke(Tuple<int, int> t)
+        {
+            return Operators.Snd<int, int>(t) == 0;
+        }
+
+        internal IsBottomEdgeTest()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class BottomEdgeFilter : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public override bool Invoke(Tuple<int, int> t)
+        {
+            return Operators.Snd<int, int>(t) == this.ymax;
+        }
+
+        internal BottomEdgeFilter(int ymax)
+        {
+            this.ymax = ymax;
+        }
+
+        public int ymax;
+    }
+
+    [Serializable]
+    internal class InteriorFilter : FSharpFunc<Tuple<int, int>, bool>
+    {
+        public override bool Invoke(Tuple<int, int> t)
+        {
+            return Operators.Fst<int, int>(t) > 0 && Operators.Fst<int, int>(t) < this.xmax && Operators.Snd<int, int>(t) > 0 && Operators.Snd<int, int>(t) < this.ymax;
+        }
+
+        internal InteriorFilter(int ymax, int xmax)
+        {
+            this.ymax = ymax;
+            this.xmax = xmax;
+        }
+
+        public int ymax;
+
+        public int xmax;
+    }
+
+    [Serializable]
+    internal class PerimeterEdgeMapper : FSharpFunc<Tuple<int, int>, Tuple<int, int, int>>
+    {
+        public override Tuple<int, int, int> Invoke(Tuple<int, int> tupledArg)
+        {
+            int item = tupledArg.Item1;
+            int item2 = tupledArg.Item2;
+            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
+            return new Tuple<int, int, int>(tuple.Item1, tuple.Item2, this.categorizePoint.Invoke(tuple));
+        }
+
+        internal PerimeterEdgeMapper(FSharpFunc<Tuple<int, int>, int> categorizePoint)
+        {
+            this.categorizePoint = categorizePoint;
+        }
+
+        public FSharpFunc<Tuple<int, int>, int> categorizePoint;
+    }
+
+    [Serializable]
+    internal class PairFirstSelector : FSharpFunc<Tuple<int, int>, int>
+    {
+        public override int Invoke(Tuple<int, int> tuple)
+        {
+            return Operators.Fst<int, int>(tuple);
+        }
+
+        internal PairFirstSelector()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class PairSecondSelector : FSharpFunc<Tuple<int, int>, int>
+    {
+        public override int Invoke(Tuple<int, int> tuple)
+        {
+            return Operators.Snd<int, int>(tuple);
+        }
+
+        internal PairSecondSelector()
+        {
+        }
+    }
+
+    [Serializable]
+    internal class PointMatchFold : OptimizedClosures.FSharpFunc<bool, Tuple<int, int>, bool>
+    {
+        public override bool Invoke(bool acc, Tuple<int, int> elem)
+        {
+            if (acc)
+            {
+                return true;
+            }
+            int num = Operators.Fst<int, int>(elem);
+            Tuple<int, int, int> tuple = this.Target;
+            int item = tuple.Item1;
+            int item2 = tuple.Item2;
+            int item3 = tuple.Item3;
+            int num2 = item;
+            int num3 = item2;
+            return num == num2 && Operators.Snd<int, int>(elem) == num3;
+        }
+
+        internal PointMatchFold(Tuple<int, int, int> t)
+        {
+            this.Target = t;
+        }
+
+        public Tuple<int, int, int> Target;
+    }
+
+    [Serializable]
+    internal class HasMatchingVertex : FSharpFunc<Tuple<int, int, int>, bool>
+    {
+        public override bool Invoke(Tuple<int, int, int> t)
+        {
+            Tuple<int, int, int> tuple = t;
+            int item = tuple.Item1;
+            int item2 = tuple.Item2;
+            int item3 = tuple.Item3;
+            int num = item;
+            int num2 = item2;
+            return item3 != 4 && ArrayModule.Fold<Tuple<int, int>, bool>(new Rectangulate.PointMatchFold(t), false, this.vertexList);
+        }
+
+        internal HasMatchingVertex(Tuple<int, int>[] vertexList)
+        {
+            this.vertexList = vertexList;
+        }
+
+        public Tuple<int, int>[] vertexList;
+    }
+
+    [Serializable]
+    internal class FilterByVertex : FSharpFunc<Tuple<int, int, int>[], Tuple<int, int, int>[]>
+    {
+        public override Tuple<int, int, int>[] Invoke(Tuple<int, int, int>[] x)
+        {
+            return ArrayModule.Filter<Tuple<int, int, int>>(new Rectangulate.HasMatchingVertex(this.vertexList), x);
+        }
+
+        internal FilterByVertex(Tuple<int, int>[] vertexList)
+        {
+            this.vertexList = vertexList;
+        }
+
+        public Tuple<int, int>[] vertexList;
+    }
+}
