@@ -11,6 +11,25 @@ using App.Diagnostics;
 /// </summary>
 public static partial class ExpCount
 {
+    // marks a cell whose glue is not chosen yet
+    public const char unknown = '*';
+
+    public static void IssueError(string message)
+    {
+        Console.WriteLine("Error: " + message);
+    }
+
+    public static int HammingDistance(char[] a, char[] b)
+    {
+        FSharpFunc<char, FSharpFunc<char, int>> differs = new WildcardCharComparer();
+        int sum = 0;
+        for (int i = 0; i < a.Length; i++)
+        {
+            sum += FSharpFunc<char, char>.InvokeFast<int>(differs, a[i], b[i]);
+        }
+        return sum;
+    }
+
     public static void benchmark(FSharpFunc<Unit, Unit> f, int loops)
     {
         System.Diagnostics.Stopwatch stopwatch;

@@ -480,5 +480,12 @@ public static partial class tester
         {
             this.words = words;
         }
+
+        public override Tuple<double, double> Invoke(char[] word)
+        {
+            double g = ArrayModule.SumBy<char, int>(new IsGuanine(), word);
+            double c = ArrayModule.SumBy<char, int>(new IsCytosine(), word);
+            return new Tuple<double, double>(g / word.Length, c / word.Length);
+        }
     }
 }

@@ -7,6 +7,86 @@ using Microsoft.FSharp.Collections;
 
 public static partial class FreeEnergy
 {
+    public const char unknown = ExpCount.unknown;
+    // an open glue index, outside the glue indices 0..3 (GlueSetIndexOf also gives -1 for an unknown char)
+    public const int unknown2 = -1;
+
+    private static void IssueError(string message)
+    {
+        ExpCount.IssueError(message);
+    }
+
+    // the free-energy polynomial of a template: element E counts the fillings of its unknown2 slots with energy E
+    public static int[] CountFreePairs(int[] template, int[,] glueMatrix)
+    {
+        FSharpFunc<int, int> isSlot = new MatchesUnknownFlag();
+        int g = glueMatrix.GetLength(0);
+        // polys[h]: energy polynomial of the filled prefix that ends in glue h
+        int[][] polys = new int[g][];
+        for (int h = 0; h < g; h++)
+        {
+            polys[h] = new int[] { isSlot.Invoke(template[0]) == 1 || template[0] == h ? 1 : 0 };
+        }
+        for (int i = 1; i < template.Length; i++)
+        {
+            int[][] next = new int[g][];
+            for (int h = 0; h < g; h++)
+            {
+                next[h] = new int[] { 0 };
+                if (isSlot.Invoke(template[i]) == 0 && template[i] != h)
+                {
+                    continue;
+                }
+                for (int p = 0; p < g; p++)
+                {
+                    int[] step = ArrayModule.Initialize<int>(glueMatrix[p, h] + 1, new ConstantZeroFunc());
+                    step[glueMatrix[p, h]] = 1;
+                    next[h] = PolyAdd(next[h], PolyMultiply(polys[p], step));
+                }
+            }
+            polys = next;
+        }
+        int[] total = new int[] { 0 };
+        for (int h = 0; h < g; h++)
+        {
+            total = PolyAdd(total, polys[h]);
+        }
+        return total;
+    }
+
+    private static int[] PolyAdd(int[] a, int[] b)
+    {
+        int[] sum = ArrayModule.Initialize<int>(Math.Max(a.Length, b.Length), new ConstantZeroFuncB());
+        for (int i = 0; i < a.Length; i++)
+        {
+            sum[i] = sum[i] + a[i];
+        }
+        for (int j = 0; j < b.Length; j++)
+        {
+            sum[j] = sum[j] + b[j];
+        }
+        return sum;
+    }
+
+    public static int getMaxLocalFE(int[,] M, int[,] glueMatrix)
+    {
+        int[][] rows = ArrayModule.Initialize<int[]>(M.GetLength(0), new MatrixRowsBuilder(M));
+        return ArrayModule.Max<int>(ArrayModule.Map<int[], int>(new FoldingEnergyOfSequence(glueMatrix), rows));
+    }
+
+    public static int getMinLocalFE(int[,] M, int[,] glueMatrix)
+    {
+        int[][] rows = ArrayModule.Initialize<int[]>(M.GetLength(0), new MatrixRowsBuilderAlt(M));
+        return ArrayModule.Min<int>(ArrayModule.Map<int[], int>(new FoldingEnergyOfSequenceCopy(glueMatrix), rows));
+    }
+
+    public static int getD(int[,] glueMatrix)
+    {
+        int[][] rows = ArrayModule.Initialize<int[]>(glueMatrix.GetLength(0), new GlueRowBuilder(glueMatrix));
+        int[][] rowsAlt = ArrayModule.Initialize<int[]>(glueMatrix.GetLength(0), new GlueRowBuilderAlt(glueMatrix));
+        return ArrayModule.Max<int>(ArrayModule.Map<int[], int>(new UnusedSequenceEnergy(), rows)) - ArrayModule.Min<int>(ArrayModule.Map<int[], int>(new UnusedSequenceEnergyAlt(), rowsAlt));
+    }
+
     public static int[,] ConvertArray2DInt(int[] a, int width, int length)
     {
         int[,] b = Array2DModule.Initialize<int>(width, length, new FlatIntMatrixInitializer(a, length));
@@ -418,6 +498,11 @@ public static partial class FreeEnergy
         internal UnusedSequenceEnergy()
         {
         }
+
+        public override int Invoke(int[] row)
+        {
+            return ArrayModule.Max<int>(row);
+        }
     }
 
     [Serializable]
@@ -459,6 +544,11 @@ public static partial class FreeEnergy
     {
         internal UnusedSequenceEnergyAlt()
         {
+        }
+
+        public override int Invoke(int[] row)
+        {
+            return ArrayModule.Min<int>(row);
         }
     }
 

@@ -26,6 +26,8 @@ namespace App.Diagnostics
 
 public static partial class WordDesigner
 {
+	public const char unknown = ExpCount.unknown;
+
 	[Serializable]
 	internal class UnknownCellInitializer : OptimizedClosures.FSharpFunc<int, int, char>
 	{

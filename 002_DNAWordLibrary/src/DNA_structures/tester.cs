@@ -16,6 +16,11 @@ namespace App.Diagnostics {
 }
 
 public static partial class FSvars {
+   public static double c1(double delta) { return 2.0 + delta; }
+   public static double c_star(double c1) { return c1 / ((c1 - 2.0) * Math.Log(2.0)); }
+   public static double c2(double c1, double cStar) { return c1 / 2.0 * (Math.Log(cStar) / Math.Log(2.0)) + 2.5 - 1.0 / Math.Log(2.0); }
+   public static T k<T>(T k1, T k4) { return Max<T>(k1, k4); }
+   public static int l_star(double n, double k, double c1, double c2) { return (int)Math.Ceiling(c1 * (Math.Log(n) / Math.Log(2.0)) + c2 * k); }
    public static int genBinary { get { return App.Diagnostics.RandomState.BinaryChoice; } }
    public static T Max<T>(T k1, T k4) { return LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<T>(k1, k4) ? k4 : k1; }
    public static FSharpFunc<double, FSharpFunc<double, FSharpFunc<double, FSharpFunc<double, int>>>> LStarSolver { get { return App.Diagnostics.RandomState.StarFunction; } }

@@ -24,6 +24,20 @@ public static partial class dnaTools
         return P;
     } // END convertAT()
 
+    // This function lays the AT-rich words one per row and appends the column of C's to their left.
+    public static char[,] FastDWD1to6(int n, int l, int k1, int k2, int k3, int k4, int k5, int k6)
+    {
+        char[,] P = convertAT(n, l, k1, k4);
+        char[,] words = new char[n, l];
+        for (int i = 0; i < n; i++) {
+            char[] word = utils.getColumn<char>(i, P);
+            for (int j = 0; j < l; j++) {
+                words[i, j] = word[j];
+            } // NEXT j
+        } // NEXT i
+        return appendC(words, k2, k3, k5, k6);
+    } // END FastDWD1to6()
+
 
     // This function appends a column of C's to the left of the matrix.
     public static char[,] appendC(char[,] M, int k2, int k3, int k5, int k6) 

@@ -4,7 +4,7 @@ static class CountingDefaults {
     internal static readonly Microsoft.FSharp.Core.FSharpFunc<int,int> CountFunction;
     internal static int CurrentCount;
     static CountingDefaults() {
-        Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,int>>> stepper=new SqrtStepper();
+        Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,int>>> stepper=new ExpCount.SqrtStepper();
         Microsoft.FSharp.Core.FSharpFunc<int,int> countFunction=Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast(stepper, 1, 0);
         CountFunction=countFunction;
     }
