@@ -3,12 +3,20 @@ using System.Linq;
 
 public static partial class DetWordGenerator
 {      
+    public static char unknown
+    {
+        get
+        {
+            return ExpCount.unknown;
+        }
+    }
+
     public static char[,] DetWordsReal(int n, int l, int k1, int k4, char[] glues){
 
-        char[,] sigma = Microsoft.FSharp.Collections.Array2DModule.Initialize(l, n, new UnknownFillReal()); 
-        foreach(int i in Enumerable.Range(0, l)){
+        char[,] sigma = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillReal()); 
+        foreach(int i in Enumerable.Range(0, n)){
             Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatLine(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.Unit, System.IO.TextWriter, Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>(""));
-            foreach(int j in Enumerable.Range(0, n)){ 
+            foreach(int j in Enumerable.Range(0, l)){ 
                 double m = 0;
                 char g = unknown;
                 foreach(char e in glues){
@@ -250,6 +258,11 @@ public static partial class FSvars{
         {
             return DnaDesign.RuntimeState.LStarFunction;
         }
+    }
+
+    public static double l_star(double n, double k, double c1, double c2)
+    {
+        return Math.Ceiling(c1 * (Math.Log(n) / Math.Log(2.0)) + c2 * k);
     }
 
     [Serializable]

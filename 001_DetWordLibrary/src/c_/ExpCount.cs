@@ -2,6 +2,27 @@ using System;
 using System.Globalization;
 
 public static partial class ExpCount {
+  public static char unknown {
+    get {
+      return '?';
+    }
+  }
+  public static void IssueError(string message) {
+    Console.WriteLine(message);
+  }
+  public static int HammingDistance(char[] a, char[] b) {
+    int x = 0;
+    int i = 0;
+    if ((i <= (a.Length - 1))) {
+      do {
+        if ((((a[i] != unknown) && (b[i] != unknown)) && (a[i] != b[i]))) {
+          x = (x + 1);
+        }
+        i = (i + 1);
+      } while ((i <= (a.Length - 1)));
+    }
+    return x;
+  }
   public static int factorial(int a) {
     if (a < 0)
     {
@@ -20,7 +41,7 @@ public static partial class ExpCount {
     }
   }
   public static int combinations(int a, int b) {
-    if (((b > a) || (a <= 0)) || (b < 0)) {
+    if (((b > a) || (a < 0)) || (b < 0)) {
       return 0;
     } else {
       int x = 1;
@@ -62,7 +83,7 @@ public static partial class ExpCount {
       double p = (1.0 - (1.0 / glueNumber));
       int startingPoint = x;
       if ((startingPoint < 0)) {
-        runningSum = 0.0;
+        runningSum = 1.0;
       } else {
         int com = combinations(unkownMatch, startingPoint);
         int i0 = startingPoint;
@@ -109,7 +130,7 @@ public static partial class ExpCount {
   }
   public static double TotalProbability(char[,] M, int k1, int k4, int glueNumber) {
     int k;
-    if ((k1 < k4)) {
+    if ((k1 > k4)) {
       k = k1;
     } else {
       k = k4;
