@@ -121,6 +121,14 @@ namespace structurizer
         }
         private void clearGrid(object sender, RoutedEventArgs e)
         {
+            //Unchecking a cell removes its tile from listTiles and whitens it.
+            foreach (UIElement cell in mainGrid.Children)
+            {
+                if (cell is ToggleButton)
+                {
+                    (cell as ToggleButton).IsChecked = false;
+                }
+            }
         }
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
