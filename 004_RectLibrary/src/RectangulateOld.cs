@@ -88,4 +88,8 @@ public static partial class RectangulateOld {
   private static void TraceFormatValue<T>(string format, T value) {
     ExtraTopLevelOperators.PrintFormat<FSharpFunc<T, _UnitType>>(new PrintfFormat<FSharpFunc<T, _UnitType>, TextWriter, _UnitType, _UnitType, T>(format)).Invoke(value);
   }
+
+  public static void IssueError(string message) {
+    ExpCount.IssueError(message);
+  }
 }

@@ -19,6 +19,11 @@ public static partial class tilingTools
         }
     }
 
+    public static void conTextAdd(string text)
+    {
+        tilingTools.conWindow.addText(text);
+    }
+
     public static Tuple<int, int>[][] sortVertices(Tuple<int, int>[][] V)
     {
         Tuple<int, int>[][] v = V;

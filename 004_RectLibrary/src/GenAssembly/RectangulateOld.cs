@@ -147,6 +147,10 @@ static public partial class RectangulateOld
     internal ShapeWindowOp(int[,] shape) {
       this.shape = shape;
     }
+    
+    public override int Invoke(int i, int j) {
+      return shape[i, j];
+    }
   }
   
   internal class MatrixPrinter : FSharpFunc<Tuple<int, int>[], Unit> {

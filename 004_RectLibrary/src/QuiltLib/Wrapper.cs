@@ -30,8 +30,8 @@ public static class Wrapper
                 {
                     startRight = true;
                 }
-                wrappedVertex = ArrayModule.Append(ArrayModule.Sub(list, 0, index1),
-                    ArrayModule.Sub(list, index1 + 1, list.Length - index1 - 1));
+                wrappedVertex = ArrayModule.Append(ArrayModule.GetSubArray(list, 0, index1),
+                    ArrayModule.GetSubArray(list, index1 + 1, list.Length - index1 - 1));
             }
             if(!cond)
             {
@@ -45,8 +45,8 @@ public static class Wrapper
                 {
                     cond = true;
                 }
-                wrappedVertex = ArrayModule.Append(ArrayModule.Sub(list, 0, index2),
-                    ArrayModule.Sub(list, index2 + 1, list.Length - index2 - 1));
+                wrappedVertex = ArrayModule.Append(ArrayModule.GetSubArray(list, 0, index2),
+                    ArrayModule.GetSubArray(list, index2 + 1, list.Length - index2 - 1));
             }
         }
         return new Tuple<int,int>[][] {lowerRight, upperRight};
@@ -56,6 +56,7 @@ public static class Wrapper
     public static Tuple<int,int>[] giftVerts {get {return DnaTiling.TilingData.WrappedPolygon;}}
     public static Tuple<int,int>[][] rects {get {return DnaTiling.TilingData.RectangleSet;}}
     public static string[][] tiles {get {return DnaTiling.TilingData.TileSet;}}
+    public static int threshold;
     public static Tuple<int,int>[] updateTile(string tileID, Tuple<int,int>[] listTiles)
     {
         int position = tileID.IndexOf('x');
@@ -73,9 +74,20 @@ public static class Wrapper
         int removeIndex = ArrayModule.FindIndex(FSharpFunc<Tuple<int,int>, bool>.FromConverter(elem =>
             elem.Item1 == x && elem.Item2 == y), listTiles);
         
-        return ArrayModule.Append(ArrayModule.Sub(listTiles, 0, removeIndex),
-                        ArrayModule.Sub(listTiles, removeIndex + 1, listTiles.Length - removeIndex - 1));
+        return ArrayModule.Append(ArrayModule.GetSubArray(listTiles, 0, removeIndex),
+                        ArrayModule.GetSubArray(listTiles, removeIndex + 1, listTiles.Length - removeIndex - 1));
 
+    }
+    public static string[][] produceTiles(int[,] matr, int threshold)
+    {
+        Tuple<int,int>[] verts = RectLibrary.findVertices.VertexFind(matr);
+        Tuple<int,int>[] perimeter = producePolygon.giftWrap(verts, threshold);
+        Tuple<int,int>[][] rectangles = RectangulateOld.SplitIntoRectangles(perimeter, matr);
+        return tilingTools.createTiles(tilingTools.sortVertices(rectangles));
+    }
+    public static string[][] produceAutoTiles(int[,] matr)
+    {
+        return tilingTools.createTiles(tilingTools.sortVertices(RectangulateOld.Rectangulate2(matr)));
     }
     public static int[,] produceBinMatrix(Tuple<int,int>[] listTiles)
     {

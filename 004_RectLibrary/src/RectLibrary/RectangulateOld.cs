@@ -4,9 +4,9 @@ using Microsoft.FSharp.Core;
 
 public static partial class RectangulateOld
 {
-    internal partial class EdgeFilterClosure<a> : FSharpFunc<a, bool>
+    internal partial class EdgeFilterClosure<T> : FSharpFunc<T, bool>
     {
-        public override bool Invoke(a till)
+        public override bool Invoke(T till)
         {
             int key = KeyA.Invoke(from);
             int start = CoordSelector.Invoke(from);

@@ -341,6 +341,11 @@ public static partial class Rectangulate
     [Serializable]
     internal partial class ShapeClosure : OptimizedClosures.FSharpFunc<int, int, int>
     {
+        public override int Invoke(int i, int j)
+        {
+            return this.shape[i, j];
+        }
+
         internal ShapeClosure(int[,] shape)
         {
             this.shape = shape;
@@ -805,5 +810,98 @@ public static partial class Rectangulate
         }
 
         public Tuple<int, int>[] vertexList;
+    }
+
+    [Serializable]
+    internal class ContainsFolder<T> : OptimizedClosures.FSharpFunc<bool, T, bool>
+    {
+        public T Target;
+
+        internal ContainsFolder(T target)
+        {
+            this.Target = target;
+        }
+
+        public override bool Invoke(bool acc, T elem)
+        {
+            if (acc)
+            {
+                return true;
+            }
+            T fst = elem;
+            T snd = this.Target;
+            return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<T>(fst, snd);
+        }
+    }
+
+    [Serializable]
+    internal class AdjacentVertexSelector : FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>
+    {
+        internal AdjacentVertexSelector()
+        {
+        }
+
+        public override Tuple<int, int>[] Invoke(Tuple<int, int>[] x)
+        {
+            return x;
+        }
+    }
+
+    [Serializable]
+    internal class NonEmptyPerimeterTest : FSharpFunc<Tuple<int, int>[], bool>
+    {
+        internal NonEmptyPerimeterTest()
+        {
+        }
+
+        public override bool Invoke(Tuple<int, int>[] x)
+        {
+            return x.Length > 0;
+        }
+    }
+
+    [Serializable]
+    internal class NotInRouteTest : FSharpFunc<int, bool>
+    {
+        public int[] route;
+
+        internal NotInRouteTest(int[] route)
+        {
+            this.route = route;
+        }
+
+        public override bool Invoke(int elem)
+        {
+            return !pointIsInList(elem, route);
+        }
+    }
+
+    [Serializable]
+    internal class PairWithFirst : FSharpFunc<int, Tuple<int, int>>
+    {
+        public int FirstIndex;
+
+        internal PairWithFirst(int firstIndex)
+        {
+            this.FirstIndex = firstIndex;
+        }
+
+        public override Tuple<int, int> Invoke(int j)
+        {
+            return new Tuple<int, int>(FirstIndex, j);
+        }
+    }
+
+    [Serializable]
+    internal partial class AugmentedPathExpander : FSharpFunc<int, Tuple<int, int>[]>
+    {
+        public int[][] possibleMatches;
+        public int[][] list;
+
+        internal AugmentedPathExpander(int[][] possibleMatches, int[][] list)
+        {
+            this.possibleMatches = possibleMatches;
+            this.list = list;
+        }
     }
 }

@@ -18,15 +18,6 @@ public static partial class Rectangulate
   }
 
   [Serializable]
-  internal class EmptyEdgeListTest : FSharpFunc<Tuple<int, int>[], bool>
-  {
-    public override bool Invoke(Tuple<int, int>[] r)
-    {
-      return !checkPerimeter(r);
-    }
-  }
-
-  [Serializable]
   internal class TooFewPoints : FSharpFunc<Tuple<int, int>[], bool>
   {
     public override bool Invoke(Tuple<int, int>[] r)

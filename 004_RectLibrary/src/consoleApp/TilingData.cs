@@ -54,7 +54,7 @@ namespace DnaTiling
 
         static TilingData()
         {
-            FoundVertices = findVertices.VertexFind(Wrapper.inputBinMatrix);
+            FoundVertices = RectLibrary.findVertices.VertexFind(Wrapper.inputBinMatrix);
 
             // print the vertices found for the input matrix
             ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<Tuple<int, int>[], Unit>>(

@@ -193,6 +193,53 @@ public static partial class produceOutput
         return tileOut;
     }
 
+    // tile map: one cell per grid position, top row (largest y) first, x left to right
+    public static string produceTableMap(string[][] tiles)
+    {
+        int[] xs = tiles.Select(t => LanguagePrimitives.ParseInt32(t[1])).ToArray();
+        int[] ys = tiles.Select(t => LanguagePrimitives.ParseInt32(t[2])).ToArray();
+        string mapOut = "<h2>Tile map:</h2>";
+        mapOut += "<table>";
+        for (int y = ys.Max(); y >= ys.Min(); y--)
+        {
+            mapOut += "<tr>";
+            for (int x = xs.Min(); x <= xs.Max(); x++)
+            {
+                string[] tile = tiles.FirstOrDefault(t => LanguagePrimitives.ParseInt32(t[1]) == x && LanguagePrimitives.ParseInt32(t[2]) == y);
+                if (tile == null)
+                {
+                    mapOut += "<td></td>";      // no tile at this position
+                    continue;
+                }
+                string tileColor = "<td style=\"border-top: 4px solid " + detBorder(tile[3]);
+                tileColor += "; border-right: 4px solid " + detBorder(tile[4]);
+                tileColor += "; border-bottom: 4px solid " + detBorder(tile[5]);
+                tileColor += "; border-left: 4px solid " + detBorder(tile[6]);
+                tileColor += "; padding: .3em; color: black;\">" + tile[1] + "," + tile[2] + "</td>";
+                mapOut += tileColor;
+            }
+            mapOut += "</tr>\n";
+        }
+        mapOut += "</table>\n";
+        return mapOut;
+    } // end produceTableMap
+
+    // glue tables: row 2a is glue a, row 2a+1 its complement (as wordtoGlue reads them)
+    public static string[] getAglues(int count, int length)
+    {
+        return createTable(WordDesigner.DetWords(count, length, 3, 3, WordDesigner.DNA_GLUE_SET));
+    }
+
+    public static string[] getBglues(int count, int length)
+    {
+        return createTable(WordDesigner.DetWords(count, length, 3, 3, WordDesigner.DNA_GLUE_SET));
+    }
+
+    public static string[] getFglues(int count, int length)
+    {
+        return createTable(WordDesigner.DetWords(count, length, 3, 3, WordDesigner.DNA_GLUE_SET));
+    }
+
     public static string generateHeader
     {
         get { return HtmlTemplates.Header; }
