@@ -273,6 +273,20 @@ public static partial class tester
             Operators.FailWith<Unit>("d must be 2 or greater");
         }
 
+        int loopTo = words.GetLength(0) - 1;
+        for (int i = 0; i <= loopTo; i++)
+        {
+            int run = 1;
+            for (int j = 1, loopTo1 = words[i].GetLength(0) - 1; j <= loopTo1; j++)
+            {
+                run = words[i][j] == words[i][j - 1] ? run + 1 : 1;
+                if (run > d)
+                {
+                    Operators.FailWith<Unit>(string.Format("Consecutive Base Constraint failed on index {0}", i));
+                }
+            }
+        }
+
         return "blah";
     }
 

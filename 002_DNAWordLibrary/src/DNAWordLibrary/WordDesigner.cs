@@ -132,10 +132,10 @@ public static partial class WordDesigner
 		var str = $"{M.GetLength(0)}";
 		var str2 = $"{M.GetLength(1)}";
 		var str3 = "";
-		for (var i = 0; i < int.Parse(str); i++)
+		for (var j = 0; j < int.Parse(str2); j++)
 		{
-			str3 = str3 + $"<tr><td>Word {i + 1}: &nbsp; </td>";
-			for (var j = 0; j < int.Parse(str2); j++)
+			str3 = str3 + $"<tr><td>Word {j + 1}: &nbsp; </td>";
+			for (var i = 0; i < int.Parse(str); i++)
 			{
 				if (M[i, j] == '0')
 				{

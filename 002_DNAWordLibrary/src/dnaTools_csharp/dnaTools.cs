@@ -24,6 +24,25 @@ public static partial class dnaTools
         return P;
     } // END convertAT()
 
+    // This function returns the AT-rich words of convertAT, one per column of its matrix.
+    public static char[][] outputAT(int n, int l, int k1, int k4)
+    {
+        return toWords(convertAT(n, l, k1, k4), false);
+    } // END outputAT()
+
+    // This function returns the words of a matrix, one per row (byRow) or one per column.
+    public static char[][] toWords(char[,] M, bool byRow)
+    {
+        char[][] words = new char[M.GetLength(byRow ? 0 : 1)][];
+        for (int i = 0; i < words.Length; i++) {
+            words[i] = new char[M.GetLength(byRow ? 1 : 0)];
+            for (int j = 0; j < words[i].Length; j++) {
+                words[i][j] = byRow ? M[i, j] : M[j, i];
+            } // NEXT j
+        } // NEXT i
+        return words;
+    } // END toWords()
+
     // This function lays the AT-rich words one per row and appends the column of C's to their left.
     public static char[,] FastDWD1to6(int n, int l, int k1, int k2, int k3, int k4, int k5, int k6)
     {
@@ -73,14 +92,14 @@ public static partial class dnaTools
         for (int i = 0; i < rows; i++)
         {
             int j = 0;
-            while (j < f - 1) {
+            while (j < f) {
                 for (int k = 0; k < f; k++)
                 {
                     M2[i, k] = 'C';
                 } // NEXT k
                 j++;
             } // END while
-            while (j < cols + f - 1)
+            while (j < cols + f)
             {
                 for (int col = f; col < cols + f; col++)
                 {
@@ -150,19 +169,19 @@ public static partial class dnaTools
         } // NEXT i2
         for (int i2 = 0; i2 < n; i2++) {
             int j2 = 0;
-            while (j2 < m - 1) {
+            while (j2 < m) {
                 for (int c2 = 0; c2 < m; c2++) {
                     c[i2, c2] = '1';
                 } // NEXT c2
                 j2++;
             } // END while
-            while (j2 < l + m - 1) {
+            while (j2 < l + m) {
                 for (int c3 = m; c3 < l + m; c3++) {
-                    c[i2, c3] = word[i2, c3 - m];
+                    c[i2, c3] = word[c3 - m, i2];
                 } // NEXT c3
                 j2++;
             } // END while
-            while (j2 < l + m + m - 1) {
+            while (j2 < l + m + m) {
                 for (int c4 = l + m; c4 < l + m + m; c4++) {
                     c[i2, c4] = '1';
                 } // NEXT c4
@@ -274,7 +293,7 @@ public static partial class dnaTools
             } // NEXT i
         } // NEXT j
         int total = c.GetLength(0);
-        int count = total / d;
+        int count = (total + d - 1) / d;
         int[] e = new int[count];
         for (int i = 0; i < count; i++) {
             e[i] = d * (i + 1);
@@ -282,7 +301,7 @@ public static partial class dnaTools
         int r = 0;
         for (int b = 0; b < e.Length; b++) {
             if (e[b] % 2 == 0) {
-                for (int i = r; i < e[b]; i++) {
+                for (int i = r; i < e[b] && i < total; i++) {
                     for (int j = 0; j < cols; j++) {
                         if (c[i, j] == '0') {
                             c[i, j] = 'A';
@@ -295,7 +314,7 @@ public static partial class dnaTools
                 } // NEXT i
             }
             else if (e[b] % 2 == 1) {
-                for (int i = r; i < e[b]; i++) {
+                for (int i = r; i < e[b] && i < total; i++) {
                     for (int j = 0; j < cols; j++) {
                         if (c[i, j] == '0') {
                             c[i, j] = 'C';
@@ -455,7 +474,7 @@ public static partial class dnaTools
         return padded;
     } // END transformC8B
 
-    // This function outputs the transformed DNA word matrix as HTML table rows, one word per row.
+    // This function outputs the transformed DNA word matrix as HTML table rows, one word per column.
     public static string outputC8B(int n, int l, int k1, int k2, int k3, int k4, int k5, int k6, double gamma, int d)
     {
         char[,] M = WordDesigner.DetWords(n, l, k1, k4, WordDesigner.DNA_GLUE_SET);
@@ -470,9 +489,9 @@ public static partial class dnaTools
         tester.testShiftingHammingConstraint(mbox, k4);
         char[,] c = transformC8A(M, k2, k3, k4, k5, k6, gamma, d);
         string output = "";
-        for (int i = 0; i < c.GetLength(0); i++) {
-            output += "<tr><td>Word " + (i + 1) + ": &nbsp; 3'</td>";
-            for (int j = 0; j < c.GetLength(1); j++) {
+        for (int j = 0; j < c.GetLength(1); j++) {
+            output += "<tr><td>Word " + (j + 1) + ": &nbsp; 3'</td>";
+            for (int i = 0; i < c.GetLength(0); i++) {
                 if (c[i, j] == 'A') {
                     output += "<td style=\"background-color: #5050ff; padding: .3em; color: black;\">" + "A" + "</td>";
                 }
@@ -485,9 +504,9 @@ public static partial class dnaTools
                 else if (c[i, j] == 'G') {
                     output += "<td style=\"background-color: #00c000; padding: .3em; color: black;\">" + "G" + "</td>";
                 } // CLOSE if
-            } // NEXT j
+            } // NEXT i
             output += "<td>5'</td></tr><tr><td>&nbsp;</td></tr>";
-        } // NEXT i
+        } // NEXT j
         return output;
     } // END outputC8B
 

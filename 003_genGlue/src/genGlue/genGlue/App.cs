@@ -14,6 +14,7 @@ namespace genGlues {
             Console.WriteLine("--c1to7 --html n delta:float k1 k2 k3 k4 k5 k6 y");
             Console.WriteLine("--c1to8A --html n delta:float k1 k2 k3 k4 k5 k6 y d");
             Console.WriteLine("--c1to8B --html n delta:float k1 k2 k3 k4 k5 k6 gamma:float d");
+            Console.WriteLine("--c12378 --html n delta:float k1 k2 k3 k4 d gamma:float");
         }
 
         // Parameters should be --{function name} and a list of state variables

@@ -16,25 +16,25 @@ namespace genGlues {
 
         public static int RunOneToSix(string[] args) {
             Console.WriteLine("number of words is: {0}", int.Parse(args[2]));
-            int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[5]));
+            int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[7]));
             Console.WriteLine("optimal L is: {0}", L);
-            char[][] words = dnaTools.outputCA(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9]));
+            char[][] words = dnaTools.toWords(dnaTools.FastDWD1to6(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9])), true);
             handleOutput(args, words);
             return 0;
         }
 
         public static int RunOneToSeven(string[] args) {
             Console.WriteLine("number of words is: {0}", int.Parse(args[2]));
-            int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[5]));
+            int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[7]));
             Console.WriteLine("optimal L is: {0}", L);
-            char[][] words = dnaTools.outputB(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9]), double.Parse(args[10]));
+            char[][] words = dnaTools.toWords(dnaTools.convertACG(dnaTools.appendK(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9])), double.Parse(args[10])), true);
             handleOutput(args, words);
             return 0;
         }
 
         public static int RunBreakRuns(string[] args) {
             Console.WriteLine("number of words is: {0}", int.Parse(args[2]));
-            int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[5]));
+            int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[7]));
             Console.WriteLine("optimal L is: {0}", L);
             char[][] words = BreakRuns.RunBR(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), double.Parse(args[9]));
             handleOutput(args, words);
@@ -44,18 +44,18 @@ namespace genGlues {
 
         public static int RunOneToEightA(string[] args) {
             Console.WriteLine("number of words is: {0}", int.Parse(args[2]));
-            int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[5]));
+            int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[7]));
             Console.WriteLine("optimal L is: {0}", L);
-            char[][] words = dnaTools.outputC8A(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9]), double.Parse(args[10]), int.Parse(args[11]));
+            char[][] words = dnaTools.toWords(dnaTools.outputC8BArray(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9]), double.Parse(args[10]), int.Parse(args[11])), false);
             handleOutput(args, words);
             return 0;
         }
 
         public static int RunOneToEightB(string[] args) {
             Console.WriteLine("number of words is: {0}", int.Parse(args[2]));
-            int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[5]));
+            int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[7]));
             Console.WriteLine("optimal L is: {0}", L);
-            char[][] words = dnaTools.outputC8B(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9]), double.Parse(args[10]), int.Parse(args[11]));
+            char[][] words = dnaTools.toWords(dnaTools.outputC8BArray(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9]), double.Parse(args[10]), int.Parse(args[11])), false);
             handleOutput(args, words);
             return 0;
         }
