@@ -446,3 +446,30 @@ public static partial class Rectangulate
         }
     }
 }
+
+// the other half of ClosureState, moved here from RectLibrary/Rectangulate.cs (out of the build with this file)
+public static partial class Rectangulate
+{
+    [Serializable]
+    internal partial class ClosureState<TC, TG, TN, TE, TD, TL, TF, TH, TI, TP, TM, TK, TJ, TO> : OptimizedClosures.FSharpFunc<TG, System.Tuple<TH, TI, TP>, System.Tuple<TN, TM, int>>
+    {
+        public TC Scale;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        public TD CapturedFirst;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        public TL CapturedSecond;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        public TO CapturedThird;
+
+        internal ClosureState(TC Scale, TD CapturedFirst, TL CapturedSecond, TO CapturedThird)
+        {
+            this.Scale = Scale;
+            this.CapturedFirst = CapturedFirst;
+            this.CapturedSecond = CapturedSecond;
+            this.CapturedThird = CapturedThird;
+        }
+    }
+}
