@@ -9,7 +9,7 @@ namespace DnaTiling
             "<html xmlns=\"http://www.w3.org/1999/xhtml\">\n" +
             "<head>\n<meta http-equiv=\"Content-Type\" content=\"text/html; charset=UTF-8\" />\n" +
             "<title>Structurizer: tile and glue report</title>\n</head>\n" +
-            "<body>\n<h1>Structurizer: tile and glue report</h1>\n";
+            "<body>\n";
 
         internal const string Footer = "\n</body>\n</html>\n";
     }

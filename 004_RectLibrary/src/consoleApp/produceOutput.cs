@@ -280,6 +280,7 @@ public static partial class produceOutput
             int[] glueAmounts = ArrayModule.ZeroCreate<int>(3); // store our found values for glue requirements
             for (int i = 0; i < 0 + 3; i++)        // for each class
             {
+                if (classInputs[i] == 0) continue;  // no glues of this class: length stays 0, no rows
                 double c1 = FSvars.c1(classtify[i]);
                 double c_star = FSvars.c_star(c1);
                 double c2 = FSvars.c2(c1, c_star);
