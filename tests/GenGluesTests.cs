@@ -3,7 +3,8 @@ using System.Linq;
 using System.Reflection;
 using Xunit;
 
-// tests capture Console.Out, which every part writes to: run them one at a time
+// tests capture Console.Out, which every part writes to, and RectLibrary's one console window is not
+// safe to drive from parallel test classes: run them one at a time
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class GenGluesTests

@@ -40,7 +40,7 @@ public static partial class RectangulateOld {
   }
 
   public static Tuple<int, int>[][] ChordlessRectangulate(Tuple<int, int>[] perimeter, int[,] shape) {
-    var concave_vertices = FindConcaveVetices(shape, perimeter);
+    var concave_vertices = FindConcaveVetices(Array2DModule.Initialize<int>(shape.GetLength(0), shape.GetLength(1), new PieceCellTest(perimeter)), perimeter);
 
     FSharpFunc<int, int> wrapIndex = new CircularIndexWrapper(perimeter);
     FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> addPoints = new OffsetPointAdderFactory();
@@ -91,5 +91,26 @@ public static partial class RectangulateOld {
 
   public static void IssueError(string message) {
     ExpCount.IssueError(message);
+  }
+
+  // the piece's own tile matrix: a cell is in the piece when its row, walked to the left, crosses the piece's outline an odd number of times
+  internal class PieceCellTest : OptimizedClosures.FSharpFunc<int, int, int> {
+    public Tuple<int, int>[] perimeter;
+
+    internal PieceCellTest(Tuple<int, int>[] perimeter) {
+      this.perimeter = perimeter;
+    }
+
+    public override int Invoke(int i, int j) {
+      int crossings = 0;
+      for (int k = 0; k < perimeter.Length; k++) {
+        Tuple<int, int> p = perimeter[k];
+        Tuple<int, int> q = perimeter[(k + 1) % perimeter.Length];
+        if (p.Item1 == q.Item1 && p.Item1 <= i && Math.Min(p.Item2, q.Item2) == j && Math.Abs(p.Item2 - q.Item2) == 1) {
+          crossings++;
+        }
+      }
+      return crossings % 2;
+    }
   }
 }

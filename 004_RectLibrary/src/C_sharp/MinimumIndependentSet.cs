@@ -116,8 +116,9 @@ public static class MinimumIndependentSet
         int[][] array = left.Select(selector2).ToArray<int[]>();
         int[][] possibleMatches = Enumerable.ToArray(array.Concat(right));
 
+        // the matched pairs are read within each path: an odd last vertex has no partner in it
         Func<int, int[]> selector3 = (int i) => FindLongestAugmentedPath(possibleMatches, i).
-                                                SelectMany(x => x).ToArray();
+                                                SelectMany(x => x.Take(x.Length - x.Length % 2)).ToArray();
 
         int[] maxMatching = Enumerable.ToArray(Enumerable.Range(0, left.Length)).
                                 Select(selector3).ToArray().SelectMany(x => x).ToArray();

@@ -1132,7 +1132,7 @@ public static partial class tilingTools
                     FSharpList<int> side = FSharpFunc<int, int>.InvokeFast<FSharpList<int>>(createXside, x0, x1);
                     border = ArrayModule.Initialize<Tuple<int, int>>(side.Length, new HorizontalEdgePoint(y0, side));
                 }
-                else if (x0 == x1 && y0 != y1)
+                else if (x0 == x1)
                 {
                     FSharpList<int> side = FSharpFunc<int, int>.InvokeFast<FSharpList<int>>(createYside, y0, y1);
                     border = ArrayModule.Initialize<Tuple<int, int>>(side.Length, new VerticalEdgePoint(x0, side));
@@ -1182,7 +1182,7 @@ public static partial class tilingTools
                 int y0 = Operators.Snd(borders[2][d]);
                 int x1 = Operators.Fst(borders[0][d]);
                 int y1 = Operators.Snd(borders[0][d]);
-                if (x0 == x1 && y0 != y1)
+                if (x0 == x1)
                 {
                     FSharpList<int> side = FSharpFunc<int, int>.InvokeFast<FSharpList<int>>(createYside, y0, y1);
                     Tuple<int, int>[] column = ArrayModule.Initialize<Tuple<int, int>>(side.Length, new VerticalEdgePointCopy(x0, side));

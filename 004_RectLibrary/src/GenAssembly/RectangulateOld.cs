@@ -44,7 +44,7 @@ static public partial class RectangulateOld
       Tuple<Tuple<int, int>[], Tuple<int, int>[]> split = RectangulateOld.SplitPathBetweenPoints(start.Item1, start.Item2, end.Item1, end.Item2, pieces[containing]);
       pieces = ArrayModule.Append<Tuple<int, int>[]>(pieces, new Tuple<int, int>[][] { ArrayModule.Append<Tuple<int, int>>(Operators.Fst<Tuple<int, int>[], Tuple<int, int>[]>(split), inner) });
       pieces = ArrayModule.Append<Tuple<int, int>[]>(pieces, new Tuple<int, int>[][] { ArrayModule.Append<Tuple<int, int>>(Operators.Snd<Tuple<int, int>[], Tuple<int, int>[]>(split), ArrayModule.Reverse<Tuple<int, int>>(inner)) });
-      pieces = ArrayModule.GetSubArray<Tuple<int, int>[]>(pieces, containing + 1, pieces.Length - (containing + 1));
+      pieces = ArrayModule.Append<Tuple<int, int>[]>(ArrayModule.GetSubArray<Tuple<int, int>[]>(pieces, 0, containing), ArrayModule.GetSubArray<Tuple<int, int>[]>(pieces, containing + 1, pieces.Length - (containing + 1)));
     }
     ExtraTopLevelOperators.PrintFormat<Unit>(new PrintfFormat<Unit, TextWriter, Unit, Unit, Unit>("chordless rectangulate"));
     FSharpFunc<Tuple<int, int>[][], Tuple<int, int>[][]> identityRects = new RectangulateOld.IdentityRectangles();

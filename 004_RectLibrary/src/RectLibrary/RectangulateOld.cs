@@ -11,12 +11,14 @@ public static partial class RectangulateOld
             int key = KeyA.Invoke(from);
             int start = CoordSelector.Invoke(from);
             int end = CoordSelector.Invoke(till);
+            // along a line of one y the points to test are (coord, key): test them against the rect with x and y swapped
+            Tuple<int, int>[] line = from.Equals(new Tuple<int, int>(key, start)) && till.Equals(new Tuple<int, int>(key, end)) ? rect : ArrayModule.Map(FSharpFunc<Tuple<int, int>, Tuple<int, int>>.FromConverter(p => new Tuple<int, int>(p.Item2, p.Item1)), rect);
 
             if (start < end)
-                return ArrayModule.Fold<int, bool>(new RectPointExclusion(rect, key), true,
+                return ArrayModule.Fold<int, bool>(new RectPointExclusion(line, key), true,
                                                    SeqModule.ToArray(Operators.OperatorIntrinsics.RangeInt32(start + 1, 1, end - 1)));
 
-            return ArrayModule.Fold<int, bool>(new RectPointExclusionCheck(rect, key), true,
+            return ArrayModule.Fold<int, bool>(new RectPointExclusionCheck(line, key), true,
                                                SeqModule.ToArray(Operators.OperatorIntrinsics.RangeInt32(end + 1, 1, start - 1)));
         }
     }
@@ -661,12 +663,14 @@ public static partial class RectangulateOld
             int key = KeySelector.Invoke(from);
             int start = CoordSelector.Invoke(from);
             int end = CoordSelector.Invoke(till);
+            // along a line of one y the points to test are (coord, key): test them against the rect with x and y swapped
+            Tuple<int, int>[] line = from.Equals(new Tuple<int, int>(key, start)) && till.Equals(new Tuple<int, int>(key, end)) ? rect : ArrayModule.Map(FSharpFunc<Tuple<int, int>, Tuple<int, int>>.FromConverter(p => new Tuple<int, int>(p.Item2, p.Item1)), rect);
 
             if (start < end)
-                return ArrayModule.Fold<int, bool>(new NotInListFold(rect, key), true,
+                return ArrayModule.Fold<int, bool>(new NotInListFold(line, key), true,
                                                    SeqModule.ToArray(Operators.OperatorIntrinsics.RangeInt32(start + 1, 1, end - 1)));
 
-            return ArrayModule.Fold<int, bool>(new ExcludeListFold(rect, key), true,
+            return ArrayModule.Fold<int, bool>(new ExcludeListFold(line, key), true,
                                                SeqModule.ToArray(Operators.OperatorIntrinsics.RangeInt32(end + 1, 1, start - 1)));
         }
     }

@@ -141,7 +141,8 @@ public static partial class Rectangulate
 
         public override int[] Invoke(int[] x)
         {
-            return x;
+            // the matched pairs are read within each path: an odd last vertex has no partner in it
+            return ArrayModule.Truncate<int>(x.Length - x.Length % 2, x);
         }
     }
 

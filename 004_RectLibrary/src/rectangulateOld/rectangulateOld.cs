@@ -41,7 +41,7 @@ public static partial class RectangulateOld
       int first = theIndex + 1;
       int last = substituteRect.Length - 1;
       int count = last - first + 1;
-      substituteRect = ArrayModule.GetSubArray<Tuple<int, int>[]>(substituteRect, first, count);
+      substituteRect = ArrayModule.Append<Tuple<int, int>[]>(ArrayModule.GetSubArray<Tuple<int, int>[]>(substituteRect, 0, theIndex), ArrayModule.GetSubArray<Tuple<int, int>[]>(substituteRect, first, count));
     }
     var pieces = ArrayModule.Map<Tuple<int, int>[], Tuple<int, int>[][]>(new ChordlessRectangulateMapper(tiledShape), substituteRect);
     return ArrayModule.Collect<Tuple<int, int>[][], Tuple<int, int>[]>(new IdentityTupleGrid(), pieces);

@@ -28,7 +28,7 @@ namespace RectLibrary
 
                 }
 
-                if (i % x.GetLength(0) == 0 && i < x.Length - (x.GetLength(0)) - 1)
+                if (i % x.GetLength(0) == 0 && i < x.Length - (x.GetLength(0)))
                 {
                     if (x[0, i / x.GetLength(0)] != x[0, (i / x.GetLength(0)) + 1])
                     {
@@ -37,7 +37,7 @@ namespace RectLibrary
                     }
                 }
 
-                if (i % x.GetLength(0) == x.GetLength(0) - 1 && i < x.Length - (x.GetLength(0)) - 1)
+                if (i % x.GetLength(0) == x.GetLength(0) - 1 && i < x.Length - (x.GetLength(0)))
                 {
                     if (x[x.GetLength(0) - 1, i / x.GetLength(0)] != x[x.GetLength(0) - 1, (i / x.GetLength(0)) + 1])
                     {
@@ -46,7 +46,7 @@ namespace RectLibrary
                     }
                 }
 
-                if (i > x.Length - (x.GetLength(0)) - 1 && i < x.Length - 2)
+                if (i > x.Length - (x.GetLength(0)) - 1 && i < x.Length - 1)
                 {
                     if (x[i % x.GetLength(0), (x.Length / x.GetLength(0) - 1)] != x[(i % x.GetLength(0)) + 1, ((x.Length / x.GetLength(0) - 1))])
                     {
@@ -110,7 +110,7 @@ namespace RectLibrary
 
                     }
 
-                    if (i == x.Length - x.GetLength(0) - 1 && x[0, ((x.Length / x.GetLength(0)) - 1)] == 1)
+                    if (i == x.Length - x.GetLength(0) && x[0, ((x.Length / x.GetLength(0)) - 1)] == 1)
                     {
                         emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>(0, (x.Length / x.GetLength(0))) }).ToArray();
 

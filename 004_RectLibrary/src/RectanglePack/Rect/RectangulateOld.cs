@@ -189,7 +189,7 @@ public static partial class RectangulateOld
 
     if (index1 < index2)
     {
-      Tuple<int, int>[] part1 = ArrayModule.Append<Tuple<int, int>>(slice(0, index1), slice(index2, list.Length - 1));
+      Tuple<int, int>[] part1 = ArrayModule.Append<Tuple<int, int>>(slice(index2, list.Length - 1), slice(0, index1));
       Tuple<int, int>[] part2 = slice(index1, index2);
 
       return new Tuple<Tuple<int, int>[], Tuple<int, int>[]>(part1, part2);

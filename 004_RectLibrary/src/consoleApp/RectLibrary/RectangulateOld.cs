@@ -155,7 +155,7 @@ public static partial class RectangulateOld
 
         public override double Invoke(int i)
         {
-            int dx = vertexList[i].Item1;
+            int dx = vertexList[i].Item1 - head[0].Item1;
             int dy = vertexList[i].Item2 - head[0].Item2;
             double lengthSquared = dx * dx + dy * dy;
             return dx / Math.Sqrt(lengthSquared);
