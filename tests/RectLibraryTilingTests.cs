@@ -9,11 +9,13 @@ using Xunit;
 // issue 7: the Structurizer's two rectangulations, from drawn cells to tiles (and issue 6's console window).
 public class RectLibraryTilingTests
 {
-    // the issue's shapes and a double H (four cuts), as picture rows top to bottom ('1' = drawn cell)
+    // the issue's shapes, a double H (four cuts) and a left column with a gap above its bottom cell (the hull's first side),
+    // as picture rows top to bottom ('1' = drawn cell)
     static readonly Dictionary<string, string> Shapes = new Dictionary<string, string> {
         ["rectangle"] = "111/111", ["L"] = "110/110/111/111", ["mirrored L"] = "011/011/111", ["T"] = "111/010/010",
         ["Z"] = "110/010/011", ["H"] = "101/111/101", ["U"] = "101/101/111", ["plus"] = "010/111/010",
-        ["single cell"] = "1", ["bar"] = "1111", ["bottom-left empty"] = "11/01", ["double H"] = "10101/11111/10101" };
+        ["single cell"] = "1", ["bar"] = "1111", ["bottom-left empty"] = "11/01", ["double H"] = "10101/11111/10101",
+        ["notched left column"] = "010/110/011/011/111" };
 
     // as the Structurizer builds it: cells "_XxY" (y counted up from the bottom row) -> updateTile -> produceBinMatrix
     static int[,] Matrix(string picture)

@@ -121,7 +121,7 @@ public static partial class RectangulateOld
     {
       while (FSharpFunc<Tuple<int, int>, Tuple<int, int>>.InvokeFast<Tuple<int, int>, int>(crossProduct, tupleArray2[index2 - 1], tupleArray2[index2], tupleArray2[index1]) >= 0)
       {
-        if (index2 == 2)
+        if (index2 == 1)
         {
           tupleArray2 = FSharpFunc<int, int>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[]>(
             (FSharpFunc<int, FSharpFunc<int, FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>>>)swapItems.Specialize<Tuple<int, int>>(),
