@@ -10,12 +10,15 @@ using Xunit;
 public class RectLibraryTilingTests
 {
     // the issue's shapes, a double H (four cuts) and a left column with a gap above its bottom cell (the hull's first side),
-    // as picture rows top to bottom ('1' = drawn cell)
+    // as picture rows top to bottom ('1' = drawn cell); issue 12: one-cell notches (the outline's side between two inner corners
+    // is no chord), an S step and two chords naming one partner (the independent set), a convex corner under an overhang
     static readonly Dictionary<string, string> Shapes = new Dictionary<string, string> {
         ["rectangle"] = "111/111", ["L"] = "110/110/111/111", ["mirrored L"] = "011/011/111", ["T"] = "111/010/010",
         ["Z"] = "110/010/011", ["H"] = "101/111/101", ["U"] = "101/101/111", ["plus"] = "010/111/010",
         ["single cell"] = "1", ["bar"] = "1111", ["bottom-left empty"] = "11/01", ["double H"] = "10101/11111/10101",
-        ["notched left column"] = "010/110/011/011/111" };
+        ["notched left column"] = "010/110/011/011/111", ["C opening right"] = "111/100/111", ["C opening left"] = "111/001/111",
+        ["notched column"] = "001/011/001/111/011", ["S"] = "011/110", ["six rows"] = "0000100/0010100/0111110/1111111/0111111/0000100",
+        ["overhang"] = "0000111/0010011/0011111/1111111" };
 
     // as the Structurizer builds it: cells "_XxY" (y counted up from the bottom row) -> updateTile -> produceBinMatrix
     static int[,] Matrix(string picture)

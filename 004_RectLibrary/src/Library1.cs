@@ -79,12 +79,16 @@ public static partial class Rectangulate
     public static int[] MinimumIndependentSet(int[][] left, int[][] right)
     {
       int[] matches = MaximumMatching(left, right);
-      return ArrayModule.Sort<int>(
+      // each chosen chord once, with the chords of the right list that no left chord took
+      return ArrayModule.Sort<int>(ArrayModule.Distinct<int>(ArrayModule.Append<int>(
         ArrayModule.Map<int, int>(
           new IndependentSetLookup(matches),
           SeqModule.ToArray<int>(
             Operators.CreateSequence<int>(
-              Operators.OperatorIntrinsics.RangeInt32(0, 1, matches.Length - 1)))));
+              Operators.OperatorIntrinsics.RangeInt32(0, 1, matches.Length - 1)))),
+        SeqModule.ToArray<int>(
+          Operators.CreateSequence<int>(
+            Operators.OperatorIntrinsics.RangeInt32(left.Length, 1, left.Length + right.Length - 1))))));
     }
 
     public static Tuple<int, int>[] MatrixToVertexList(int[,] shape)

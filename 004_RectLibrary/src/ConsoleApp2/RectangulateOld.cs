@@ -106,14 +106,16 @@ public static partial class RectangulateOld
     public FSharpFunc<int, int> CorrectBounds;
     public FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> AddPoints;
     public FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> SubPoints;
+    public int[,] paddedShape;
 
-    internal DiagonalValidator(Tuple<int, int>[] perimeter, Tuple<int, int>[] vertexShape, FSharpFunc<int, int> CorrectBounds, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> AddPoints, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> SubPoints)
+    internal DiagonalValidator(Tuple<int, int>[] perimeter, Tuple<int, int>[] vertexShape, FSharpFunc<int, int> CorrectBounds, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> AddPoints, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> SubPoints, int[,] paddedShape)
     {
       this.perimeter = perimeter;
       this.vertexShape = vertexShape;
       this.CorrectBounds = CorrectBounds;
       this.AddPoints = AddPoints;
       this.SubPoints = SubPoints;
+      this.paddedShape = paddedShape;
     }
 
     public override bool Invoke(int index)
@@ -137,7 +139,8 @@ public static partial class RectangulateOld
         return false;
       }
       Tuple<int, int> behind = FSharpFunc<Tuple<int, int>, Tuple<int, int>>.InvokeFast<Tuple<int, int>>(this.SubPoints, vertex, outgoing);
-      return RectangulateOld.pointIsInList(this.vertexShape, behind.Item1, behind.Item2);
+      // across a notch the points ahead and behind a convex corner can be corners of other cells: an inner corner has three of its four cells drawn
+      return RectangulateOld.pointIsInList(this.vertexShape, behind.Item1, behind.Item2) && new BlockSum(vertex.Item1 + 1, vertex.Item2 + 1).Invoke(this.paddedShape) == 3;
     }
   }
 

@@ -13,6 +13,10 @@ public static partial class RectangulateOld
             int end = CoordSelector.Invoke(till);
             // along a line of one y the points to test are (coord, key): test them against the rect with x and y swapped
             Tuple<int, int>[] line = from.Equals(new Tuple<int, int>(key, start)) && till.Equals(new Tuple<int, int>(key, end)) ? rect : ArrayModule.Map(FSharpFunc<Tuple<int, int>, Tuple<int, int>>.FromConverter(p => new Tuple<int, int>(p.Item2, p.Item1)), rect);
+            // two inner corners next to each other on the outline walk have the outline's own side between them, not a chord
+            int steps = Math.Abs(Array.IndexOf(rect, from) - Array.IndexOf(rect, till));
+            if (steps == 1 || steps == rect.Length - 1)
+                return false;
 
             if (start < end)
                 return ArrayModule.Fold<int, bool>(new RectPointExclusion(line, key), true,
@@ -665,6 +669,10 @@ public static partial class RectangulateOld
             int end = CoordSelector.Invoke(till);
             // along a line of one y the points to test are (coord, key): test them against the rect with x and y swapped
             Tuple<int, int>[] line = from.Equals(new Tuple<int, int>(key, start)) && till.Equals(new Tuple<int, int>(key, end)) ? rect : ArrayModule.Map(FSharpFunc<Tuple<int, int>, Tuple<int, int>>.FromConverter(p => new Tuple<int, int>(p.Item2, p.Item1)), rect);
+            // two inner corners next to each other on the outline walk have the outline's own side between them, not a chord
+            int steps = Math.Abs(Array.IndexOf(rect, from) - Array.IndexOf(rect, till));
+            if (steps == 1 || steps == rect.Length - 1)
+                return false;
 
             if (start < end)
                 return ArrayModule.Fold<int, bool>(new NotInListFold(line, key), true,

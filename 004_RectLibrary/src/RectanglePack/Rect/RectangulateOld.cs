@@ -238,7 +238,8 @@ public static partial class RectangulateOld
     FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> addPoints = new PointAdderFactory();
     FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> subtractPoints = new PointSubtractorFactory();
     int[] concaveIndices = ArrayModule.Filter<int>(
-      new DiagonalValidator(perimeter, vertexList, wrapIndex, addPoints, subtractPoints),
+      new DiagonalValidator(perimeter, vertexList, wrapIndex, addPoints, subtractPoints, // the tile matrix with a border of empty cells, as TracePerimeter pads it
+        Array2DModule.Initialize<int>(tileShape.GetLength(0) + 2, tileShape.GetLength(1) + 2, new ExpandedTileInitializer(tileShape, tileShape.GetLength(0) + 1, tileShape.GetLength(1) + 1))),
       SeqModule.ToArray<int>(Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, perimeter.Length - 1))));
     return ArrayModule.Map<int, Tuple<int, int>>(new PerimeterPointAt(perimeter), concaveIndices);
   }
