@@ -40,9 +40,14 @@ public class DetWordLibraryTests
     [Fact] public void AppendK() { var b = G.DetWords(3, 6, 2, 2); var k = D.appendK(3, 6, 2, 1, 2, 2, 0, 1); for (int i = 0; i < 3; i++) Assert.Equal("11" + Row(b, i) + "11", Row(k, i)); }
     [Fact] public void ConvertACG()
     {
-        var b = G.DetWords(3, 6, 2, 2); var c = D.convertACG(G.DetWords(3, 6, 2, 2), 3.0);
-        for (int i = 0; i < 3; i++) for (int j = 0; j < 6; j++)
-            Assert.Equal(j % 3 == 2 ? (b[i, j] == '0' ? 'C' : 'G') : (b[i, j] == '0' ? 'A' : 'T'), c[i, j]);
+        // the bases at y, 2y, ... ('1' below) turn C/G, the rest A/T; a fractional y counts the base that holds the point
+        var b = G.DetWords(3, 6, 2, 2);
+        foreach (var (y, cg) in new[] { (3.0, "001001"), (2.5, "001010"), (0.5, "111111") })
+        {
+            var c = D.convertACG(G.DetWords(3, 6, 2, 2), y);
+            for (int i = 0; i < 3; i++) for (int j = 0; j < 6; j++)
+                Assert.Equal(cg[j] == '1' ? (b[i, j] == '0' ? 'C' : 'G') : (b[i, j] == '0' ? 'A' : 'T'), c[i, j]);
+        }
     }
 
     // expectations; a met constraint counts 1.0, C(0,0) = 1
@@ -51,11 +56,13 @@ public class DetWordLibraryTests
         Assert.Equal(1.0, E.Exp1("0101".ToCharArray(), "1010".ToCharArray(), 2, 2));
         Assert.Equal(0.0, E.Exp1("0100".ToCharArray(), "0000".ToCharArray(), 2, 2));
         Assert.Equal(0.75, E.Exp1("0??".ToCharArray(), "0??".ToCharArray(), 1, 2));
+        // thirty unknown positions: the binomial terms of k = 0 sum to 1
+        Assert.Equal(1.0, E.Exp1(new string('?', 30).ToCharArray(), new string('?', 30).ToCharArray(), 0, 2), 12);
     }
     [Fact] public void Exp4() { Assert.Equal(2.0, E.Exp4("0011".ToCharArray(), "0110".ToCharArray(), 3, 2)); Assert.Equal(0.875, E.Exp4("????".ToCharArray(), "????".ToCharArray(), 2, 2)); }
     [Fact] public void TotalProbability() { Assert.Equal(2.0, E.TotalProbability(M("0000", "1100"), 3, 2, 2)); }
-    [Fact] public void Counting() { Assert.Equal(new[] { 120, 1, 0 }, new[] { E.factorial(5), E.factorial(0), E.factorial(-1) }); Assert.Equal(new[] { 1, 10, 0 }, new[] { E.combinations(0, 0), E.combinations(5, 2), E.combinations(2, 3) }); }
-    [Fact] public void ExpCount2() { Assert.Equal(1.015625, E.ExpCount2(5, 10, 3, 3)); }
+    [Fact] public void Counting() { Assert.Equal(new[] { 120, 1, 0 }, new[] { E.factorial(5), E.factorial(0), E.factorial(-1) }); Assert.Equal(new[] { 1, 10, 0 }, new[] { E.combinations(0, 0), E.combinations(5, 2), E.combinations(2, 3) }); Assert.Equal(155117520, E.combinations(30, 15)); }
+    [Fact] public void ExpCount2() { Assert.Equal(1.015625, E.ExpCount2(5, 10, 3, 3)); Assert.Equal(0.000339774127496639, E.ExpCount2(2, 40, 10, 1), 15); }
     [Fact] public void FindOptimalL() { Assert.Equal(11, E.findOptimalL(5, 30, 3, 3)); }
     [Fact] public void FindExhuastiveOptimalL() { Assert.Equal(11, E.findExhuastiveOptimalL(5, 30, 3, 3)); }
     [Fact] public void ErrorPathPrintsAndReturnsMinusOne()

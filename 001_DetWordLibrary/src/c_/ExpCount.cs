@@ -48,7 +48,7 @@ public static partial class ExpCount {
       int i = 0;
       if (i <= (b - 1)) {
         do {
-          x = ((x * (a - i)) / (i + 1));
+          x = (int) (((long) x * (a - i)) / (i + 1));
           i = (i + 1);
         } while (i <= (b - 1));
       }
@@ -85,7 +85,7 @@ public static partial class ExpCount {
       if ((startingPoint < 0)) {
         runningSum = 1.0;
       } else {
-        int com = combinations(unkownMatch, startingPoint);
+        long com = combinations(unkownMatch, startingPoint);
         int i0 = startingPoint;
         if ((i0 <= unkownMatch)) {
           do {
@@ -174,7 +174,7 @@ public static partial class ExpCount {
       return -1.0;
     } else {
       double runningSum = 0.0;
-      int com = 1;
+      long com = 1;
       int i = 0;
       {
         int j = k1;
