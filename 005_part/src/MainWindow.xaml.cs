@@ -183,16 +183,23 @@ namespace structurizer
                     }
                     tilingTools.conTextAdd(">> Generating glues and producing tile report...");
                     string tileReport = produceOutput.reportWrapper(matrout, lengths[0], lengths[1], lengths[2]);
-                    try
+                    bool saved = false;
+                    while (!saved)
                     {
-                        System.IO.File.WriteAllText(@filename, tileReport);
-                    }
-                    catch
-                    {
-                        MessageBox.Show("Error! Could not write the report. Do you have permissions to write at this location? Try saving again.");
-                        dlg.ShowDialog();
-                        filename = dlg.FileName;
-                        System.IO.File.WriteAllText(@filename, tileReport);
+                        try
+                        {
+                            System.IO.File.WriteAllText(@filename, tileReport);
+                            saved = true;
+                        }
+                        catch
+                        {
+                            MessageBox.Show("Error! Could not write the report. Do you have permissions to write at this location? Try saving again.");
+                            if (dlg.ShowDialog() != true)
+                            {
+                                return;
+                            }
+                            filename = dlg.FileName;
+                        }
                     }
                     
                     MessageBox.Show("File saved without error at: \n" + filename);
@@ -240,7 +247,24 @@ namespace structurizer
                     }
                     tilingTools.conTextAdd(">> Generating glues and producing tile report...");
                     string tileReport = produceOutput.reportWrapper(matrout, lengths[0], lengths[1], lengths[2]);
-                    System.IO.File.WriteAllText(@filename, tileReport);
+                    bool saved = false;
+                    while (!saved)
+                    {
+                        try
+                        {
+                            System.IO.File.WriteAllText(@filename, tileReport);
+                            saved = true;
+                        }
+                        catch
+                        {
+                            MessageBox.Show("Error! Could not write the report. Do you have permissions to write at this location? Try saving again.");
+                            if (dlg.ShowDialog() != true)
+                            {
+                                return;
+                            }
+                            filename = dlg.FileName;
+                        }
+                    }
                     MessageBox.Show("File saved without error at: \n" + filename);
                     tilingTools.conTextAdd("File saved without error at: "+ filename);
                     tilingTools.conTextAdd("Opening browser window for output display...");
