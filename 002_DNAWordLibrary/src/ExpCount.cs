@@ -302,7 +302,7 @@ public static partial class ExpCount
 
         public override double Invoke(int x)
         {
-            return 2.0 - ExpCount.Probability4(Mi, Mj, k4, glueNumber, x) + ExpCount.Probability4(Mj, Mi, k4, glueNumber, x);
+            return ExpCount.Probability4(Mi, Mj, k4, glueNumber, x) + ExpCount.Probability4(Mj, Mi, k4, glueNumber, x);
         }
     }
 
@@ -333,7 +333,7 @@ public static partial class ExpCount
             char[] b2 = ArrayModule.Initialize<char>(length, new RowReader(matrix, j));
             FSharpFunc<int, double> delta = new SymmetricProbabilityDelta(k4, glueNumber, u, b2);
             double boundarySum = 0.0;
-            for (int x = size - k4; x <= size - 2; x++)
+            for (int x = length - k4; x <= length - 2; x++)
             {
                 boundarySum += delta.Invoke(x);
             }
@@ -392,7 +392,7 @@ public static partial class ExpCount
                     double value = TotalPairProbability(words, k1, k4, glues.Length);
                     FSharpFunc<char, FSharpFunc<double, Unit>> valuePrinter = ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<char, FSharpFunc<double, Unit>>>(new PrintfFormat<FSharpFunc<char, FSharpFunc<double, Unit>>, TextWriter, Unit, Unit, Tuple<char, double>>("%c: %f"));
                     FSharpFunc<char, double>.InvokeFast<Unit>(new CharDoublePrintClosure(valuePrinter), glues[g], value);
-                    if (value > bestValue)
+                    if (best == unknown || value > bestValue)
                     {
                         best = glues[g];
                         bestValue = value;
