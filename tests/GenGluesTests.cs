@@ -60,7 +60,14 @@ public class GenGluesTests
     public void C1to8A() => Assert.All(Words("--c1to8A", 5, 2, 3, "1", "1", "3", "1", "1", "2", "4"), x => Assert.Matches("^T[ACGT]{" + L(5, 2, 3) + "}T$", x));
 
     [Fact]
-    public void C1to8B() => Assert.All(Words("--c1to8B", 5, 2, 3, "1", "1", "3", "1", "1", "0.5", "3"), x => Assert.Matches("^G[ACGT]{" + L(5, 2, 3) + "}[TG]$", x));
+    public void C1to8B()
+    {   // d = 3: a base after every 2 bits of a word, framed by 1 and 0 and a marker 110 on each side; the first half C/G, the rest A/T
+        var w = Words("--c1to8B", 5, 2, 3, "1", "1", "3", "1", "1", "0.5", "3");
+        int l = L(5, 2, 3), len = 3 + 1 + l + (l + 1) / 2 + 1 + 3;
+        Assert.All(w, x => { Assert.Matches("^GGCG[CG]*[AT]*ATTA$", x); Assert.Equal(len, x.Length); Assert.Equal((len + 1) / 2, x.Count(c => c == 'C' || c == 'G')); });
+        tester.testBasicHammingConstraint(w.Select(x => x.ToCharArray()).ToArray(), 2);
+        tester.testConsecutiveBaseConstraint(w.Select(x => x.ToCharArray()).ToArray(), 3);
+    }
 
     [Fact]
     public void C12378()

@@ -200,7 +200,7 @@ public static partial class dnaTools
         int[] e = new int[count];
         int j;
         for (int i = 0; i < count; i++) {
-            e[i] = (int) y * (i + 1);
+            e[i] = Math.Max(1, (int) (y * (i + 1)));
         } // NEXT i
         for (int i = 0; i < h; i++) {
             for (j = 0; j < e.Length; j++) {
@@ -366,11 +366,11 @@ public static partial class dnaTools
         return output;
     } // END outputC8A
 
-    // This function inserts parity bits into each word, frames it, surrounds it with
-    // marker blocks and converts the result to C's and G's.
+    // This function inserts parity bits into each binary word (a column of B), frames it, surrounds it with
+    // marker blocks and converts the result, one word per row, to C's and G's (its first gamma part) and A's and T's.
     public static char[,] transformC8B<TK4>(char[,] B, int k2, int k3, TK4 k4, int k5, int k6, double gamma, int d)
     {
-        int rows = B.GetLength(0);
+        int rows = B.GetLength(1);
         int m = 0;
         for (int i = 0; i < 4; i++) {
             if (Math.Max(k2, k3) >= Math.Max(k5, k6)) {
@@ -385,8 +385,8 @@ public static partial class dnaTools
                 m = Math.Max(k5, k6);
             } // CLOSE if
         } // NEXT i
-        int cols = B.GetLength(1);
-        int parityCount = (int) Math.Ceiling((double) (cols / (d - 1)));
+        int cols = B.GetLength(0);
+        int parityCount = (int) Math.Ceiling((double) cols / (d - 1));
         int width = parityCount + cols;
         char[,] withParity = new char[rows, width];
         for (int r = 0; r < rows; r++) {
@@ -396,16 +396,16 @@ public static partial class dnaTools
         } // NEXT r
         for (int r = 0; r < rows; r++) {
             int pos = 0;
-            for (int b = 0; b <= parityCount; b++) {
-                for (int j = pos; j <= (d - 1) * (b + 1) - 2; j++) {
-                    withParity[r, j] = B[r, j - (b + 1)];
+            for (int b = 0; b < parityCount; b++) {
+                for (int j = pos; j - b < (d - 1) * (b + 1) && j - b < cols; j++) {
+                    withParity[r, j] = B[j - b, r];
                     pos++;
                 } // NEXT j
-                if (withParity[r, pos] == '1') {
-                    withParity[r, pos + 1] = '0';
+                if (withParity[r, pos - 1] == '1') {
+                    withParity[r, pos] = '0';
                 }
                 else {
-                    withParity[r, pos + 1] = '1';
+                    withParity[r, pos] = '1';
                 } // CLOSE if
                 pos++;
             } // NEXT b
@@ -424,7 +424,7 @@ public static partial class dnaTools
             } // NEXT j
             framed[r, framedWidth - 1] = '0';
         } // NEXT r
-        int blocks = (int) Math.Ceiling((double) (m / (d - 2)));
+        int blocks = (int) Math.Ceiling((double) m / (d - 2));
         int total = framedWidth + 2 * blocks * d;
         char[,] padded = new char[rows, total];
         for (int r = 0; r < rows; r++) {
@@ -440,7 +440,7 @@ public static partial class dnaTools
         for (int r = 0; r < rows; r++) {
             for (int b = 1; b <= blocks; b++) {
                 for (int j = 0; j < d; j++) {
-                    padded[r, j * b] = marker[j];
+                    padded[r, (b - 1) * d + j] = marker[j];
                 } // NEXT j
             } // NEXT b
             for (int j = blocks * d; j < total - blocks * d; j++) {
@@ -448,11 +448,11 @@ public static partial class dnaTools
             } // NEXT j
             for (int b = 1; b <= blocks; b++) {
                 for (int j = 0; j < d; j++) {
-                    padded[r, j * b + framedWidth + blocks * d] = marker[j];
+                    padded[r, (b - 1) * d + j + framedWidth + blocks * d] = marker[j];
                 } // NEXT j
             } // NEXT b
         } // NEXT r
-        int g = (int) (Math.Ceiling(gamma) * total);
+        int g = (int) Math.Ceiling(gamma * total);
         for (int r = 0; r < rows; r++) {
             for (int j = 0; j < g; j++) {
                 if (padded[r, j] == '0') {
@@ -464,20 +464,20 @@ public static partial class dnaTools
             } // NEXT j
             for (int j = g; j < total; j++) {
                 if (padded[r, j] == '0') {
-                    padded[r, j] = 'C';
+                    padded[r, j] = 'A';
                 }
                 else {
-                    padded[r, j] = 'G';
+                    padded[r, j] = 'T';
                 } // CLOSE if
             } // NEXT j
         } // NEXT r
         return padded;
     } // END transformC8B
 
-    // This function outputs the transformed DNA word matrix as HTML table rows, one word per column.
+    // This function outputs the transformed DNA word matrix as HTML table rows, one word per row.
     public static string outputC8B(int n, int l, int k1, int k2, int k3, int k4, int k5, int k6, double gamma, int d)
     {
-        char[,] M = WordDesigner.DetWords(n, l, k1, k4, WordDesigner.DNA_GLUE_SET);
+        char[,] M = WordDesigner.DetWords(n, l, k1, k4, WordDesigner.BIN_GLUE_SET);
         int cols = M.GetLength(1);
         char[][] mbox = new char[cols][];
         for (int i = 0; i < cols; i++) {
@@ -487,11 +487,11 @@ public static partial class dnaTools
         ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<char[][], Unit>>(new PrintfFormat<FSharpFunc<char[][], Unit>, TextWriter, Unit, Unit, char[][]>("mbox: %A")).Invoke(mbox);
         tester.testBasicHammingConstraint(mbox, k1);
         tester.testShiftingHammingConstraint(mbox, k4);
-        char[,] c = transformC8A(M, k2, k3, k4, k5, k6, gamma, d);
+        char[,] c = transformC8B(M, k2, k3, k4, k5, k6, gamma, d);
         string output = "";
-        for (int j = 0; j < c.GetLength(1); j++) {
-            output += "<tr><td>Word " + (j + 1) + ": &nbsp; 3'</td>";
-            for (int i = 0; i < c.GetLength(0); i++) {
+        for (int i = 0; i < c.GetLength(0); i++) {
+            output += "<tr><td>Word " + (i + 1) + ": &nbsp; 3'</td>";
+            for (int j = 0; j < c.GetLength(1); j++) {
                 if (c[i, j] == 'A') {
                     output += "<td style=\"background-color: #5050ff; padding: .3em; color: black;\">" + "A" + "</td>";
                 }
@@ -504,22 +504,22 @@ public static partial class dnaTools
                 else if (c[i, j] == 'G') {
                     output += "<td style=\"background-color: #00c000; padding: .3em; color: black;\">" + "G" + "</td>";
                 } // CLOSE if
-            } // NEXT i
+            } // NEXT j
             output += "<td>5'</td></tr><tr><td>&nbsp;</td></tr>";
-        } // NEXT j
+        } // NEXT i
         return output;
     } // END outputC8B
 
-    // This function returns the transformed DNA word matrix as an array.
-    public static char[,] outputC8BArray<TY>(int n, int l, int k1, int k2, int k3, int k4, int k5, int k6, TY gamma, int d)
+    // This function returns the transformed DNA word matrix as an array, one word per row.
+    public static char[,] outputC8BArray(int n, int l, int k1, int k2, int k3, int k4, int k5, int k6, double gamma, int d)
     {
         if (l <= 0) {
             return new char[0, 0];
         } // CLOSE if
         Console.Write("\tGenerating DetWords Matrix...\n");
-        char[,] M = WordDesigner.DetWords(n, l, k1, k4, WordDesigner.DNA_GLUE_SET);
+        char[,] M = WordDesigner.DetWords(n, l, k1, k4, WordDesigner.BIN_GLUE_SET);
         Console.Write("\tGenerating Output Array...\n");
-        char[,] c = transformC8A(M, k2, k3, k4, k5, k6, gamma, d);
+        char[,] c = transformC8B(M, k2, k3, k4, k5, k6, gamma, d);
         return c;
     } // END outputC8BArray
 

@@ -46,7 +46,7 @@ namespace genGlues {
             Console.WriteLine("number of words is: {0}", int.Parse(args[2]));
             int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[7]));
             Console.WriteLine("optimal L is: {0}", L);
-            char[][] words = dnaTools.toWords(dnaTools.outputC8BArray(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9]), double.Parse(args[10]), int.Parse(args[11])), false);
+            char[][] words = dnaTools.toWords(dnaTools.transformC8A(WordDesigner.DetWords(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[7]), WordDesigner.DNA_GLUE_SET), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9]), double.Parse(args[10]), int.Parse(args[11])), false);
             handleOutput(args, words);
             return 0;
         }
@@ -55,7 +55,7 @@ namespace genGlues {
             Console.WriteLine("number of words is: {0}", int.Parse(args[2]));
             int L = getL(float.Parse(args[3]), int.Parse(args[2]), int.Parse(args[4]), int.Parse(args[7]));
             Console.WriteLine("optimal L is: {0}", L);
-            char[][] words = dnaTools.toWords(dnaTools.outputC8BArray(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9]), double.Parse(args[10]), int.Parse(args[11])), false);
+            char[][] words = dnaTools.toWords(dnaTools.outputC8BArray(int.Parse(args[2]), L, int.Parse(args[4]), int.Parse(args[5]), int.Parse(args[6]), int.Parse(args[7]), int.Parse(args[8]), int.Parse(args[9]), double.Parse(args[10]), int.Parse(args[11])), true);
             handleOutput(args, words);
             return 0;
         }
