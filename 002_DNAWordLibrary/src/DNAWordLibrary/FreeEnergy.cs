@@ -159,10 +159,10 @@ public static partial class FreeEnergy
         }
         else
         {
-            int[] body1 = ArrayModule.Initialize<int>(el / 2 - 2, new ConstantUnknown2FuncB());
+            int[] body1 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new ConstantUnknown2FuncB());
             int[] template1 = ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body1), new int[] { d1 });
             int[] mab = new int[] { d2 };
-            int[] body2 = ArrayModule.Initialize<int>(el / 2 - 2, new ConstantUnknown2FuncC());
+            int[] body2 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new ConstantUnknown2FuncC());
             template = ArrayModule.Append<int>(template1, ArrayModule.Append<int>(ArrayModule.Append<int>(mab, body2), new int[] { b }));
         }
         return CountFreePairs(template, glueMatrix);
@@ -183,10 +183,10 @@ public static partial class FreeEnergy
         }
         else
         {
-            int[] body1 = ArrayModule.Initialize<int>(el / 2 - 2, new ConstantUnknown2FuncD());
+            int[] body1 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new ConstantUnknown2FuncD());
             int[] template1 = ArrayModule.Append<int>(ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body1), new int[] { d1 }), new int[] { d3 });
             int[] mab = new int[] { d2 };
-            int[] body2 = ArrayModule.Initialize<int>(el / 2 - 2, new ConstantUnknown2FuncE());
+            int[] body2 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new ConstantUnknown2FuncE());
             template = ArrayModule.Append<int>(template1, ArrayModule.Append<int>(ArrayModule.Append<int>(mab, body2), new int[] { b }));
         }
         return CountFreePairs(template, glueMatrix);
@@ -280,14 +280,14 @@ public static partial class FreeEnergy
 
         int[] previous = pad.Invoke(convertToBase(0, widthMatrix), k);
         int[] current = pad.Invoke(convertToBase(1, widthMatrix), k);
-        int[] energies = new int[] { getFE(current, glueMatrix), getFE(previous, glueMatrix) };
+        int[] energies = new int[] { getFE(previous, glueMatrix), getFE(current, glueMatrix) };
         int tolerance = Math.Abs(getFE(current, glueMatrix) - getFE(previous, glueMatrix));
         for (int i = 2; i <= factor - 1; i++)
         {
             previous = current;
             current = pad.Invoke(convertToBase(i, widthMatrix), k);
             energies = ArrayModule.Append<int>(energies, new int[] { getFE(current, glueMatrix) });
-            int step = getFE(current, glueMatrix) - getFE(previous, glueMatrix);
+            int step = Math.Abs(getFE(current, glueMatrix) - getFE(previous, glueMatrix));
             tolerance = tolerance < step ? step : tolerance;
         }
 
