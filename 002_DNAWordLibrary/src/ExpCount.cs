@@ -35,7 +35,7 @@ public static partial class ExpCount
         System.Diagnostics.Stopwatch stopwatch;
         stopwatch = new System.Diagnostics.Stopwatch();
         stopwatch.Start();
-        for (int x = 0, loopTo = loops; x <= loopTo; x = x + 1)
+        for (int x = 0, loopTo = loops - 1; x <= loopTo; x = x + 1)
         {
             f.Invoke(null);
         }

@@ -32,38 +32,43 @@ namespace genGlues {
             }
 
             int numRet = 0;
-            switch (args[0]) {
-                case "--c1and4":
-                    if(args.Length != 6) {
+            try {
+                switch (args[0]) {
+                    case "--c1and4":
+                        if(args.Length != 6) {
+                            PrintHelp();
+                            return 1;
+                        }
+                        numRet = Functions.RunOneAndFour(args);
+                        break;
+
+                    case "--c1to6":
+                        numRet = Functions.RunOneToSix(args);
+                        break;
+
+                    case "--c1to7":
+                        numRet = Functions.RunOneToSeven(args);
+                        break;
+
+                    case "--c12378":
+                        numRet = Functions.RunBreakRuns(args);
+                        break;
+
+                    case "--c1to8A":
+                        numRet = Functions.RunOneToEightA(args);
+                        break;
+
+                    case "--c1to8B":
+                        numRet = Functions.RunOneToEightB(args);
+                        break;   
+
+                    default:
                         PrintHelp();
                         return 1;
-                    }
-                    numRet = Functions.RunOneAndFour(args);
-                    break;
-
-                case "--c1to6":
-                    numRet = Functions.RunOneToSix(args);
-                    break;
-
-                case "--c1to7":
-                    numRet = Functions.RunOneToSeven(args);
-                    break;
-
-                case "--c12378":
-                    numRet = Functions.RunBreakRuns(args);
-                    break;
-
-                case "--c1to8A":
-                    numRet = Functions.RunOneToEightA(args);
-                    break;
-
-                case "--c1to8B":
-                    numRet = Functions.RunOneToEightB(args);
-                    break;   
-
-                default:
-                    PrintHelp();
-                    return 1;
+                }
+            } catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException) {
+                // too few or non-numeric mode parameters
+                numRet = 1;
             }
             
             if (numRet == 1) {
