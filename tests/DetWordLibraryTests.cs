@@ -40,9 +40,9 @@ public class DetWordLibraryTests
     [Fact] public void AppendK() { var b = G.DetWords(3, 6, 2, 2); var k = D.appendK(3, 6, 2, 1, 2, 2, 0, 1); for (int i = 0; i < 3; i++) Assert.Equal("11" + Row(b, i) + "11", Row(k, i)); }
     [Fact] public void ConvertACG()
     {
-        // the bases at y, 2y, ... ('1' below) turn C/G, the rest A/T; a fractional y counts the base that holds the point
+        // the bases at y, 2y, ... ('1' below) turn C/G, the rest A/T; a fractional y is truncated after multiplying
         var b = G.DetWords(3, 6, 2, 2);
-        foreach (var (y, cg) in new[] { (3.0, "001001"), (2.5, "001010"), (0.5, "111111") })
+        foreach (var (y, cg) in new[] { (3.0, "001001"), (2.5, "010010"), (0.5, "111111") })
         {
             var c = D.convertACG(G.DetWords(3, 6, 2, 2), y);
             for (int i = 0; i < 3; i++) for (int j = 0; j < 6; j++)

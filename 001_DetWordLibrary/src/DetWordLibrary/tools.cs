@@ -99,7 +99,7 @@ public static class dnaTools
         int[] rowInsert = Microsoft.FSharp.Collections.ArrayModule.Initialize(count, new ZeroIndexFunction());
         for (int i = 0; i < rowInsert.Length; i++)
         {
-            rowInsert[i] = (int) Math.Ceiling(y * (i + 1));
+            rowInsert[i] = Math.Max(1, (int) (y * (i + 1)));
         }
         foreach (int i in Enumerable.Range(0, n))
         {
