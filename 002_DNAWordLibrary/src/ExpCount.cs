@@ -111,7 +111,7 @@ public static partial class ExpCount
 
         public override int Invoke(int acc, int i)
         {
-            return acc * (total - i) / (i + 1);
+            return (int) ((long) acc * (total - i) / (i + 1));
         }
     }
 
@@ -143,7 +143,7 @@ public static partial class ExpCount
         if (distanceLeft > 0)
         {
             int[] range = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(distanceLeft, 1, unknownPairs)));
-            int[] s2 = ArrayModule.Fold<int, int[]>(new PascalRowStep(distanceLeft, unknownPairs), new int[] { combinations(unknownPairs, distanceLeft) }, range);
+            long[] s2 = ArrayModule.Fold<int, long[]>(new PascalRowStep(distanceLeft, unknownPairs), new long[] { combinations(unknownPairs, distanceLeft) }, range);
             return ArrayModule.Fold<int, double>(new BinomialTermSum(distanceLeft, unknownPairs, p, s2), 0.0, range);
         }
         return 1.0;
@@ -171,7 +171,7 @@ public static partial class ExpCount
     }
 
     [Serializable]
-    internal class PascalRowStep : OptimizedClosures.FSharpFunc<int[], int, int[]>
+    internal class PascalRowStep : OptimizedClosures.FSharpFunc<long[], int, long[]>
     {
         public int distanceLeft;
         public int unknownPairs;
@@ -181,10 +181,10 @@ public static partial class ExpCount
             this.unknownPairs = unknownPairs;
         }
 
-        public override int[] Invoke(int[] acc, int i)
+        public override long[] Invoke(long[] acc, int i)
         {
-            int a = Microsoft.FSharp.Collections.ArrayModule.Get<int>(acc, i - distanceLeft);
-            return ArrayModule.Append<int>(acc, new int[] { a * (unknownPairs - i) / (i + 1) });
+            long a = Microsoft.FSharp.Collections.ArrayModule.Get<long>(acc, i - distanceLeft);
+            return ArrayModule.Append<long>(acc, new long[] { a * (unknownPairs - i) / (i + 1) });
         }
     }
 
@@ -194,8 +194,8 @@ public static partial class ExpCount
         public int distanceLeft;
         public int unknownPairs;
         public double probability;
-        public int[] coefficients;
-        internal BinomialTermSum(int distanceLeft, int unknownPairs, double probability, int[] coefficients)
+        public long[] coefficients;
+        internal BinomialTermSum(int distanceLeft, int unknownPairs, double probability, long[] coefficients)
         {
             this.distanceLeft = distanceLeft;
             this.unknownPairs = unknownPairs;
@@ -431,7 +431,7 @@ public static partial class ExpCount
             return -1.0;
         }
         double innerSum = 0.0;
-        int pow = 1;
+        long pow = 1;
         int maxConstraint = k1 < k4 ? k4 : k1;
         for (int d = 0; d < maxConstraint; d++)
         {
