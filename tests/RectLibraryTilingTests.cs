@@ -11,14 +11,15 @@ public class RectLibraryTilingTests
 {
     // the issue's shapes, a double H (four cuts) and a left column with a gap above its bottom cell (the hull's first side),
     // as picture rows top to bottom ('1' = drawn cell); issue 12: one-cell notches (the outline's side between two inner corners
-    // is no chord), an S step and two chords naming one partner (the independent set), a convex corner under an overhang
+    // is no chord), an S step and two chords naming one partner (the independent set), a convex corner under an overhang;
+    // issue 19: steps whose fewest rectangles need chords of both lists
     static readonly Dictionary<string, string> Shapes = new Dictionary<string, string> {
         ["rectangle"] = "111/111", ["L"] = "110/110/111/111", ["mirrored L"] = "011/011/111", ["T"] = "111/010/010",
         ["Z"] = "110/010/011", ["H"] = "101/111/101", ["U"] = "101/101/111", ["plus"] = "010/111/010",
         ["single cell"] = "1", ["bar"] = "1111", ["bottom-left empty"] = "11/01", ["double H"] = "10101/11111/10101",
         ["notched left column"] = "010/110/011/011/111", ["C opening right"] = "111/100/111", ["C opening left"] = "111/001/111",
         ["notched column"] = "001/011/001/111/011", ["S"] = "011/110", ["six rows"] = "0000100/0010100/0111110/1111111/0111111/0000100",
-        ["overhang"] = "0000111/0010011/0011111/1111111" };
+        ["overhang"] = "0000111/0010011/0011111/1111111", ["steps"] = "01001/01111/11110/01000/11111" };
 
     // as the Structurizer builds it: cells "_XxY" (y counted up from the bottom row) -> updateTile -> produceBinMatrix
     static int[,] Matrix(string picture)
@@ -103,6 +104,20 @@ public class RectLibraryTilingTests
     [Fact]
     public void Rectangulate2CoversEveryShape() => OnEveryShape(RectangulateOld.Rectangulate2, CoverOnce);
 
+    // issue 19: both rectangulations cut the fewest rectangles (chords that meet at an inner corner conflict, the set of
+    // chords is a maximum one)
+    [Fact]
+    public void RectangulationsCutTheFewestRectangles()
+    {
+        var fewest = new Dictionary<string, int> { ["plus"] = 3, ["double H"] = 5, ["six rows"] = 6, ["steps"] = 5 };
+        foreach (var shape in fewest)
+        {
+            int[,] m = Matrix(Shapes[shape.Key]);
+            Assert.True(shape.Value == RectangulateOld.Rectangulate2(m).Length, shape.Key);
+            Assert.True(shape.Value == RectangulateOld.SplitIntoRectangles(producePolygon.giftWrap(findVertices.VertexFind(m), 2), m).Length, shape.Key);
+        }
+    }
+
     // the corners on the far column (L) and far row (T), all four of one cell, and those of a column with a gap
     [Fact]
     public void VertexFindFindsEveryCorner()
@@ -147,13 +162,14 @@ public class RectLibraryTilingTests
     }
 
     // left chord i conflicts with right chords j (numbered after the left ones): two free chords; a free chord beside
-    // a crossing pair; two chords crossing two
+    // a crossing pair; two chords crossing two; issue 19: two left chords crossing one right chord; a free chord of each list
     [Fact]
-    public void MinimumIndependentSetPairsWithinEachPath()
+    public void MinimumIndependentSetIsAMaximumOne()
     {
-        int[][][] left = { new[] { new int[0], new int[0] }, new[] { new int[0], new[] { 0 } }, new[] { new[] { 0, 1 }, new[] { 0, 1 } } };
-        int[][][] right = { new int[0][], new[] { new[] { 1 } }, new[] { new[] { 0, 1 }, new[] { 0, 1 } } };
-        string[] expected = { "0,1", "0,2", "2,3" };
+        int[][][] left = { new[] { new int[0], new int[0] }, new[] { new int[0], new[] { 0 } }, new[] { new[] { 0, 1 }, new[] { 0, 1 } },
+                           new[] { new[] { 0 }, new[] { 0 } }, new[] { new int[0] } };
+        int[][][] right = { new int[0][], new[] { new[] { 1 } }, new[] { new[] { 0, 1 }, new[] { 0, 1 } }, new[] { new[] { 0, 1 } }, new[] { new int[0] } };
+        string[] expected = { "0,1", "0,2", "2,3", "0,1", "0,1" };
         for (int i = 0; i < expected.Length; i++)
         {
             Assert.Equal(expected[i], string.Join(",", Rectangulate.MinimumIndependentSet(left[i], right[i])));

@@ -56,39 +56,57 @@ public static partial class Rectangulate
 
     public static int[] MaximumMatching(int[][] left, int[][] right)
     {
-        int[][] allItems =
-          ArrayModule.Append<int[]>(
-            ArrayModule.Map<int[], int[]>(
-              new LeftMatchMapper(left),
-              left),
-            right);
-        int[] matches = ArrayModule.Collect<int[], int>(
-          new IdentityIntPath(),
-          ArrayModule.Map<int, int[]>(new CollectAugmentedPaths(allItems),
-            SeqModule.ToArray<int>(
-              Operators.CreateSequence<int>
-              (Operators.OperatorIntrinsics.RangeInt32(0, 1, left.Length - 1)))));
+        // the left chords take partners in turn, each along an augmenting path, so no right chord has two partners
+        int[] matches = ArrayModule.Create<int>(left.Length, -1);
+        for(int i = 0; i < left.Length; i++)
+        {
+            AugmentMatching(left, matches, i, new bool[left.Length + right.Length]);
+        }
+        return matches;
+    }
 
-        return ArrayModule.Map<int, int>(
-          new FindMatchedPartner(matches),
-          SeqModule.ToArray<int>(
-            Operators.CreateSequence<int>(
-              Operators.OperatorIntrinsics.RangeInt32(0, 1, left.Length - 1))));
+    // a right chord not reached yet that is free, or whose partner finds another, becomes the partner of left chord i
+    internal static bool AugmentMatching(int[][] left, int[] matches, int i, bool[] reached)
+    {
+        foreach(int j in left[i])
+        {
+            int r = j + left.Length;
+            if(!reached[r])
+            {
+                reached[r] = true;
+                int partner = Array.IndexOf(matches, r);
+                if(partner < 0 || AugmentMatching(left, matches, partner, reached))
+                {
+                    matches[i] = r;
+                    return true;
+                }
+            }
+        }
+        return false;
     }
 
     public static int[] MinimumIndependentSet(int[][] left, int[][] right)
     {
       int[] matches = MaximumMatching(left, right);
+      // the matching is maximum, so the searches from the unmatched left chords only mark the right chords they reach
+      bool[] reached = new bool[left.Length + right.Length];
+      for(int i = 0; i < left.Length; i++)
+        {
+          if(matches[i] < 0)
+            {
+              AugmentMatching(left, matches, i, reached);
+            }
+        }
       // each chosen chord once, with the chords of the right list that no left chord took
       return ArrayModule.Sort<int>(ArrayModule.Distinct<int>(ArrayModule.Append<int>(
         ArrayModule.Map<int, int>(
-          new IndependentSetLookup(matches),
+          new IndependentSetLookup(matches, reached),
           SeqModule.ToArray<int>(
             Operators.CreateSequence<int>(
               Operators.OperatorIntrinsics.RangeInt32(0, 1, matches.Length - 1)))),
-        SeqModule.ToArray<int>(
+        ArrayModule.Filter<int>(new RouteExclusionTest(matches), SeqModule.ToArray<int>(
           Operators.CreateSequence<int>(
-            Operators.OperatorIntrinsics.RangeInt32(left.Length, 1, left.Length + right.Length - 1))))));
+            Operators.OperatorIntrinsics.RangeInt32(left.Length, 1, left.Length + right.Length - 1)))))));
     }
 
     public static Tuple<int, int>[] MatrixToVertexList(int[,] shape)

@@ -107,43 +107,49 @@ public static class MinimumIndependentSet
 
     public static int[] MaximumMatching(int[][] left, int[][] right)
     {
-        Func<int, int> selector = (int j) => j + left.Length;
-        Func<int[], int[]> selector2 =
-            delegate(int[] i)
-            {
-                return i.Select(selector).ToArray<int>();
-            };
-        int[][] array = left.Select(selector2).ToArray<int[]>();
-        int[][] possibleMatches = Enumerable.ToArray(array.Concat(right));
-
-        // the matched pairs are read within each path: an odd last vertex has no partner in it
-        Func<int, int[]> selector3 = (int i) => FindLongestAugmentedPath(possibleMatches, i).
-                                                SelectMany(x => x.Take(x.Length - x.Length % 2)).ToArray();
-
-        int[] maxMatching = Enumerable.ToArray(Enumerable.Range(0, left.Length)).
-                                Select(selector3).ToArray().SelectMany(x => x).ToArray();
-
-        Func<int, int> selector2_2 = delegate(int i)
+        // the left vertices take partners in turn, each along an augmenting path, so no right vertex has two partners
+        int[] maxMatching = Enumerable.Repeat(-1, left.Length).ToArray();
+        for (int i = 0; i < left.Length; i++)
         {
-            return Enumerable.ToArray(Enumerable.Range(0, (maxMatching.Length + 1) / 2).Select(n => 2 * n)).Aggregate<int, int>(-1, delegate(int acc, int elem)
-            {
-                if (maxMatching[elem] == i && elem < (maxMatching.Length - 1))
-                {
-                    return maxMatching[elem + 1];
-                }
-                else
-                {
-                    return acc;
-                }
-            });
-        };
+            AugmentMatching(left, maxMatching, i, new bool[left.Length + right.Length]);
+        }
+        return maxMatching;
+    }
 
-        return Enumerable.ToArray(Enumerable.Range(0, left.Length)).Select(selector2_2).ToArray<int>();
+    // a right vertex not reached yet that is free, or whose partner finds another, becomes the partner of left vertex i
+    public static bool AugmentMatching(int[][] left, int[] maxMatching, int i, bool[] reached)
+    {
+        foreach (int j in left[i])
+        {
+            int r = j + left.Length;
+            if (!reached[r])
+            {
+                reached[r] = true;
+                int partner = Array.IndexOf(maxMatching, r);
+                if (partner < 0 || AugmentMatching(left, maxMatching, partner, reached))
+                {
+                    maxMatching[i] = r;
+                    return true;
+                }
+            }
+        }
+        return false;
     }
     public static int[] FindIndependentSet(int[][] left, int[][] right)
     {
         int[] matches = MaximumMatching(left, right);
+        // the matching is maximum, so the searches from the unmatched left vertices only mark the right vertices they
+        // reach; a pair keeps its left vertex when its right vertex is reached (König), and the free right vertices join
+        bool[] reached = new bool[left.Length + right.Length];
+        for (int i = 0; i < left.Length; i++)
+        {
+            if (matches[i] < 0)
+            {
+                AugmentMatching(left, matches, i, reached);
+            }
+        }
         return Enumerable.ToArray(Enumerable.Range(0, matches.Length)).
-                    Select(i => (matches[i] < 0 ? i : matches[i])).ToArray<int>().OrderBy(j => j).ToArray();
+                    Select(i => (matches[i] < 0 || reached[matches[i]] ? i : matches[i])).
+                    Concat(Enumerable.Range(left.Length, right.Length).Where(j => !ListContainsElem<int>(j, matches))).ToArray<int>().OrderBy(j => j).ToArray();
     }
 }

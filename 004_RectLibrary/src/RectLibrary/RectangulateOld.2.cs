@@ -86,10 +86,11 @@ public static partial class RectangulateOld
         T0 start = this.FirstSelector.Invoke(this.list2[i][0]);
         T0 end = this.FirstSelector.Invoke(this.list2[i][1]);
         
-        if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<T1>(this.FirstValue, rowKey) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<T1>(rowKey, this.SecondValue)) {
+        // chords that meet at an end (one inner corner) conflict too
+        if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericLessOrEqualIntrinsic<T1>(this.FirstValue, rowKey) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericLessOrEqualIntrinsic<T1>(rowKey, this.SecondValue)) {
           
-          if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<T0>(start, this.Pivot)) {
-            return Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<T0>(this.Pivot, end);
+          if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericLessOrEqualIntrinsic<T0>(start, this.Pivot)) {
+            return Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericLessOrEqualIntrinsic<T0>(this.Pivot, end);
           } else {
           return false;
           }

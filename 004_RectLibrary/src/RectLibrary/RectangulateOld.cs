@@ -241,10 +241,11 @@ public static partial class RectangulateOld
             T0 startKey = KeySelector.Invoke(list2[i][0]);
             T0 endKey = KeySelector.Invoke(list2[i][1]);
 
-            return LanguagePrimitives.GenericLessThan<T1>(MinCoord, coord)
-                && LanguagePrimitives.GenericLessThan<T1>(coord, MaxCoord)
-                && LanguagePrimitives.GenericLessThan<T0>(startKey, Pivot)
-                && LanguagePrimitives.GenericLessThan<T0>(Pivot, endKey);
+            // chords that meet at an end (one inner corner) conflict too
+            return LanguagePrimitives.GenericLessOrEqual<T1>(MinCoord, coord)
+                && LanguagePrimitives.GenericLessOrEqual<T1>(coord, MaxCoord)
+                && LanguagePrimitives.GenericLessOrEqual<T0>(startKey, Pivot)
+                && LanguagePrimitives.GenericLessOrEqual<T0>(Pivot, endKey);
         }
     }
 

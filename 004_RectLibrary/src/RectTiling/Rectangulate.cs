@@ -206,19 +206,23 @@ public static partial class Rectangulate
     {
         public override int Invoke(int i)
         {
-            if (this.maxMatching[i] < 0)
+            // a pair keeps its left chord when the unmatched left chords reach its right chord (König)
+            if (this.maxMatching[i] < 0 || this.reached[this.maxMatching[i]])
             {
                 return i;
             }
             return this.maxMatching[i];
         }
 
-        internal IndependentSetLookup(int[] maxMatching)
+        internal IndependentSetLookup(int[] maxMatching, bool[] reached)
         {
             this.maxMatching = maxMatching;
+            this.reached = reached;
         }
 
         public int[] maxMatching;
+
+        public bool[] reached;
     }
 
     [Serializable]
