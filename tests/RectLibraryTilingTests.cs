@@ -177,6 +177,11 @@ public class RectLibraryTilingTests
         }
     }
 
+    // issue 19: a corner of a unit square has one outline neighbour along x and one along y
+    [Fact]
+    public void IsOnRectangleTakesTheNearestNeighbours() =>
+        Assert.True(RectangulateOld.IsOnRectangle(Points("0,0 0,1 1,1 1,0"), 0, 0));
+
     // a 3x2 box and a one-wide column give their corner cells: top left, top right, bottom right, bottom left
     [Fact]
     public void SortVerticesGivesTheCornerCells() =>

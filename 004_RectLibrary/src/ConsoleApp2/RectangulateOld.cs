@@ -305,7 +305,7 @@ public static partial class RectangulateOld
       RectangulateOld.PerimeterRangeQuery parent = this.Parent;
       Tuple<int, int>[] sorted = ArrayModule.SortBy<Tuple<int, int>, int>(new RectangulateOld.AbsKeyDistance(parent.point, f2), ArrayModule.Filter<Tuple<int, int>>(new RectangulateOld.KeyDiffers<T>(parent.point, f1), parent.perimeter));
       FSharpFunc<Tuple<int, int>, bool> noBetween = new RectangulateOld.HasNoBetweenVertex(parent.perimeter, parent.point);
-      int last = 1 < sorted.Length - 1 ? sorted.Length - 1 : 1;
+      int last = 1 < sorted.Length - 1 ? 1 : sorted.Length - 1;
       int count = last + 1;
       Tuple<int, int>[] slice = new Tuple<int, int>[count];
       for (int i = 0; i < count; i++)
