@@ -182,6 +182,11 @@ public class RectLibraryTilingTests
     public void IsOnRectangleTakesTheNearestNeighbours() =>
         Assert.True(RectangulateOld.IsOnRectangle(Points("0,0 0,1 1,1 1,0"), 0, 0));
 
+    // issue 19: "x,y" pairs parted by ';', each pair kept, the last one too
+    [Fact]
+    public void ProduceVertArrayReadsEveryPair() =>
+        Assert.Equal("0,0 3,0 3,2 0,2", Walk(Wrapper.produceVertArray("0,0;3,0;3,2;0,2")));
+
     // a 3x2 box and a one-wide column give their corner cells: top left, top right, bottom right, bottom left
     [Fact]
     public void SortVerticesGivesTheCornerCells() =>

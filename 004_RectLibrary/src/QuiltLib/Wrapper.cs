@@ -114,7 +114,7 @@ public static class Wrapper
     public static Tuple<int,int>[] produceVertArray(string vertsIn)
     {
         int[] intArray = new int[0];
-        int[] semiIndexArray = new int[]{0};
+        int[] semiIndexArray = new int[]{-1};
         for(int jj = 0; jj < vertsIn.Length; jj += 1)
         {
             if(vertsIn[jj] == ',')
@@ -126,10 +126,12 @@ public static class Wrapper
                 semiIndexArray = ArrayModule.Append(semiIndexArray, new int[]{jj});
             }
         }
+        // the last pair ends with the string
+        semiIndexArray = ArrayModule.Append(semiIndexArray, new int[]{vertsIn.Length});
         Tuple<int,int>[] vertexArray = new Tuple<int,int>[]{};
-        for(int ii = 1; ii < intArray.Length; ii += 1)
+        for(int ii = 1; ii <= intArray.Length; ii += 1)
         {
-            Tuple<int,int>[] tupleArray = new Tuple<int,int>[]{new Tuple<int,int>(LanguagePrimitives.ParseInt32(vertsIn.Substring(semiIndexArray[ii - 1], intArray[ii - 1] - semiIndexArray[ii - 1] + 1)), LanguagePrimitives.ParseInt32(vertsIn.Substring(intArray[ii - 1], semiIndexArray[ii] - intArray[ii - 1] + 1)))};
+            Tuple<int,int>[] tupleArray = new Tuple<int,int>[]{new Tuple<int,int>(LanguagePrimitives.ParseInt32(vertsIn.Substring(semiIndexArray[ii - 1] + 1, intArray[ii - 1] - semiIndexArray[ii - 1] - 1)), LanguagePrimitives.ParseInt32(vertsIn.Substring(intArray[ii - 1] + 1, semiIndexArray[ii] - intArray[ii - 1] - 1)))};
             vertexArray = ArrayModule.Append(vertexArray, tupleArray);
         }
         return vertexArray;
