@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using Microsoft.FSharp.Core;
-using Microsoft.FSharp.Core.OptimizedClosures;
+using static Microsoft.FSharp.Core.OptimizedClosures;
 
 
 public static partial class Rectangulate
@@ -451,20 +451,20 @@ public static partial class Rectangulate
 public static partial class Rectangulate
 {
     [Serializable]
-    internal partial class ClosureState<TC, TG, TN, TE, TD, TL, TF, TH, TI, TP, TM, TK, TJ, TO> : OptimizedClosures.FSharpFunc<TG, System.Tuple<TH, TI, TP>, System.Tuple<TN, TM, int>>
+    internal partial class ClosureState<c, g, n, e, d, l, f, h, i, p, m, k, j, o> : OptimizedClosures.FSharpFunc<g, System.Tuple<h, i, p>, System.Tuple<n, m, int>>
     {
-        public TC Scale;
+        public c Scale;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public TD CapturedFirst;
+        public d CapturedFirst;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public TL CapturedSecond;
+        public l CapturedSecond;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public TO CapturedThird;
+        public o CapturedThird;
 
-        internal ClosureState(TC Scale, TD CapturedFirst, TL CapturedSecond, TO CapturedThird)
+        internal ClosureState(c Scale, d CapturedFirst, l CapturedSecond, o CapturedThird)
         {
             this.Scale = Scale;
             this.CapturedFirst = CapturedFirst;
