@@ -9,7 +9,7 @@ public static partial class Rectangulate
     {
       Stopwatch stopwatch = new Stopwatch();
       stopwatch.Start();
-      for(int loop = 0; loop <= loops; loop++)
+      for(int loop = 0; loop < loops; loop++)
         {
           f.Invoke(null);
         }
