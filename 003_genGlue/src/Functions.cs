@@ -89,9 +89,9 @@ namespace genGlues {
             double c_2 = FSvars.c2(c_1, c_star);
 
             int k = FSvars.k(k1, k4);
-            int l_star = FSvars.l_star((float) n, (float) k, c_1, c_2);
+            int l_star = FSvars.l_star(n, k, c_1, c_2);
 
-            int L = ExpCount.findOptimalL(n, l_star, (int) k1, (int) k4);
+            int L = ExpCount.findOptimalL(n, l_star, k1, k4);
             return L;
         }
 
