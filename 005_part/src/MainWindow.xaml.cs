@@ -32,8 +32,8 @@ namespace structurizer
             double cw = mainCanvas.ActualWidth;
             int rows = Convert.ToInt32(Math.Floor(ch / 20));
             int cols = Convert.ToInt32(Math.Floor(cw / 20));
-            var gray = new SolidColorBrush();
-            gray.Color = Color.FromArgb(255, 127, 255, 212);
+            var aquamarine = new SolidColorBrush();
+            aquamarine.Color = Colors.Aquamarine;
             var white = new SolidColorBrush();
             white.Color = Colors.White;
             for (int col = 0; col < cols; col ++)
@@ -68,11 +68,11 @@ namespace structurizer
         private void ToggleButton_Click(object sender, RoutedEventArgs e) 
         {
             //listTiles is an array of Tuples. Add the coordinate of the grid element that got clicked so we can read it later to generate output.
-            SolidColorBrush gray = new SolidColorBrush();
-            gray.Color = Color.FromArgb(255, 127, 255, 212);
+            SolidColorBrush aquamarine = new SolidColorBrush();
+            aquamarine.Color = Colors.Aquamarine;
             if((sender as ToggleButton).IsChecked.Value == true)
             {
-                (sender as ToggleButton).Background = gray;
+                (sender as ToggleButton).Background = aquamarine;
                 listTiles = Wrapper.updateTile((sender as ToggleButton).Name, listTiles);
                 tilingTools.conTextAdd("Added tile with coordinates " + (sender as ToggleButton).Name + " to list.");
             }
