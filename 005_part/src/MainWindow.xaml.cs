@@ -27,7 +27,7 @@ namespace structurizer
 
             InitializeComponent();
             //Initialize the grid.
-            this.Loaded += new RoutedEventHandler(delegate(Object param0, RoutedEventArgs param1){
+            this.Loaded += new RoutedEventHandler(delegate(Object sender, RoutedEventArgs e){
             double ch = mainCanvas.ActualHeight;
             double cw = mainCanvas.ActualWidth;
             int rows = Convert.ToInt32(Math.Floor(ch / 20));
