@@ -15,7 +15,7 @@ public class RectLibraryReportTests
 
     static string Between(string s, string from, string to) { int i = s.IndexOf(from) + from.Length; return s.Substring(i, s.IndexOf(to, i) - i); }
 
-    // issue 8: one page with the map, the A/B/F glue tables (glue a at row 2a, its complement at 2a+1) and each tile's glues
+    // one page with the map, the A/B/F glue tables (glue a at row 2a, its complement at 2a+1) and each tile's glues
     [Fact]
     public void ReportWrapperBuildsThePage()
     {
@@ -66,7 +66,7 @@ public class RectLibraryReportTests
         }
     }
 
-    // issue 8: outputReport writes that page to the file named
+    // outputReport writes that page to the file named
     [Fact]
     public void OutputReportWritesThePage()
     {

@@ -6,13 +6,13 @@ using System.Windows.Forms;
 using RectLibrary;
 using Xunit;
 
-// issue 7: the Structurizer's two rectangulations, from drawn cells to tiles (and issue 6's console window).
+// The Structurizer's two rectangulations, from drawn cells to tiles (and the console window).
 public class RectLibraryTilingTests
 {
-    // the issue's shapes, a double H (four cuts) and a left column with a gap above its bottom cell (the hull's first side),
-    // as picture rows top to bottom ('1' = drawn cell); issue 12: one-cell notches (the outline's side between two inner corners
+    // plain shapes (rectangle, L, T, Z, H, U, plus, bar), a double H (four cuts) and a left column with a gap above its bottom cell (the hull's first side),
+    // as picture rows top to bottom ('1' = drawn cell); one-cell notches (the outline's side between two inner corners
     // is no chord), an S step and two chords naming one partner (the independent set), a convex corner under an overhang;
-    // issue 19: steps whose fewest rectangles need chords of both lists
+    // steps whose fewest rectangles need chords of both lists
     static readonly Dictionary<string, string> Shapes = new Dictionary<string, string> {
         ["rectangle"] = "111/111", ["L"] = "110/110/111/111", ["mirrored L"] = "011/011/111", ["T"] = "111/010/010",
         ["Z"] = "110/010/011", ["H"] = "101/111/101", ["U"] = "101/101/111", ["plus"] = "010/111/010",
@@ -104,7 +104,7 @@ public class RectLibraryTilingTests
     [Fact]
     public void Rectangulate2CoversEveryShape() => OnEveryShape(RectangulateOld.Rectangulate2, CoverOnce);
 
-    // issue 19: both rectangulations cut the fewest rectangles (chords that meet at an inner corner conflict, the set of
+    // both rectangulations cut the fewest rectangles (chords that meet at an inner corner conflict, the set of
     // chords is a maximum one)
     [Fact]
     public void RectangulationsCutTheFewestRectangles()
@@ -162,7 +162,7 @@ public class RectLibraryTilingTests
     }
 
     // left chord i conflicts with right chords j (numbered after the left ones): two free chords; a free chord beside
-    // a crossing pair; two chords crossing two; issue 19: two left chords crossing one right chord; a free chord of each list
+    // a crossing pair; two chords crossing two; two left chords crossing one right chord; a free chord of each list
     [Fact]
     public void MinimumIndependentSetIsAMaximumOne()
     {
@@ -177,7 +177,7 @@ public class RectLibraryTilingTests
         }
     }
 
-    // issue 19: a corner of a unit square has one outline neighbour along x and one along y
+    // a corner of a unit square has one outline neighbour along x and one along y
     [Fact]
     public void IsOnRectangleTakesTheNearestNeighbours() =>
         Assert.True(RectangulateOld.IsOnRectangle(Points("0,0 0,1 1,1 1,0"), 0, 0));
