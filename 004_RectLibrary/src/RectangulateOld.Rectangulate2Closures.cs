@@ -26,10 +26,10 @@ public static partial class RectangulateOld
     public override T[][] Invoke(T[] list, Microsoft.FSharp.Core.FSharpFunc<T, int> f0, Microsoft.FSharp.Core.FSharpFunc<T, int> f1) {
         RectangulateOld.PerimeterClosure closure = this.Specializer;
         Microsoft.FSharp.Core.FSharpFunc<T[], bool> filter = new RectangulateOld.MultiCoordFilter<T>();
-        Microsoft.FSharp.Core.FSharpFunc<T, T[]> sorter = new RectangulateOld.CandidateSorterCopy<T>(closure.rect, list, f0, f1);
+        Microsoft.FSharp.Core.FSharpFunc<T, T[]> sorter = new RectangulateOld.LineCandidateSorter<T>(closure.rect, list, f0, f1);
         T[][] candidates = Microsoft.FSharp.Collections.ArrayModule.Filter<T[]>(filter, Microsoft.FSharp.Collections.ArrayModule.Map<T, T[]>(sorter, list));
-        int[] indices = Microsoft.FSharp.Collections.ArrayModule.Filter<int>(new RectangulateOld.HasDistinctEarlierPairAlt<T>(candidates), Microsoft.FSharp.Collections.SeqModule.ToArray<int>(Microsoft.FSharp.Core.Operators.CreateSequence<int>(Microsoft.FSharp.Core.Operators.OperatorIntrinsics.RangeInt32(0, 1, candidates.Length - 1))));
-        return Microsoft.FSharp.Collections.ArrayModule.Map<int, T[]>(new RectangulateOld.PairLookupAlt<T>(candidates), indices);
+        int[] indices = Microsoft.FSharp.Collections.ArrayModule.Filter<int>(new RectangulateOld.IsFirstOccurrence<T>(candidates), Microsoft.FSharp.Collections.SeqModule.ToArray<int>(Microsoft.FSharp.Core.Operators.CreateSequence<int>(Microsoft.FSharp.Core.Operators.OperatorIntrinsics.RangeInt32(0, 1, candidates.Length - 1))));
+        return Microsoft.FSharp.Collections.ArrayModule.Map<int, T[]>(new RectangulateOld.CandidateLookup<T>(candidates), indices);
     }
   }
   [System.Serializable]
@@ -49,17 +49,17 @@ public static partial class RectangulateOld
     }
   }
   [System.Serializable]
-  internal class SecondElementSelectorAlt : Microsoft.FSharp.Core.FSharpFunc<System.Tuple<int, int>, int>
+  internal class SecondElementSelector : Microsoft.FSharp.Core.FSharpFunc<System.Tuple<int, int>, int>
   {
-    internal SecondElementSelectorAlt() {}
+    internal SecondElementSelector() {}
     public override int Invoke(System.Tuple<int, int> tuple) {
       return Microsoft.FSharp.Core.Operators.Snd<int, int>(tuple);
     }
   }
   [System.Serializable]
-  internal class FirstElementSelectorAlt : Microsoft.FSharp.Core.FSharpFunc<System.Tuple<int, int>, int>
+  internal class PointColumnKey : Microsoft.FSharp.Core.FSharpFunc<System.Tuple<int, int>, int>
   {
-    internal FirstElementSelectorAlt() {}
+    internal PointColumnKey() {}
     public override int Invoke(System.Tuple<int, int> tuple) {
       return Microsoft.FSharp.Core.Operators.Fst<int, int>(tuple);
     }

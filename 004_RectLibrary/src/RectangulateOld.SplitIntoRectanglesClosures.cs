@@ -648,14 +648,14 @@ public static partial class RectangulateOld
     }
 
     [Serializable]
-    internal class SpanRowFilterCopy<a> : FSharpFunc<a, bool>
+    internal class SpanRowFilter<a> : FSharpFunc<a, bool>
     {
         public Tuple<int, int>[] rect;
         public FSharpFunc<a, int> KeySelector;
         public FSharpFunc<a, int> CoordSelector;
         public a from;
 
-        internal SpanRowFilterCopy(Tuple<int, int>[] rect, FSharpFunc<a, int> keySelector, FSharpFunc<a, int> coordSelector, a from)
+        internal SpanRowFilter(Tuple<int, int>[] rect, FSharpFunc<a, int> keySelector, FSharpFunc<a, int> coordSelector, a from)
         {
             this.rect = rect;
             this.KeySelector = keySelector;
@@ -685,12 +685,12 @@ public static partial class RectangulateOld
     }
 
     [Serializable]
-    internal class SameKeyPredicateCopy<a> : FSharpFunc<a, bool>
+    internal class SameLinePredicate<a> : FSharpFunc<a, bool>
     {
         public FSharpFunc<a, int> KeySelector;
         public a from;
 
-        internal SameKeyPredicateCopy(FSharpFunc<a, int> keySelector, a from)
+        internal SameLinePredicate(FSharpFunc<a, int> keySelector, a from)
         {
             this.KeySelector = keySelector;
             this.from = from;
@@ -703,14 +703,14 @@ public static partial class RectangulateOld
     }
 
     [Serializable]
-    internal class CandidateSorterCopy<a> : FSharpFunc<a, a[]>
+    internal class LineCandidateSorter<a> : FSharpFunc<a, a[]>
     {
         public Tuple<int, int>[] rect;
         public a[] list;
         public FSharpFunc<a, int> KeySelector;
         public FSharpFunc<a, int> CoordSelector;
 
-        internal CandidateSorterCopy(Tuple<int, int>[] rect, a[] list, FSharpFunc<a, int> keySelector, FSharpFunc<a, int> coordSelector)
+        internal LineCandidateSorter(Tuple<int, int>[] rect, a[] list, FSharpFunc<a, int> keySelector, FSharpFunc<a, int> coordSelector)
         {
             this.rect = rect;
             this.list = list;
@@ -721,18 +721,18 @@ public static partial class RectangulateOld
         public override a[] Invoke(a from)
         {
             return ArrayModule.SortBy<a, int>(new SortKeySelector<a>(CoordSelector),
-                       ArrayModule.Filter<a>(new SpanRowFilterCopy<a>(rect, KeySelector, CoordSelector, from),
-                           ArrayModule.Filter<a>(new SameKeyPredicateCopy<a>(KeySelector, from), list)));
+                       ArrayModule.Filter<a>(new SpanRowFilter<a>(rect, KeySelector, CoordSelector, from),
+                           ArrayModule.Filter<a>(new SameLinePredicate<a>(KeySelector, from), list)));
         }
     }
 
     [Serializable]
-    internal class DistinctPairFoldAlt<a> : OptimizedClosures.FSharpFunc<bool, int, bool>
+    internal class DiffersFromEarlierFold<a> : OptimizedClosures.FSharpFunc<bool, int, bool>
     {
         public a[][] likelyMatchPairs;
         public int Index;
 
-        internal DistinctPairFoldAlt(a[][] likelyMatchPairs, int index)
+        internal DiffersFromEarlierFold(a[][] likelyMatchPairs, int index)
         {
             this.likelyMatchPairs = likelyMatchPairs;
             this.Index = index;
@@ -748,28 +748,28 @@ public static partial class RectangulateOld
     }
 
     [Serializable]
-    internal class HasDistinctEarlierPairAlt<a> : FSharpFunc<int, bool>
+    internal class IsFirstOccurrence<a> : FSharpFunc<int, bool>
     {
         public a[][] likelyMatchPairs;
 
-        internal HasDistinctEarlierPairAlt(a[][] likelyMatchPairs)
+        internal IsFirstOccurrence(a[][] likelyMatchPairs)
         {
             this.likelyMatchPairs = likelyMatchPairs;
         }
 
         public override bool Invoke(int i)
         {
-            return ArrayModule.Fold<int, bool>(new DistinctPairFoldAlt<a>(likelyMatchPairs, i), true,
+            return ArrayModule.Fold<int, bool>(new DiffersFromEarlierFold<a>(likelyMatchPairs, i), true,
                                                SeqModule.ToArray(Operators.OperatorIntrinsics.RangeInt32(0, 1, i - 1)));
         }
     }
 
     [Serializable]
-    internal class PairLookupAlt<a> : FSharpFunc<int, a[]>
+    internal class CandidateLookup<a> : FSharpFunc<int, a[]>
     {
         public a[][] likelyMatchPairs;
 
-        internal PairLookupAlt(a[][] likelyMatchPairs)
+        internal CandidateLookup(a[][] likelyMatchPairs)
         {
             this.likelyMatchPairs = likelyMatchPairs;
         }
