@@ -217,12 +217,12 @@ public static partial class RectangulateOld
   }
 
   [Serializable]
-  internal class KeyDiffers<T> : FSharpFunc<Tuple<int, int>, bool>
+  internal class SameKeyOtherPoint<T> : FSharpFunc<Tuple<int, int>, bool>
   {
     public Tuple<int, int> point;
     public FSharpFunc<Tuple<int, int>, T> KeySelector;
 
-    internal KeyDiffers(Tuple<int, int> point, FSharpFunc<Tuple<int, int>, T> keySelector)
+    internal SameKeyOtherPoint(Tuple<int, int> point, FSharpFunc<Tuple<int, int>, T> keySelector)
     {
       this.point = point;
       this.KeySelector = keySelector;
@@ -303,7 +303,7 @@ public static partial class RectangulateOld
     public override Tuple<int, int>[] Invoke(FSharpFunc<Tuple<int, int>, T> f1, FSharpFunc<Tuple<int, int>, int> f2)
     {
       RectangulateOld.PerimeterRangeQuery parent = this.Parent;
-      Tuple<int, int>[] sorted = ArrayModule.SortBy<Tuple<int, int>, int>(new RectangulateOld.AbsKeyDistance(parent.point, f2), ArrayModule.Filter<Tuple<int, int>>(new RectangulateOld.KeyDiffers<T>(parent.point, f1), parent.perimeter));
+      Tuple<int, int>[] sorted = ArrayModule.SortBy<Tuple<int, int>, int>(new RectangulateOld.AbsKeyDistance(parent.point, f2), ArrayModule.Filter<Tuple<int, int>>(new RectangulateOld.SameKeyOtherPoint<T>(parent.point, f1), parent.perimeter));
       FSharpFunc<Tuple<int, int>, bool> noBetween = new RectangulateOld.HasNoBetweenVertex(parent.perimeter, parent.point);
       int last = 1 < sorted.Length - 1 ? 1 : sorted.Length - 1;
       int count = last + 1;
@@ -343,9 +343,9 @@ public static partial class RectangulateOld
   }
 
   [Serializable]
-  internal class PointMaxFirstCoordinate : FSharpFunc<Tuple<int, int>, int>
+  internal class SecondOfPoint : FSharpFunc<Tuple<int, int>, int>
   {
-    internal PointMaxFirstCoordinate()
+    internal SecondOfPoint()
     {
     }
 
@@ -356,9 +356,9 @@ public static partial class RectangulateOld
   }
 
   [Serializable]
-  internal class PointMaxSecondCoordinate : FSharpFunc<Tuple<int, int>, int>
+  internal class PointFirstCoordinate : FSharpFunc<Tuple<int, int>, int>
   {
-    internal PointMaxSecondCoordinate()
+    internal PointFirstCoordinate()
     {
     }
 

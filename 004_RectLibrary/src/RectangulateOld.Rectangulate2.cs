@@ -194,8 +194,8 @@ static public partial class RectangulateOld
     }
   }
   
-  internal class GenericIdentity : FSharpTypeFunc {
-    internal GenericIdentity() {
+  internal class GenericSwap : FSharpTypeFunc {
+    internal GenericSwap() {
     }
     
     public override object Specialize<T>() {

@@ -8,14 +8,14 @@ public static partial class RectangulateOld
   [global::Microsoft.FSharp.Core.CompilationArgumentCountsAttribute(new int[] {1, 1})]
   public static Tuple<int, int>[][] SplitIntoRectangles(Tuple<int, int>[] rect, int[,] tiledShape) {
     var concaveVertlist = FindConcaveVetices(tiledShape, rect);
-    FSharpTypeFunc offsetFunc = new RectangleOffsetFunc(rect);
-    var concaveToConvexList = (FSharpFunc<Tuple<int, int>[], FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<FSharpFunc<Tuple<int, int>, int>, Tuple<int, int>[][]>>>)offsetFunc.Specialize<Tuple<int, int>>();
+    FSharpTypeFunc chordSearch = new ChordSearchFunc(rect);
+    var concaveToConvexList = (FSharpFunc<Tuple<int, int>[], FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<FSharpFunc<Tuple<int, int>, int>, Tuple<int, int>[][]>>>)chordSearch.Specialize<Tuple<int, int>>();
     var horizontalSplit = FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>, int>>.InvokeFast<FSharpFunc<Tuple<int, int>, int>, Tuple<int, int>[][]>(concaveToConvexList, concaveVertlist, new FirstItemOf(), new PointYKeyFunc());
-    var verticalSplit = FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>, int>>.InvokeFast<FSharpFunc<Tuple<int, int>, int>, Tuple<int, int>[][]>(concaveToConvexList, concaveVertlist, new PointXOrderFunc(), new FirstItemOfPair());
+    var verticalSplit = FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>, int>>.InvokeFast<FSharpFunc<Tuple<int, int>, int>, Tuple<int, int>[][]>(concaveToConvexList, concaveVertlist, new SecondItemOf(), new FirstItemOfPair());
     FSharpTypeFunc lineConflictFactory = new NestedSpecializerFactory();
     var createLineConflictList = (FSharpFunc<Tuple<int, int>[][], FSharpFunc<Tuple<int, int>[][], FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<FSharpFunc<Tuple<int, int>, int>, int[][]>>>>)((FSharpTypeFunc)lineConflictFactory.Specialize<int>()).Specialize<int>();
     var rectConflictingList = FSharpFunc<Tuple<int, int>[][], Tuple<int, int>[][]>.InvokeFast<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<Tuple<int, int>, int>, int[][]>(createLineConflictList, horizontalSplit, verticalSplit, new BoundaryXKeyFunc(), new BoundaryYKeyFunc());
-    var rectConflicts = FSharpFunc<Tuple<int, int>[][], Tuple<int, int>[][]>.InvokeFast<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<Tuple<int, int>, int>, int[][]>(createLineConflictList, verticalSplit, horizontalSplit, new CornerXKeyFunc(), new CornerYKeyFunc());
+    var rectConflicts = FSharpFunc<Tuple<int, int>[][], Tuple<int, int>[][]>.InvokeFast<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<Tuple<int, int>, int>, int[][]>(createLineConflictList, verticalSplit, horizontalSplit, new CornerYKeyFunc(), new CornerXKeyFunc());
     var rectSolution = Rectangulate.MinimumIndependentSet(rectConflictingList, rectConflicts);
     var solution = ArrayModule.Map<int, Tuple<int, int>[]>(new CombinedLineLookup(horizontalSplit, verticalSplit), rectSolution);
     var substituteRect = new Tuple<int, int>[][] { rect };

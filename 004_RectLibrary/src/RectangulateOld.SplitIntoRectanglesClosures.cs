@@ -124,11 +124,11 @@ public static partial class RectangulateOld
     }
 
     [Serializable]
-    internal class RectangleOffsetFunc : FSharpTypeFunc
+    internal class ChordSearchFunc : FSharpTypeFunc
     {
         public Tuple<int, int>[] rect;
 
-        internal RectangleOffsetFunc(Tuple<int, int>[] rect)
+        internal ChordSearchFunc(Tuple<int, int>[] rect)
         {
             this.rect = rect;
         }
@@ -143,9 +143,9 @@ public static partial class RectangulateOld
     internal class PairGroupBuilder<a> : OptimizedClosures.FSharpFunc<a[], FSharpFunc<a, int>, FSharpFunc<a, int>, a[][]>
     {
         public Tuple<int, int>[] rect;
-        public RectangleOffsetFunc Owner;
+        public ChordSearchFunc Owner;
 
-        internal PairGroupBuilder(Tuple<int, int>[] rect, RectangleOffsetFunc owner)
+        internal PairGroupBuilder(Tuple<int, int>[] rect, ChordSearchFunc owner)
         {
             this.rect = rect;
             Owner = owner;
@@ -190,9 +190,9 @@ public static partial class RectangulateOld
     }
 
     [Serializable]
-    internal class PointXOrderFunc : FSharpFunc<Tuple<int, int>, int>
+    internal class SecondItemOf : FSharpFunc<Tuple<int, int>, int>
     {
-        internal PointXOrderFunc()
+        internal SecondItemOf()
         {
         }
 
@@ -216,7 +216,7 @@ public static partial class RectangulateOld
     }
 
     [Serializable]
-    internal class LexicographicPairComparer<T0, T1> : FSharpFunc<int, bool>
+    internal class CrossingChordTest<T0, T1> : FSharpFunc<int, bool>
     {
         public Tuple<int, int>[][] list2;
         public FSharpFunc<Tuple<int, int>, T0> KeySelector;
@@ -225,7 +225,7 @@ public static partial class RectangulateOld
         public T1 MinCoord;
         public T1 MaxCoord;
 
-        internal LexicographicPairComparer(Tuple<int, int>[][] list2, FSharpFunc<Tuple<int, int>, T0> keySelector, FSharpFunc<Tuple<int, int>, T1> coordSelector, T0 pivot, T1 minCoord, T1 maxCoord)
+        internal CrossingChordTest(Tuple<int, int>[][] list2, FSharpFunc<Tuple<int, int>, T0> keySelector, FSharpFunc<Tuple<int, int>, T1> coordSelector, T0 pivot, T1 minCoord, T1 maxCoord)
         {
             this.list2 = list2;
             this.KeySelector = keySelector;
@@ -269,7 +269,7 @@ public static partial class RectangulateOld
             b minCoord = SecondSelector.Invoke(tupleList[0]);
             b maxCoord = SecondSelector.Invoke(tupleList[1]);
 
-            return ArrayModule.Filter<int>(new LexicographicPairComparer<a, b>(list2, FirstSelector, SecondSelector, pivot, minCoord, maxCoord),
+            return ArrayModule.Filter<int>(new CrossingChordTest<a, b>(list2, FirstSelector, SecondSelector, pivot, minCoord, maxCoord),
                                            SeqModule.ToArray(Operators.OperatorIntrinsics.RangeInt32(0, 1, list2.Length - 1)));
         }
     }
@@ -432,9 +432,9 @@ public static partial class RectangulateOld
     }
 
     [Serializable]
-    internal class CornerXKeyFunc : FSharpFunc<Tuple<int, int>, int>
+    internal class CornerYKeyFunc : FSharpFunc<Tuple<int, int>, int>
     {
-        internal CornerXKeyFunc()
+        internal CornerYKeyFunc()
         {
         }
 
@@ -445,9 +445,9 @@ public static partial class RectangulateOld
     }
 
     [Serializable]
-    internal class CornerYKeyFunc : FSharpFunc<Tuple<int, int>, int>
+    internal class CornerXKeyFunc : FSharpFunc<Tuple<int, int>, int>
     {
-        internal CornerYKeyFunc()
+        internal CornerXKeyFunc()
         {
         }
 

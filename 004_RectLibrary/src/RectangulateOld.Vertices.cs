@@ -93,7 +93,7 @@ public static partial class RectangulateOld
 
   public static Tuple<int, int>[] GrahamScan(Tuple<int, int>[] vertexList)
   {
-    FSharpTypeFunc swapItems = new GenericIdentity();
+    FSharpTypeFunc swapItems = new GenericSwap();
     FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, int>>> crossProduct = new CrossProductSign();
 
     // Get lowest point

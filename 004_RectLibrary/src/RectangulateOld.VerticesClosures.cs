@@ -9,9 +9,9 @@ public static partial class RectangulateOld
     [Serializable]
     internal class IndexedArrayMapper<T> : OptimizedClosures.FSharpFunc<int, int, T[], T[]>
     {
-        public GenericIdentity Owner;
+        public GenericSwap Owner;
 
-        internal IndexedArrayMapper(GenericIdentity owner)
+        internal IndexedArrayMapper(GenericSwap owner)
         {
             Owner = owner;
         }

@@ -29,7 +29,7 @@ public static partial class RectangulateOld {
     var horizontalQuery = (FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<FSharpFunc<Tuple<int, int>, int>, Tuple<int, int>[]>>)filter.Specialize<int>();
     var horra = FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<Tuple<int, int>, int>>.InvokeFast(horizontalQuery, new FirstOfPoint(), new PointSecondCoordinate());
     var verticalQuery = (FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<FSharpFunc<Tuple<int, int>, int>, Tuple<int, int>[]>>)filter.Specialize<int>();
-    var vert = FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<Tuple<int, int>, int>>.InvokeFast(verticalQuery, new PointMaxFirstCoordinate(), new PointMaxSecondCoordinate());
+    var vert = FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<Tuple<int, int>, int>>.InvokeFast(verticalQuery, new SecondOfPoint(), new PointFirstCoordinate());
     var fmt = new PrintfFormat<FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[], _UnitType>>, TextWriter, _UnitType, _UnitType, Tuple<Tuple<int, int>[], Tuple<int, int>[]>>("%A\n%A");
     var printLine = ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[], _UnitType>>>(fmt);
     FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>.InvokeFast(printLine, horra, vert);
