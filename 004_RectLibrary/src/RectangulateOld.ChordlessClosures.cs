@@ -14,9 +14,9 @@ public static partial class RectangulateOld
       this.perimeter = perimeter;
     }
 
-    public override int Invoke(int a)
+    public override int Invoke(int index)
     {
-      return (a + perimeter.Length) % perimeter.Length;
+      return (index + perimeter.Length) % perimeter.Length;
     }
   }
 
@@ -51,11 +51,11 @@ public static partial class RectangulateOld
     {
     }
 
-    public override FSharpFunc<Tuple<int, int>, Tuple<int, int>> Invoke(Tuple<int, int> tupledArg)
+    public override FSharpFunc<Tuple<int, int>, Tuple<int, int>> Invoke(Tuple<int, int> basePoint)
     {
-      int a = tupledArg.Item1;
-      int b = tupledArg.Item2;
-      return new RectangulateOld.PointAdder(a, b);
+      int x = basePoint.Item1;
+      int y = basePoint.Item2;
+      return new RectangulateOld.PointAdder(x, y);
     }
   }
 
@@ -90,11 +90,11 @@ public static partial class RectangulateOld
     {
     }
 
-    public override FSharpFunc<Tuple<int, int>, Tuple<int, int>> Invoke(Tuple<int, int> tupledArg)
+    public override FSharpFunc<Tuple<int, int>, Tuple<int, int>> Invoke(Tuple<int, int> basePoint)
     {
-      int a = tupledArg.Item1;
-      int b = tupledArg.Item2;
-      return new RectangulateOld.PointSubtractor(a, b);
+      int x = basePoint.Item1;
+      int y = basePoint.Item2;
+      return new RectangulateOld.PointSubtractor(x, y);
     }
   }
 
@@ -211,8 +211,8 @@ public static partial class RectangulateOld
 
     public override int Invoke(Tuple<int, int> tuple)
     {
-      int a = this.KeySelector.Invoke(this.point) - this.KeySelector.Invoke(tuple);
-      return Math.Abs(a);
+      int difference = this.KeySelector.Invoke(this.point) - this.KeySelector.Invoke(tuple);
+      return Math.Abs(difference);
     }
   }
 
@@ -292,11 +292,11 @@ public static partial class RectangulateOld
     public RectangulateOld.PerimeterRangeQuery Parent;
 
     [System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal NearestSliceBuilder(Tuple<int, int>[] perimeter, Tuple<int, int> point, RectangulateOld.PerimeterRangeQuery b)
+    internal NearestSliceBuilder(Tuple<int, int>[] perimeter, Tuple<int, int> point, RectangulateOld.PerimeterRangeQuery parent)
     {
       this.perimeter = perimeter;
       this.point = point;
-      this.Parent = b;
+      this.Parent = parent;
     }
 
     [System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -379,9 +379,9 @@ public static partial class RectangulateOld
       this.Action = action;
     }
 
-    public override Unit Invoke(Tuple<int, int>[] arg20)
+    public override Unit Invoke(Tuple<int, int>[] points)
     {
-      return this.Action.Invoke(arg20);
+      return this.Action.Invoke(points);
     }
   }
 
@@ -396,10 +396,10 @@ public static partial class RectangulateOld
       this.Stage = stage;
     }
 
-    public override FSharpFunc<Tuple<int, int>[], Unit> Invoke(Tuple<int, int>[] arg10)
+    public override FSharpFunc<Tuple<int, int>[], Unit> Invoke(Tuple<int, int>[] points)
     {
-      FSharpFunc<Tuple<int, int>[], Unit> a = this.Stage.Invoke(arg10);
-      return new RectangulateOld.UnitArrayAction(a);
+      FSharpFunc<Tuple<int, int>[], Unit> action = this.Stage.Invoke(points);
+      return new RectangulateOld.UnitArrayAction(action);
     }
   }
 
@@ -426,9 +426,9 @@ public static partial class RectangulateOld
       this.perimeter = perimeter;
     }
 
-    public override int Invoke(int a)
+    public override int Invoke(int index)
     {
-      return (a + perimeter.Length) % perimeter.Length;
+      return (index + perimeter.Length) % perimeter.Length;
     }
   }
 
@@ -463,11 +463,11 @@ public static partial class RectangulateOld
     {
     }
 
-    public override FSharpFunc<Tuple<int, int>, Tuple<int, int>> Invoke(Tuple<int, int> tupledArg)
+    public override FSharpFunc<Tuple<int, int>, Tuple<int, int>> Invoke(Tuple<int, int> basePoint)
     {
-      int a = tupledArg.Item1;
-      int b = tupledArg.Item2;
-      return new RectangulateOld.OffsetPointAdder(a, b);
+      int x = basePoint.Item1;
+      int y = basePoint.Item2;
+      return new RectangulateOld.OffsetPointAdder(x, y);
     }
   }
 
@@ -506,20 +506,20 @@ public static partial class RectangulateOld
       this.CorrectBounds = CorrectBounds;
     }
 
-    public override Tuple<Tuple<int, int>, Tuple<int, int>> Invoke(Tuple<int, int> tupledArg)
+    public override Tuple<Tuple<int, int>, Tuple<int, int>> Invoke(Tuple<int, int> point)
     {
-      int a = tupledArg.Item1;
-      int b = tupledArg.Item2;
-      Tuple<int, int> tuple = new Tuple<int, int>(a, b);
+      int x = point.Item1;
+      int y = point.Item2;
+      Tuple<int, int> vertex = new Tuple<int, int>(x, y);
       Tuple<int, int[]> seed = new Tuple<int, int[]>(-1, Microsoft.FSharp.Collections.SeqModule.ToArray<int>(Microsoft.FSharp.Core.Operators.CreateSequence<int>(Microsoft.FSharp.Core.Operators.OperatorIntrinsics.RangeInt32(0, 1, this.perimeter.Length - 1))));
-      int num = ArrayModule.Fold<int, int>(new RectangulateOld.FindVertexIndex(this.perimeter, tuple), seed.Item1, seed.Item2);
-      int index = this.CorrectBounds.Invoke(num - 1);
-      if (num < 0)
+      int vertexIndex = ArrayModule.Fold<int, int>(new RectangulateOld.FindVertexIndex(this.perimeter, vertex), seed.Item1, seed.Item2);
+      int previous = this.CorrectBounds.Invoke(vertexIndex - 1);
+      if (vertexIndex < 0)
       {
         RectangulateOld.IssueError("Vertex not found");
       }
-      Tuple<int, int> tuple_1 = new Tuple<int, int>(Microsoft.FSharp.Core.Operators.Fst<int, int>(this.perimeter[num]) - Microsoft.FSharp.Core.Operators.Fst<int, int>(this.perimeter[index]), Microsoft.FSharp.Core.Operators.Snd<int, int>(this.perimeter[num]) - Microsoft.FSharp.Core.Operators.Snd<int, int>(this.perimeter[index]));
-      return new Tuple<Tuple<int, int>, Tuple<int, int>>(tuple_1, tuple);
+      Tuple<int, int> direction = new Tuple<int, int>(Microsoft.FSharp.Core.Operators.Fst<int, int>(this.perimeter[vertexIndex]) - Microsoft.FSharp.Core.Operators.Fst<int, int>(this.perimeter[previous]), Microsoft.FSharp.Core.Operators.Snd<int, int>(this.perimeter[vertexIndex]) - Microsoft.FSharp.Core.Operators.Snd<int, int>(this.perimeter[previous]));
+      return new Tuple<Tuple<int, int>, Tuple<int, int>>(direction, vertex);
     }
   }
 

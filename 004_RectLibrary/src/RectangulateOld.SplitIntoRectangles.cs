@@ -19,9 +19,9 @@ public static partial class RectangulateOld
     var rectSolution = Rectangulate.MinimumIndependentSet(rectConflictingList, rectConflicts);
     var solution = ArrayModule.Map<int, Tuple<int, int>[]>(new CombinedLineLookup(horizontalSplit, verticalSplit), rectSolution);
     var substituteRect = new Tuple<int, int>[][] { rect };
-    foreach (var model in solution) {
-      var upperLeft = model[0];
-      var lowerRight = model[1];
+    foreach (var chord in solution) {
+      var upperLeft = chord[0];
+      var lowerRight = chord[1];
       var diff = new Tuple<int,int>(lowerRight.Item1 - upperLeft.Item1, lowerRight.Item2 - upperLeft.Item2);
       Tuple<int, int>[] dotList = null;
       if (diff.Item1 == 0) {

@@ -21,48 +21,48 @@ public static partial class RectangulateOld
   {
     int[] array = SeqModule.ToArray<int>(Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, shape.GetLength(0) - 1)));
     int[] items = array;
-    Tuple<int, int>[][] tupleArray = ArrayModule.Map<int, Tuple<int, int>[]>(new RowCellsBuilder(shape), items);
-    return ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(new IdentityPath(), tupleArray);
+    Tuple<int, int>[][] rowCells = ArrayModule.Map<int, Tuple<int, int>[]>(new RowCellsBuilder(shape), items);
+    return ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(new IdentityPath(), rowCells);
   }
 
   public static int[,] ListToMatrix(Tuple<int, int>[] list)
   {
-    int[] array1 = ArrayModule.Map<Tuple<int, int>, int>(new FirstItemSelector(), list);
-    if (array1 == null)
+    int[] firstItems = ArrayModule.Map<Tuple<int, int>, int>(new FirstItemSelector(), list);
+    if (firstItems == null)
       throw new ArgumentNullException("array");
-    if (array1.Length == 0)
+    if (firstItems.Length == 0)
       throw new ArgumentException(LanguagePrimitives.ErrorStrings.InputArrayEmptyString, "array");
-    int num1 = array1[0];
-    for (int index = 1; index < array1.Length; ++index)
+    int maxRow = firstItems[0];
+    for (int index = 1; index < firstItems.Length; ++index)
     {
-      int num2 = array1[index];
-      if (num2 > num1)
-        num1 = num2;
+      int item = firstItems[index];
+      if (item > maxRow)
+        maxRow = item;
     }
-    int rows = num1;
-    int[] array2 = ArrayModule.Map<Tuple<int, int>, int>(new SecondItemSelector(), list);
-    if (array2 == null)
+    int rows = maxRow;
+    int[] secondItems = ArrayModule.Map<Tuple<int, int>, int>(new SecondItemSelector(), list);
+    if (secondItems == null)
       throw new ArgumentNullException("array");
-    if (array2.Length == 0)
+    if (secondItems.Length == 0)
       throw new ArgumentException(LanguagePrimitives.ErrorStrings.InputArrayEmptyString, "array");
-    int num3 = array2[0];
-    for (int index = 1; index < array2.Length; ++index)
+    int maxColumn = secondItems[0];
+    for (int index = 1; index < secondItems.Length; ++index)
     {
-      int num2 = array2[index];
-      if (num2 > num3)
-        num3 = num2;
+      int item = secondItems[index];
+      if (item > maxColumn)
+        maxColumn = item;
     }
 
-    int columns = num3;
+    int columns = maxColumn;
 
 
-    int[,] array = Array2DModule.ZeroCreate<int>(rows + 1, columns + 1);
+    int[,] matrix = Array2DModule.ZeroCreate<int>(rows + 1, columns + 1);
     for (int index = 0; index < list.Length; ++index)
     {
-      Tuple<int, int> tuple = list[index];
-      array[Operators.Fst<int, int>(tuple), Operators.Snd<int, int>(tuple)] = 1;
+      Tuple<int, int> point = list[index];
+      matrix[Operators.Fst<int, int>(point), Operators.Snd<int, int>(point)] = 1;
     }
-    return array;
+    return matrix;
   }
 
   public static int[,] TileMatrixToVertexMatrix(int[,] shape)
@@ -97,60 +97,60 @@ public static partial class RectangulateOld
     FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, int>>> crossProduct = new CrossProductSign();
 
     // Get lowest point
-    Tuple<int, int>[] ls2 = ArrayModule.Filter<Tuple<int, int>>(new IsAtMinimumY(vertexList), vertexList);
+    Tuple<int, int>[] lowest = ArrayModule.Filter<Tuple<int, int>>(new IsAtMinimumY(vertexList), vertexList);
 
-    Tuple<int, int>[] tupleArray = ArrayModule.Filter<Tuple<int, int>>(new IsAtMinimumX(ls2), ls2);
+    Tuple<int, int>[] head = ArrayModule.Filter<Tuple<int, int>>(new IsAtMinimumX(lowest), lowest);
 
-    int[] ls = ArrayModule.SortBy<int, double>(
-                                    new AngleFromPivot(vertexList, tupleArray),
+    int[] sortedIndices = ArrayModule.SortBy<int, double>(
+                                    new AngleFromPivot(vertexList, head),
                                     ArrayModule.Filter<int>(
-                                                           new IsNotHead(vertexList, tupleArray),
+                                                           new IsNotHead(vertexList, head),
                                                            SeqModule.ToArray<int>(
                                                                                    Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, vertexList.Length - 1))
                                                                                  )
                                     )
     ) ;
 
-    Tuple<int, int>[] ls3 = ArrayModule.Map<int, Tuple<int, int>>(new VertexAt(vertexList), ls);
+    Tuple<int, int>[] sortedVertices = ArrayModule.Map<int, Tuple<int, int>>(new VertexAt(vertexList), sortedIndices);
 
-    Tuple<int, int>[] tupleArray2 = ArrayModule.Append<Tuple<int, int>>(ArrayModule.Append<Tuple<int, int>>(tupleArray, ls3), tupleArray);
+    Tuple<int, int>[] points = ArrayModule.Append<Tuple<int, int>>(ArrayModule.Append<Tuple<int, int>>(head, sortedVertices), head);
 
-    int index1 = 3;
-    int index2 = 2;
-    while (index1 < tupleArray2.Length)
+    int next = 3;
+    int top = 2;
+    while (next < points.Length)
     {
-      while (FSharpFunc<Tuple<int, int>, Tuple<int, int>>.InvokeFast<Tuple<int, int>, int>(crossProduct, tupleArray2[index2 - 1], tupleArray2[index2], tupleArray2[index1]) >= 0)
+      while (FSharpFunc<Tuple<int, int>, Tuple<int, int>>.InvokeFast<Tuple<int, int>, int>(crossProduct, points[top - 1], points[top], points[next]) >= 0)
       {
-        if (index2 == 1)
+        if (top == 1)
         {
-          tupleArray2 = FSharpFunc<int, int>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[]>(
+          points = FSharpFunc<int, int>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[]>(
             (FSharpFunc<int, FSharpFunc<int, FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>>>)swapItems.Specialize<Tuple<int, int>>(),
-            index2, index1, tupleArray2);
-          ++index1;
+            top, next, points);
+          ++next;
         }
         else
-          --index2;
+          --top;
       }
-      ++index2;
-      tupleArray2 = FSharpFunc<int, int>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[]>(
+      ++top;
+      points = FSharpFunc<int, int>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[]>(
         (FSharpFunc<int, FSharpFunc<int, FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>>>)swapItems.Specialize<Tuple<int, int>>(),
-        index2, index1, tupleArray2);
-      ++index1;
+        top, next, points);
+      ++next;
     }
-    int num3 = index2 + 1;
-    Tuple<int, int>[] tupleArray6 = new Tuple<int, int>[num3];
-    for (int index3 = 0; index3 < num3; ++index3)
-      tupleArray6[index3] = tupleArray2[index3];
-    return tupleArray6;
+    int hullSize = top + 1;
+    Tuple<int, int>[] hull = new Tuple<int, int>[hullSize];
+    for (int k = 0; k < hullSize; ++k)
+      hull[k] = points[k];
+    return hull;
   }
   public static Tuple<int, int>[] TracePerimeter(int[,] polygon)
   {
-    FSharpFunc<Tuple<int, int>, FSharpFunc<int[,] , int>> refPoint = new BlockSumFactory();
-    FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> pointProjection = new TupleAdderFactory();
-    int num1 = polygon.GetLength(0) + 1;
-    int num2 = polygon.GetLength(1) + 1;
-    int[,] polygon2 = Array2DModule.Initialize<int>(num1 + 1, num2 + 1,
-      new ExpandedTileInitializer(polygon, num1, num2));
+    FSharpFunc<Tuple<int, int>, FSharpFunc<int[,] , int>> categorizePoint = new BlockSumFactory();
+    FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, Tuple<int, int>>> addPoints = new TupleAdderFactory();
+    int paddedWidth = polygon.GetLength(0) + 1;
+    int paddedLength = polygon.GetLength(1) + 1;
+    int[,] paddedPolygon = Array2DModule.Initialize<int>(paddedWidth + 1, paddedLength + 1,
+      new ExpandedTileInitializer(polygon, paddedWidth, paddedLength));
 
     Tuple<int, int>[] vertexList = RectangulateOld.GrahamScan(
       ArrayModule.Map<Tuple<int, int>, Tuple<int, int>>(new IncrementPoint(),
@@ -158,13 +158,13 @@ public static partial class RectangulateOld
       RectangulateOld.TileMatrixToVertexMatrix(polygon)))
       );
 
-    Tuple<int, int>[][] tupleArray1 = SeqModule.ToArray<Tuple<int, int>[]>(
+    Tuple<int, int>[][] sides = SeqModule.ToArray<Tuple<int, int>[]>(
       SeqModule.Map<Tuple<Tuple<int, int>, Tuple<int, int>>, Tuple<int, int>[]>(
-        new PerimeterTracer(refPoint, pointProjection, polygon2),
+        new PerimeterTracer(categorizePoint, addPoints, paddedPolygon),
         SeqModule.Pairwise<Tuple<int, int>>((IEnumerable<Tuple<int, int>>)vertexList)));
 
-    Tuple<int, int>[] tupleArray = ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(new IdentityPoints(), tupleArray1);
-    return ArrayModule.Map<Tuple<int, int>, Tuple<int, int>>(new DecrementPoint(), tupleArray);
+    Tuple<int, int>[] path = ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(new IdentityPoints(), sides);
+    return ArrayModule.Map<Tuple<int, int>, Tuple<int, int>>(new DecrementPoint(), path);
   }
 
   [CompilationArgumentCounts(new int[] { 2, 2, 1})]
@@ -173,53 +173,53 @@ public static partial class RectangulateOld
     Tuple<int, int> a = new Tuple<int, int>(a_0, a_1);
     Tuple<int, int> b =new Tuple<int, int>(b_0, b_1);
     // Lookup which index value corresponds to a
-    int index1 = ArrayModule.Fold<int, int>(new FindPointIndex(a, list), -1,
+    int indexA = ArrayModule.Fold<int, int>(new FindPointIndex(a, list), -1,
                                             SeqModule.ToArray<int>(Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))));
 
-    int index2 = ArrayModule.Fold<int, int>(new EndIndexOfPoint(b, list), -1, 
+    int indexB = ArrayModule.Fold<int, int>(new EndIndexOfPoint(b, list), -1, 
                                             SeqModule.ToArray<int>(Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))));
 
     Func<int, int, Tuple<int, int>[]> slice = (start, finish) =>
     {
       Tuple<int, int>[] part = new Tuple<int, int>[finish - start + 1];
-      for (int index3 = 0; index3 < part.Length; ++index3)
-        part[index3] = list[start + index3];
+      for (int k = 0; k < part.Length; ++k)
+        part[k] = list[start + k];
       return part;
     };
 
-    if (index1 < index2)
+    if (indexA < indexB)
     {
-      Tuple<int, int>[] part1 = ArrayModule.Append<Tuple<int, int>>(slice(index2, list.Length - 1), slice(0, index1));
-      Tuple<int, int>[] part2 = slice(index1, index2);
+      Tuple<int, int>[] part1 = ArrayModule.Append<Tuple<int, int>>(slice(indexB, list.Length - 1), slice(0, indexA));
+      Tuple<int, int>[] part2 = slice(indexA, indexB);
 
       return new Tuple<Tuple<int, int>[], Tuple<int, int>[]>(part1, part2);
     }
 
-    Tuple<int, int>[] part3 = slice(index2, index1);
-    Tuple<int, int>[] part4 = ArrayModule.Append<Tuple<int, int>>(slice(index1, list.Length - 1), slice(0, index2));
+    Tuple<int, int>[] part3 = slice(indexB, indexA);
+    Tuple<int, int>[] part4 = ArrayModule.Append<Tuple<int, int>>(slice(indexA, list.Length - 1), slice(0, indexB));
 
     return new Tuple<Tuple<int, int>[], Tuple<int, int>[]>(part3, part4);
   }
   [CompilationArgumentCounts(new int[] { 1, 2 })]
   public static bool pointIsInList(Tuple<int, int>[] list, int point_0, int point_1)
   {
-    Tuple<int, int> a = new Tuple<int, int>(point_0, point_1);
+    Tuple<int, int> point = new Tuple<int, int>(point_0, point_1);
     // Find the point. If the result is -1, -1 it is not in the list.
-    Tuple<int, int> tuple = ArrayModule.Fold<Tuple<int, int>, Tuple<int, int>>(new FindMatchingPoint(a), new Tuple<int, int>(-1, -1), list);
-    Tuple<int, int> y = new Tuple<int, int>(-1, -1);
+    Tuple<int, int> match = ArrayModule.Fold<Tuple<int, int>, Tuple<int, int>>(new FindMatchingPoint(point), new Tuple<int, int>(-1, -1), list);
+    Tuple<int, int> missing = new Tuple<int, int>(-1, -1);
 
-    bool x1 = tuple.Item1 == y.Item1 && tuple.Item2 == y.Item2;
-    bool flag = !x1;
-    return flag;
+    bool isMissing = match.Item1 == missing.Item1 && match.Item2 == missing.Item2;
+    bool isInList = !isMissing;
+    return isInList;
   }
 
   [CompilationArgumentCounts(new int[] { 1, 2})]
   public static int[] pointIsInRectangle(Tuple<int, int>[][] rectangles, int point_0, int point_1)
   {
     
-    Tuple<int, int> a = new Tuple<int, int>(point_0, point_1);
-    bool[] flagArray = ArrayModule.Map<Tuple<int, int>[], bool>(new PointInListPredicate(a), rectangles);
-    bool[] statusArray = flagArray;
+    Tuple<int, int> point = new Tuple<int, int>(point_0, point_1);
+    bool[] containsPoint = ArrayModule.Map<Tuple<int, int>[], bool>(new PointInListPredicate(point), rectangles);
+    bool[] statusArray = containsPoint;
 
     return ArrayModule.Filter<int>(new IsInsideRectangle(statusArray)
               , (int[]) SeqModule.ToArray<int>(Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, rectangles.Length - 1))) );

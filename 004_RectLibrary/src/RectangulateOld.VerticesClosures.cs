@@ -126,17 +126,17 @@ public static partial class RectangulateOld
     [Serializable]
     internal class IsAtMinimumX : FSharpFunc<Tuple<int, int>, bool>
     {
-        public Tuple<int, int>[] startY;
+        public Tuple<int, int>[] lowest;
 
-        internal IsAtMinimumX(Tuple<int, int>[] startY)
+        internal IsAtMinimumX(Tuple<int, int>[] lowest)
         {
-            this.startY = startY;
+            this.lowest = lowest;
         }
 
         public override bool Invoke(Tuple<int, int> x)
         {
             int value = x.Item1;
-            int[] firstValues = ArrayModule.Map(new FirstComponent(), startY);
+            int[] firstValues = ArrayModule.Map(new FirstComponent(), lowest);
             return value == ArrayModule.Min(firstValues);
         }
     }
@@ -344,27 +344,27 @@ public static partial class RectangulateOld
             //The following if statement decides the direction to move from a corner of a square.
 
             Tuple<int, int> offset;
-            Tuple<int, int> example = new Tuple<int, int>(end.Item1 - x, end.Item2 - y);
+            Tuple<int, int> toEnd = new Tuple<int, int>(end.Item1 - x, end.Item2 - y);
 
-            if (paddedPolygon[x - 1, y - 1] == 1 && example.Item1 < 0)
+            if (paddedPolygon[x - 1, y - 1] == 1 && toEnd.Item1 < 0)
                 offset = new Tuple<int, int>(-1, 0);
 
-            else if (paddedPolygon[x - 1, y - 1] == 1 && example.Item2 < 0)
+            else if (paddedPolygon[x - 1, y - 1] == 1 && toEnd.Item2 < 0)
                 offset = new Tuple<int, int>(0, -1);
 
-            else if (paddedPolygon[x - 1, y] == 1 && example.Item1 < 0)
+            else if (paddedPolygon[x - 1, y] == 1 && toEnd.Item1 < 0)
                 offset = new Tuple<int, int>(-1, 0);
 
-            else if (paddedPolygon[x - 1, y] == 1 && example.Item2 > 0)
+            else if (paddedPolygon[x - 1, y] == 1 && toEnd.Item2 > 0)
                 offset = new Tuple<int, int>(0, 1);
 
-            else if (paddedPolygon[x, y - 1] == 1 && example.Item1 > 0)
+            else if (paddedPolygon[x, y - 1] == 1 && toEnd.Item1 > 0)
                 offset = new Tuple<int, int>(1, 0);
 
-            else if (paddedPolygon[x, y - 1] == 1 && example.Item2 < 0)
+            else if (paddedPolygon[x, y - 1] == 1 && toEnd.Item2 < 0)
                 offset = new Tuple<int, int>(0, -1);
 
-            else if (paddedPolygon[x, y] == 1 && example.Item1 > 0)
+            else if (paddedPolygon[x, y] == 1 && toEnd.Item1 > 0)
                 offset = new Tuple<int, int>(1, 0);
 
             else
@@ -377,9 +377,9 @@ public static partial class RectangulateOld
 
             while (!(next.Item1 == end.Item1 && next.Item2 == end.Item2))
             {
-                int cat = CategorizePoint.Invoke(next).Invoke(paddedPolygon);
+                int cellsAround = CategorizePoint.Invoke(next).Invoke(paddedPolygon);
 
-                switch (cat)
+                switch (cellsAround)
                 { //cases for if going around a corner
                     case 1:
                         current = new Tuple<int, int>(current.Item2, -current.Item1);

@@ -27,14 +27,14 @@ public static partial class RectangulateOld {
 
     FSharpTypeFunc filter = new PerimeterRangeQuery(perimeter, point);
     var horizontalQuery = (FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<FSharpFunc<Tuple<int, int>, int>, Tuple<int, int>[]>>)filter.Specialize<int>();
-    var horra = FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<Tuple<int, int>, int>>.InvokeFast(horizontalQuery, new FirstOfPoint(), new PointSecondCoordinate());
+    var horizontal = FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<Tuple<int, int>, int>>.InvokeFast(horizontalQuery, new FirstOfPoint(), new PointSecondCoordinate());
     var verticalQuery = (FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<FSharpFunc<Tuple<int, int>, int>, Tuple<int, int>[]>>)filter.Specialize<int>();
-    var vert = FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<Tuple<int, int>, int>>.InvokeFast(verticalQuery, new SecondOfPoint(), new PointFirstCoordinate());
+    var vertical = FSharpFunc<FSharpFunc<Tuple<int, int>, int>, FSharpFunc<Tuple<int, int>, int>>.InvokeFast(verticalQuery, new SecondOfPoint(), new PointFirstCoordinate());
     var fmt = new PrintfFormat<FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[], _UnitType>>, TextWriter, _UnitType, _UnitType, Tuple<Tuple<int, int>[], Tuple<int, int>[]>>("%A\n%A");
     var printLine = ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[], _UnitType>>>(fmt);
-    FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>.InvokeFast(printLine, horra, vert);
-    if (horra.Length > 0) {
-      return vert.Length > 0;
+    FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>.InvokeFast(printLine, horizontal, vertical);
+    if (horizontal.Length > 0) {
+      return vertical.Length > 0;
     }
     return false;
   }
