@@ -279,7 +279,7 @@ public static partial class RectangulateOld
 
     public override object Specialize<T>()
     {
-      return (object) new RectangulateOld.NearestSliceBuilder<T>(this.perimeter, this.point, this);
+      return new RectangulateOld.NearestSliceBuilder<T>(this.perimeter, this.point, this);
     }
   }
 
@@ -412,7 +412,7 @@ public static partial class RectangulateOld
 
     public override object Specialize<T>()
     {
-      return (object) new T[0];
+      return new T[0];
     }
   }
 

@@ -40,7 +40,7 @@ static public partial class RectangulateOld
         inner = ArrayModule.Map<int, Tuple<int, int>>(new RectangulateOld.ColumnPointMapper(start), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(Operators.Fst<int, int>(start) + 1, 1, Operators.Fst<int, int>(end) - 1))));
       }
       Tuple<int, int>[][] current = pieces;
-      int containing = ArrayModule.Fold<int, int>((FSharpFunc<int, FSharpFunc<int, int>>)new RectangulateOld.ContainingElementFolder(end, current), -1, RectangulateOld.pointIsInRectangle(current, start.Item1, start.Item2));
+      int containing = ArrayModule.Fold<int, int>(new RectangulateOld.ContainingElementFolder(end, current), -1, RectangulateOld.pointIsInRectangle(current, start.Item1, start.Item2));
       Tuple<Tuple<int, int>[], Tuple<int, int>[]> split = RectangulateOld.SplitPathBetweenPoints(start.Item1, start.Item2, end.Item1, end.Item2, pieces[containing]);
       pieces = ArrayModule.Append<Tuple<int, int>[]>(pieces, new Tuple<int, int>[][] { ArrayModule.Append<Tuple<int, int>>(Operators.Fst<Tuple<int, int>[], Tuple<int, int>[]>(split), inner) });
       pieces = ArrayModule.Append<Tuple<int, int>[]>(pieces, new Tuple<int, int>[][] { ArrayModule.Append<Tuple<int, int>>(Operators.Snd<Tuple<int, int>[], Tuple<int, int>[]>(split), ArrayModule.Reverse<Tuple<int, int>>(inner)) });

@@ -19,7 +19,7 @@ public static partial class RectangulateOld
 
   public static Tuple<int, int>[] MatrixToVertexList(int[,] shape)
   {
-    int[] array = SeqModule.ToArray<int>(Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, shape.GetLength(0) - 1)));
+    int[] array = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, shape.GetLength(0) - 1)));
     int[] items = array;
     Tuple<int, int>[][] rowCells = ArrayModule.Map<int, Tuple<int, int>[]>(new RowCellsBuilder(shape), items);
     return ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(new IdentityPath(), rowCells);
@@ -106,7 +106,7 @@ public static partial class RectangulateOld
                                     ArrayModule.Filter<int>(
                                                            new IsNotHead(vertexList, head),
                                                            SeqModule.ToArray<int>(
-                                                                                   Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, vertexList.Length - 1))
+                                                                                   Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, vertexList.Length - 1))
                                                                                  )
                                     )
     ) ;
@@ -161,7 +161,7 @@ public static partial class RectangulateOld
     Tuple<int, int>[][] sides = SeqModule.ToArray<Tuple<int, int>[]>(
       SeqModule.Map<Tuple<Tuple<int, int>, Tuple<int, int>>, Tuple<int, int>[]>(
         new PerimeterTracer(categorizePoint, addPoints, paddedPolygon),
-        SeqModule.Pairwise<Tuple<int, int>>((IEnumerable<Tuple<int, int>>)vertexList)));
+        SeqModule.Pairwise<Tuple<int, int>>(vertexList)));
 
     Tuple<int, int>[] path = ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(new IdentityPoints(), sides);
     return ArrayModule.Map<Tuple<int, int>, Tuple<int, int>>(new DecrementPoint(), path);
@@ -174,10 +174,10 @@ public static partial class RectangulateOld
     Tuple<int, int> b =new Tuple<int, int>(b_0, b_1);
     // Lookup which index value corresponds to a
     int indexA = ArrayModule.Fold<int, int>(new FindPointIndex(a, list), -1,
-                                            SeqModule.ToArray<int>(Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))));
+                                            SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))));
 
     int indexB = ArrayModule.Fold<int, int>(new EndIndexOfPoint(b, list), -1, 
-                                            SeqModule.ToArray<int>(Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))));
+                                            SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))));
 
     Func<int, int, Tuple<int, int>[]> slice = (start, finish) =>
     {
@@ -222,7 +222,7 @@ public static partial class RectangulateOld
     bool[] statusArray = containsPoint;
 
     return ArrayModule.Filter<int>(new IsInsideRectangle(statusArray)
-              , (int[]) SeqModule.ToArray<int>(Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, rectangles.Length - 1))) );
+              , SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, rectangles.Length - 1))) );
 
 
   }
@@ -240,7 +240,7 @@ public static partial class RectangulateOld
     int[] concaveIndices = ArrayModule.Filter<int>(
       new DiagonalValidator(perimeter, vertexList, wrapIndex, addPoints, subtractPoints, // the tile matrix with a border of empty cells, as TracePerimeter pads it
         Array2DModule.Initialize<int>(tileShape.GetLength(0) + 2, tileShape.GetLength(1) + 2, new ExpandedTileInitializer(tileShape, tileShape.GetLength(0) + 1, tileShape.GetLength(1) + 1))),
-      SeqModule.ToArray<int>(Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, perimeter.Length - 1))));
+      SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, perimeter.Length - 1))));
     return ArrayModule.Map<int, Tuple<int, int>>(new PerimeterPointAt(perimeter), concaveIndices);
   }
 }
