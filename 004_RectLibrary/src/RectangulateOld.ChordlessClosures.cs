@@ -34,13 +34,9 @@ public static partial class RectangulateOld
       this.BaseY = baseY;
     }
 
-    public override Tuple<int, int> Invoke(Tuple<int, int> tupledArg)
+    public override Tuple<int, int> Invoke(Tuple<int, int> point)
     {
-      int a = tupledArg.Item1;
-      int b = tupledArg.Item2;
-      Tuple<int, int> a_1 = new Tuple<int, int>(this.BaseX, this.BaseY);
-      Tuple<int, int> b_1 = new Tuple<int, int>(a, b);
-      return new Tuple<int, int>(Microsoft.FSharp.Core.Operators.Fst<int, int>(a_1) + Microsoft.FSharp.Core.Operators.Fst<int, int>(b_1), Microsoft.FSharp.Core.Operators.Snd<int, int>(a_1) + Microsoft.FSharp.Core.Operators.Snd<int, int>(b_1));
+      return new Tuple<int, int>(this.BaseX + point.Item1, this.BaseY + point.Item2);
     }
   }
 
@@ -73,13 +69,9 @@ public static partial class RectangulateOld
       this.BaseY = baseY;
     }
 
-    public override Tuple<int, int> Invoke(Tuple<int, int> tupledArg)
+    public override Tuple<int, int> Invoke(Tuple<int, int> point)
     {
-      int a = tupledArg.Item1;
-      int b = tupledArg.Item2;
-      Tuple<int, int> a_1 = new Tuple<int, int>(this.BaseX, this.BaseY);
-      Tuple<int, int> b_1 = new Tuple<int, int>(a, b);
-      return new Tuple<int, int>(Microsoft.FSharp.Core.Operators.Fst<int, int>(a_1) - Microsoft.FSharp.Core.Operators.Fst<int, int>(b_1), Microsoft.FSharp.Core.Operators.Snd<int, int>(a_1) - Microsoft.FSharp.Core.Operators.Snd<int, int>(b_1));
+      return new Tuple<int, int>(this.BaseX - point.Item1, this.BaseY - point.Item2);
     }
   }
 
@@ -255,13 +247,7 @@ public static partial class RectangulateOld
 
     public override bool Invoke(Tuple<int, int> tuple)
     {
-      Tuple<Tuple<int, int>, Tuple<int, int>> tuple_1 = new Tuple<Tuple<int, int>, Tuple<int, int>>(this.point, tuple);
-      Tuple<int, int>[] perimeter = this.perimeter;
-      Tuple<int, int> tuple_2 = tuple_1.Item1;
-      int a = tuple_2.Item1;
-      int a_1 = tuple_2.Item2;
-      Tuple<int, int> tuple_3 = tuple_1.Item2;
-      return !RectangulateOld.DoesBetweenExist(perimeter, a, a_1, tuple_3.Item1, tuple_3.Item2);
+      return !RectangulateOld.DoesBetweenExist(this.perimeter, this.point.Item1, this.point.Item2, tuple.Item1, tuple.Item2);
     }
   }
 
@@ -446,13 +432,9 @@ public static partial class RectangulateOld
       this.BaseY = baseY;
     }
 
-    public override Tuple<int, int> Invoke(Tuple<int, int> tupledArg)
+    public override Tuple<int, int> Invoke(Tuple<int, int> point)
     {
-      int a = tupledArg.Item1;
-      int b = tupledArg.Item2;
-      Tuple<int, int> a_1 = new Tuple<int, int>(this.BaseX, this.BaseY);
-      Tuple<int, int> b_1 = new Tuple<int, int>(a, b);
-      return new Tuple<int, int>(Microsoft.FSharp.Core.Operators.Fst<int, int>(a_1) + Microsoft.FSharp.Core.Operators.Fst<int, int>(b_1), Microsoft.FSharp.Core.Operators.Snd<int, int>(a_1) + Microsoft.FSharp.Core.Operators.Snd<int, int>(b_1));
+      return new Tuple<int, int>(this.BaseX + point.Item1, this.BaseY + point.Item2);
     }
   }
 
@@ -506,13 +488,9 @@ public static partial class RectangulateOld
       this.CorrectBounds = CorrectBounds;
     }
 
-    public override Tuple<Tuple<int, int>, Tuple<int, int>> Invoke(Tuple<int, int> point)
+    public override Tuple<Tuple<int, int>, Tuple<int, int>> Invoke(Tuple<int, int> vertex)
     {
-      int x = point.Item1;
-      int y = point.Item2;
-      Tuple<int, int> vertex = new Tuple<int, int>(x, y);
-      Tuple<int, int[]> seed = new Tuple<int, int[]>(-1, Microsoft.FSharp.Collections.SeqModule.ToArray<int>(Microsoft.FSharp.Core.Operators.CreateSequence<int>(Microsoft.FSharp.Core.Operators.OperatorIntrinsics.RangeInt32(0, 1, this.perimeter.Length - 1))));
-      int vertexIndex = ArrayModule.Fold<int, int>(new RectangulateOld.FindVertexIndex(this.perimeter, vertex), seed.Item1, seed.Item2);
+      int vertexIndex = ArrayModule.Fold<int, int>(new RectangulateOld.FindVertexIndex(this.perimeter, vertex), -1, Microsoft.FSharp.Collections.SeqModule.ToArray<int>(Microsoft.FSharp.Core.Operators.CreateSequence<int>(Microsoft.FSharp.Core.Operators.OperatorIntrinsics.RangeInt32(0, 1, this.perimeter.Length - 1))));
       int previous = this.CorrectBounds.Invoke(vertexIndex - 1);
       if (vertexIndex < 0)
       {

@@ -32,9 +32,8 @@ static public partial class RectangulateOld
       Tuple<int, int>[] chord = chords[n];
       Tuple<int, int> start = chord[0];
       Tuple<int, int> end = chord[1];
-      Tuple<int, int> delta = new Tuple<int, int>(Operators.Fst<int, int>(end) - Operators.Fst<int, int>(start), Operators.Snd<int, int>(end) - Operators.Snd<int, int>(start));
       Tuple<int, int>[] inner;
-      if (Operators.Fst<int, int>(delta) == 0) {
+      if (Operators.Fst<int, int>(end) - Operators.Fst<int, int>(start) == 0) {
         inner = ArrayModule.Map<int, Tuple<int, int>>(new RectangulateOld.PairWithFirst(start), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(Operators.Snd<int, int>(start) + 1, 1, Operators.Snd<int, int>(end) - 1))));
       } else {
         inner = ArrayModule.Map<int, Tuple<int, int>>(new RectangulateOld.ColumnPointMapper(start), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(Operators.Fst<int, int>(start) + 1, 1, Operators.Fst<int, int>(end) - 1))));
@@ -107,10 +106,8 @@ static public partial class RectangulateOld
     internal FirstItemSelector() {
     }
     
-    public override int Invoke(Tuple<int, int> tupledArg) {
-      int i = tupledArg.Item1;
-      int j = tupledArg.Item2;
-      return Operators.Fst<int, int>(new Tuple<int, int>(i, j));
+    public override int Invoke(Tuple<int, int> point) {
+      return point.Item1;
     }
   }
   
@@ -118,10 +115,8 @@ static public partial class RectangulateOld
     internal SecondItemSelector() {
     }
     
-    public override int Invoke(Tuple<int, int> tupledArg) {
-      int i = tupledArg.Item1;
-      int j = tupledArg.Item2;
-      return Operators.Snd<int, int>(new Tuple<int, int>(i, j));
+    public override int Invoke(Tuple<int, int> point) {
+      return point.Item2;
     }
   }
   

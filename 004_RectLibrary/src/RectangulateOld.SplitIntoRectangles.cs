@@ -22,16 +22,14 @@ public static partial class RectangulateOld
     foreach (var chord in solution) {
       var upperLeft = chord[0];
       var lowerRight = chord[1];
-      var diff = new Tuple<int,int>(lowerRight.Item1 - upperLeft.Item1, lowerRight.Item2 - upperLeft.Item2);
-      Tuple<int, int>[] dotList = null;
-      if (diff.Item1 == 0) {
+      Tuple<int, int>[] lineList = null;
+      if (lowerRight.Item1 - upperLeft.Item1 == 0) {
         var formattedRange = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(upperLeft.Item2 + 1, 1, lowerRight.Item2 - 1)));
-        dotList = ArrayModule.Map<int, Tuple<int, int>>(new PairWithRowIndex(upperLeft), formattedRange);
+        lineList = ArrayModule.Map<int, Tuple<int, int>>(new PairWithRowIndex(upperLeft), formattedRange);
       } else {
         var formattedRange = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(upperLeft.Item1 + 1, 1, lowerRight.Item1 - 1)));
-        dotList = ArrayModule.Map<int, Tuple<int, int>>(new PairWithColumnIndex(upperLeft), formattedRange);
+        lineList = ArrayModule.Map<int, Tuple<int, int>>(new PairWithColumnIndex(upperLeft), formattedRange);
       }
-      Tuple<int, int>[] lineList = dotList;
       int theIndex = -1;
       int[] indexList = pointIsInRectangle(substituteRect, upperLeft.Item1, upperLeft.Item2);
       theIndex = ArrayModule.Fold<int, int>(new ContainingRectangleFold(lowerRight, substituteRect), theIndex, indexList);

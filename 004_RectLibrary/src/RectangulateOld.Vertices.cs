@@ -19,9 +19,8 @@ public static partial class RectangulateOld
 
   public static Tuple<int, int>[] MatrixToVertexList(int[,] shape)
   {
-    int[] array = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, shape.GetLength(0) - 1)));
-    int[] items = array;
-    Tuple<int, int>[][] rowCells = ArrayModule.Map<int, Tuple<int, int>[]>(new RowCellsBuilder(shape), items);
+    int[] rows = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, shape.GetLength(0) - 1)));
+    Tuple<int, int>[][] rowCells = ArrayModule.Map<int, Tuple<int, int>[]>(new RowCellsBuilder(shape), rows);
     return ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(new IdentityPath(), rowCells);
   }
 
@@ -32,28 +31,25 @@ public static partial class RectangulateOld
       throw new ArgumentNullException("array");
     if (firstItems.Length == 0)
       throw new ArgumentException(LanguagePrimitives.ErrorStrings.InputArrayEmptyString, "array");
-    int maxRow = firstItems[0];
+    int rows = firstItems[0];
     for (int index = 1; index < firstItems.Length; ++index)
     {
       int item = firstItems[index];
-      if (item > maxRow)
-        maxRow = item;
+      if (item > rows)
+        rows = item;
     }
-    int rows = maxRow;
     int[] secondItems = ArrayModule.Map<Tuple<int, int>, int>(new SecondItemSelector(), list);
     if (secondItems == null)
       throw new ArgumentNullException("array");
     if (secondItems.Length == 0)
       throw new ArgumentException(LanguagePrimitives.ErrorStrings.InputArrayEmptyString, "array");
-    int maxColumn = secondItems[0];
+    int columns = secondItems[0];
     for (int index = 1; index < secondItems.Length; ++index)
     {
       int item = secondItems[index];
-      if (item > maxColumn)
-        maxColumn = item;
+      if (item > columns)
+        columns = item;
     }
-
-    int columns = maxColumn;
 
 
     int[,] matrix = Array2DModule.ZeroCreate<int>(rows + 1, columns + 1);
@@ -209,8 +205,7 @@ public static partial class RectangulateOld
     Tuple<int, int> missing = new Tuple<int, int>(-1, -1);
 
     bool isMissing = match.Item1 == missing.Item1 && match.Item2 == missing.Item2;
-    bool isInList = !isMissing;
-    return isInList;
+    return !isMissing;
   }
 
   [CompilationArgumentCounts(new int[] { 1, 2})]
@@ -219,9 +214,8 @@ public static partial class RectangulateOld
     
     Tuple<int, int> point = new Tuple<int, int>(point_0, point_1);
     bool[] containsPoint = ArrayModule.Map<Tuple<int, int>[], bool>(new PointInListPredicate(point), rectangles);
-    bool[] statusArray = containsPoint;
 
-    return ArrayModule.Filter<int>(new IsInsideRectangle(statusArray)
+    return ArrayModule.Filter<int>(new IsInsideRectangle(containsPoint)
               , SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, rectangles.Length - 1))) );
 
 
