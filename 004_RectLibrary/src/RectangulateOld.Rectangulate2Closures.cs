@@ -192,9 +192,9 @@ public static partial class RectangulateOld
     internal MatchIndexMapper(System.Tuple<int, int>[][] horizontal) {
       this.horizontal = horizontal;
     }
-    public override int[] Invoke(int[] i) {
+    public override int[] Invoke(int[] indices) {
         Microsoft.FSharp.Core.FSharpFunc<int, int> offset = new RectangulateOld.OffsetByRowCount(this.horizontal);
-        return Microsoft.FSharp.Collections.ArrayModule.Map<int, int>(offset, i);
+        return Microsoft.FSharp.Collections.ArrayModule.Map<int, int>(offset, indices);
     }
   }
   [System.Serializable]

@@ -373,9 +373,9 @@ public static partial class RectangulateOld
             this.horizontal = horizontal;
         }
 
-        public override int[] Invoke(int[] i)
+        public override int[] Invoke(int[] indices)
         {
-            return ArrayModule.Map<int, int>(new RowOffsetMapper(horizontal), i);
+            return ArrayModule.Map<int, int>(new RowOffsetMapper(horizontal), indices);
         }
     }
 

@@ -102,9 +102,9 @@ public static partial class RectangulateOld
             this.vertexList = vertexList;
         }
 
-        public override bool Invoke(Tuple<int, int> y)
+        public override bool Invoke(Tuple<int, int> point)
         {
-            int value = y.Item2;
+            int value = point.Item2;
             int[] secondValues = ArrayModule.Map(new SecondComponent(), vertexList);
             return value == ArrayModule.Min(secondValues);
         }
@@ -133,9 +133,9 @@ public static partial class RectangulateOld
             this.lowest = lowest;
         }
 
-        public override bool Invoke(Tuple<int, int> x)
+        public override bool Invoke(Tuple<int, int> point)
         {
-            int value = x.Item1;
+            int value = point.Item1;
             int[] firstValues = ArrayModule.Map(new FirstComponent(), lowest);
             return value == ArrayModule.Min(firstValues);
         }
@@ -309,9 +309,9 @@ public static partial class RectangulateOld
         {
         }
 
-        public override Tuple<int, int>[] Invoke(Tuple<int, int>[] i)
+        public override Tuple<int, int>[] Invoke(Tuple<int, int>[] points)
         {
-            return i;
+            return points;
         }
     }
 
@@ -479,9 +479,9 @@ public static partial class RectangulateOld
             this.point = point;
         }
 
-        public override bool Invoke(Tuple<int, int>[] i)
+        public override bool Invoke(Tuple<int, int>[] rectangle)
         {
-            return RectangulateOld.pointIsInList(i, point.Item1, point.Item2);
+            return RectangulateOld.pointIsInList(rectangle, point.Item1, point.Item2);
         }
     }
 
