@@ -39,7 +39,7 @@ public static partial class FreeEnergy
                 }
                 for (int p = 0; p < g; p++)
                 {
-                    int[] step = ArrayModule.Initialize<int>(glueMatrix[p, h] + 1, new ConstantZeroFunc());
+                    int[] step = ArrayModule.Initialize<int>(glueMatrix[p, h] + 1, new StepZero());
                     step[glueMatrix[p, h]] = 1;
                     next[h] = PolyAdd(next[h], PolyMultiply(polys[p], step));
                 }
@@ -56,7 +56,7 @@ public static partial class FreeEnergy
 
     private static int[] PolyAdd(int[] a, int[] b)
     {
-        int[] sum = ArrayModule.Initialize<int>(Math.Max(a.Length, b.Length), new ConstantZeroFuncB());
+        int[] sum = ArrayModule.Initialize<int>(Math.Max(a.Length, b.Length), new SumZero());
         for (int i = 0; i < a.Length; i++)
         {
             sum[i] = sum[i] + a[i];
@@ -70,21 +70,21 @@ public static partial class FreeEnergy
 
     public static int getMaxLocalFE(int[,] M, int[,] glueMatrix)
     {
-        int[][] rows = ArrayModule.Initialize<int[]>(M.GetLength(0), new MatrixRowsBuilder(M));
-        return ArrayModule.Max<int>(ArrayModule.Map<int[], int>(new FoldingEnergyOfSequence(glueMatrix), rows));
+        int[][] rows = ArrayModule.Initialize<int[]>(M.GetLength(0), new MaxLocalFERowsBuilder(M));
+        return ArrayModule.Max<int>(ArrayModule.Map<int[], int>(new MaxLocalFEOfRow(glueMatrix), rows));
     }
 
     public static int getMinLocalFE(int[,] M, int[,] glueMatrix)
     {
-        int[][] rows = ArrayModule.Initialize<int[]>(M.GetLength(0), new MatrixRowsBuilderAlt(M));
-        return ArrayModule.Min<int>(ArrayModule.Map<int[], int>(new FoldingEnergyOfSequenceCopy(glueMatrix), rows));
+        int[][] rows = ArrayModule.Initialize<int[]>(M.GetLength(0), new MinLocalFERowsBuilder(M));
+        return ArrayModule.Min<int>(ArrayModule.Map<int[], int>(new MinLocalFEOfRow(glueMatrix), rows));
     }
 
     public static int getD(int[,] glueMatrix)
     {
-        int[][] rows = ArrayModule.Initialize<int[]>(glueMatrix.GetLength(0), new GlueRowBuilder(glueMatrix));
-        int[][] rowsAlt = ArrayModule.Initialize<int[]>(glueMatrix.GetLength(0), new GlueRowBuilderAlt(glueMatrix));
-        return ArrayModule.Max<int>(ArrayModule.Map<int[], int>(new UnusedSequenceEnergy(), rows)) - ArrayModule.Min<int>(ArrayModule.Map<int[], int>(new UnusedSequenceEnergyAlt(), rowsAlt));
+        int[][] rowsForMax = ArrayModule.Initialize<int[]>(glueMatrix.GetLength(0), new GlueRowBuilderForMax(glueMatrix));
+        int[][] rowsForMin = ArrayModule.Initialize<int[]>(glueMatrix.GetLength(0), new GlueRowBuilderForMin(glueMatrix));
+        return ArrayModule.Max<int>(ArrayModule.Map<int[], int>(new GlueRowMax(), rowsForMax)) - ArrayModule.Min<int>(ArrayModule.Map<int[], int>(new GlueRowMin(), rowsForMin));
     }
 
     public static int[,] ConvertArray2DInt(int[] a, int width, int length)
@@ -138,7 +138,7 @@ public static partial class FreeEnergy
         }
         else
         {
-            int[] body = ArrayModule.Initialize<int>(el - 2, new ConstantUnknown2Func());
+            int[] body = ArrayModule.Initialize<int>(el - 2, new Poly1BodySlot());
             p = ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body), new int[] { b });
         }
         return CountFreePairs(p, glueMatrix);
@@ -159,10 +159,10 @@ public static partial class FreeEnergy
         }
         else
         {
-            int[] body1 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new ConstantUnknown2FuncB());
+            int[] body1 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new Poly2FirstBodySlot());
             int[] template1 = ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body1), new int[] { d1 });
             int[] mab = new int[] { d2 };
-            int[] body2 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new ConstantUnknown2FuncC());
+            int[] body2 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new Poly2SecondBodySlot());
             template = ArrayModule.Append<int>(template1, ArrayModule.Append<int>(ArrayModule.Append<int>(mab, body2), new int[] { b }));
         }
         return CountFreePairs(template, glueMatrix);
@@ -183,10 +183,10 @@ public static partial class FreeEnergy
         }
         else
         {
-            int[] body1 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new ConstantUnknown2FuncD());
+            int[] body1 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new Poly3FirstBodySlot());
             int[] template1 = ArrayModule.Append<int>(ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body1), new int[] { d1 }), new int[] { d3 });
             int[] mab = new int[] { d2 };
-            int[] body2 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new ConstantUnknown2FuncE());
+            int[] body2 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new Poly3SecondBodySlot());
             template = ArrayModule.Append<int>(template1, ArrayModule.Append<int>(ArrayModule.Append<int>(mab, body2), new int[] { b }));
         }
         return CountFreePairs(template, glueMatrix);
@@ -194,7 +194,7 @@ public static partial class FreeEnergy
 
     public static int[] PolyMultiply(int[] a, int[] b)
     {
-        int[] prod = ArrayModule.Initialize<int>(a.Length + b.Length - 1, new ConstantZeroFuncC());
+        int[] prod = ArrayModule.Initialize<int>(a.Length + b.Length - 1, new ProductZero());
         for (int i = 0; i < a.Length; i++)
         {
             for (int j = 0; j < b.Length; j++)
@@ -253,8 +253,8 @@ public static partial class FreeEnergy
         }
 
         int l = ExpCount.findOptimalL(n, (int)l_star(n, k1, k4, delta), k1, k4);
-        char[,] ppdwd = dnaTools.FastDWD1to6(n, l, k1, k2, k3, k4, k5, k6);
-        int[,] intConversion = ConvertToIntMatrix(ppdwd, glueSet);
+        char[,] words = dnaTools.FastDWD1to6(n, l, k1, k2, k3, k4, k5, k6);
+        int[,] intConversion = ConvertToIntMatrix(words, glueSet);
         int ceiling = getMaxLocalFE(intConversion, glueMatrix);
         int floor = getMinLocalFE(intConversion, glueMatrix);
         FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>> printer =
@@ -263,7 +263,7 @@ public static partial class FreeEnergy
         FSharpFunc<int, int>.InvokeFast<int, Unit>(new PrintStepOuter(printer), ceiling, floor, 3 * getD(glueMatrix));
         if (ceiling - floor <= 3 * getD(glueMatrix))
         {
-            return ppdwd;
+            return words;
         }
 
         int k = l * 2;
@@ -308,10 +308,10 @@ public static partial class FreeEnergy
             }
             if (suffix.Length > 0)
             {
-                int[] conc = SpecialConcatenate(rows[row], suffix);
+                int[] joined = SpecialConcatenate(rows[row], suffix);
                 for (int c = 0; c < k; c++)
                 {
-                    prefix[row, c] = glueSet[conc[c]];
+                    prefix[row, c] = glueSet[joined[c]];
                 }
             }
         }
@@ -359,12 +359,12 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class MatrixRowLookup : FSharpFunc<int, int>
+    internal class MaxLocalFERowLookup : FSharpFunc<int, int>
     {
         public int[,] Matrix;
         public int Row;
 
-        internal MatrixRowLookup(int[,] matrix, int row)
+        internal MaxLocalFERowLookup(int[,] matrix, int row)
         {
             this.Matrix = matrix;
             this.Row = row;
@@ -377,27 +377,27 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class MatrixRowsBuilder : FSharpFunc<int, int[]>
+    internal class MaxLocalFERowsBuilder : FSharpFunc<int, int[]>
     {
         public int[,] Matrix;
 
-        internal MatrixRowsBuilder(int[,] matrix)
+        internal MaxLocalFERowsBuilder(int[,] matrix)
         {
             this.Matrix = matrix;
         }
 
         public override int[] Invoke(int i)
         {
-            return ArrayModule.Initialize<int>(Matrix.GetLength(1), new MatrixRowLookup(Matrix, i));
+            return ArrayModule.Initialize<int>(Matrix.GetLength(1), new MaxLocalFERowLookup(Matrix, i));
         }
     }
 
     [Serializable]
-    internal class FoldingEnergyOfSequence : FSharpFunc<int[], int>
+    internal class MaxLocalFEOfRow : FSharpFunc<int[], int>
     {
         public int[,] glueMatrix;
 
-        internal FoldingEnergyOfSequence(int[,] glueMatrix)
+        internal MaxLocalFEOfRow(int[,] glueMatrix)
         {
             this.glueMatrix = glueMatrix;
         }
@@ -409,12 +409,12 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class MatrixRowAccessor : FSharpFunc<int, int>
+    internal class MinLocalFERowLookup : FSharpFunc<int, int>
     {
         public int[,] Matrix;
         public int Row;
 
-        internal MatrixRowAccessor(int[,] matrix, int row)
+        internal MinLocalFERowLookup(int[,] matrix, int row)
         {
             this.Matrix = matrix;
             this.Row = row;
@@ -427,27 +427,27 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class MatrixRowsBuilderAlt : FSharpFunc<int, int[]>
+    internal class MinLocalFERowsBuilder : FSharpFunc<int, int[]>
     {
         public int[,] Matrix;
 
-        internal MatrixRowsBuilderAlt(int[,] matrix)
+        internal MinLocalFERowsBuilder(int[,] matrix)
         {
             this.Matrix = matrix;
         }
 
         public override int[] Invoke(int i)
         {
-            return ArrayModule.Initialize<int>(Matrix.GetLength(1), new MatrixRowAccessor(Matrix, i));
+            return ArrayModule.Initialize<int>(Matrix.GetLength(1), new MinLocalFERowLookup(Matrix, i));
         }
     }
 
     [Serializable]
-    internal class FoldingEnergyOfSequenceCopy : FSharpFunc<int[], int>
+    internal class MinLocalFEOfRow : FSharpFunc<int[], int>
     {
         public int[,] glueMatrix;
 
-        internal FoldingEnergyOfSequenceCopy(int[,] glueMatrix)
+        internal MinLocalFEOfRow(int[,] glueMatrix)
         {
             this.glueMatrix = glueMatrix;
         }
@@ -459,12 +459,12 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class GlueRowLookup : FSharpFunc<int, int>
+    internal class GlueRowLookupForMax : FSharpFunc<int, int>
     {
         public int[,] glueMatrix;
         public int Row;
 
-        internal GlueRowLookup(int[,] glueMatrix, int row)
+        internal GlueRowLookupForMax(int[,] glueMatrix, int row)
         {
             this.glueMatrix = glueMatrix;
             this.Row = row;
@@ -477,25 +477,25 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class GlueRowBuilder : FSharpFunc<int, int[]>
+    internal class GlueRowBuilderForMax : FSharpFunc<int, int[]>
     {
         public int[,] glueMatrix;
 
-        internal GlueRowBuilder(int[,] glueMatrix)
+        internal GlueRowBuilderForMax(int[,] glueMatrix)
         {
             this.glueMatrix = glueMatrix;
         }
 
         public override int[] Invoke(int i)
         {
-            return ArrayModule.Initialize<int>(glueMatrix.GetLength(1), new GlueRowLookup(glueMatrix, i));
+            return ArrayModule.Initialize<int>(glueMatrix.GetLength(1), new GlueRowLookupForMax(glueMatrix, i));
         }
     }
 
     [Serializable]
-    internal partial class UnusedSequenceEnergy : FSharpFunc<int[], int>
+    internal class GlueRowMax : FSharpFunc<int[], int>
     {
-        internal UnusedSequenceEnergy()
+        internal GlueRowMax()
         {
         }
 
@@ -506,12 +506,12 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class GlueRowLookupAlt : FSharpFunc<int, int>
+    internal class GlueRowLookupForMin : FSharpFunc<int, int>
     {
         public int[,] glueMatrix;
         public int Row;
 
-        internal GlueRowLookupAlt(int[,] glueMatrix, int row)
+        internal GlueRowLookupForMin(int[,] glueMatrix, int row)
         {
             this.glueMatrix = glueMatrix;
             this.Row = row;
@@ -524,25 +524,25 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class GlueRowBuilderAlt : FSharpFunc<int, int[]>
+    internal class GlueRowBuilderForMin : FSharpFunc<int, int[]>
     {
         public int[,] glueMatrix;
 
-        internal GlueRowBuilderAlt(int[,] glueMatrix)
+        internal GlueRowBuilderForMin(int[,] glueMatrix)
         {
             this.glueMatrix = glueMatrix;
         }
 
         public override int[] Invoke(int i)
         {
-            return ArrayModule.Initialize<int>(glueMatrix.GetLength(1), new GlueRowLookupAlt(glueMatrix, i));
+            return ArrayModule.Initialize<int>(glueMatrix.GetLength(1), new GlueRowLookupForMin(glueMatrix, i));
         }
     }
 
     [Serializable]
-    internal partial class UnusedSequenceEnergyAlt : FSharpFunc<int[], int>
+    internal class GlueRowMin : FSharpFunc<int[], int>
     {
-        internal UnusedSequenceEnergyAlt()
+        internal GlueRowMin()
         {
         }
 
@@ -570,9 +570,9 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class ConstantZeroFunc : FSharpFunc<int, int>
+    internal class StepZero : FSharpFunc<int, int>
     {
-        internal ConstantZeroFunc()
+        internal StepZero()
         {
         }
 
@@ -583,9 +583,9 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class ConstantZeroFuncB : FSharpFunc<int, int>
+    internal class SumZero : FSharpFunc<int, int>
     {
-        internal ConstantZeroFuncB()
+        internal SumZero()
         {
         }
 
@@ -596,9 +596,9 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class ConstantUnknown2Func : FSharpFunc<int, int>
+    internal class Poly1BodySlot : FSharpFunc<int, int>
     {
-        internal ConstantUnknown2Func()
+        internal Poly1BodySlot()
         {
         }
 
@@ -609,9 +609,9 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class ConstantUnknown2FuncB : FSharpFunc<int, int>
+    internal class Poly2FirstBodySlot : FSharpFunc<int, int>
     {
-        internal ConstantUnknown2FuncB()
+        internal Poly2FirstBodySlot()
         {
         }
 
@@ -622,9 +622,9 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class ConstantUnknown2FuncC : FSharpFunc<int, int>
+    internal class Poly2SecondBodySlot : FSharpFunc<int, int>
     {
-        internal ConstantUnknown2FuncC()
+        internal Poly2SecondBodySlot()
         {
         }
 
@@ -635,9 +635,9 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class ConstantUnknown2FuncD : FSharpFunc<int, int>
+    internal class Poly3FirstBodySlot : FSharpFunc<int, int>
     {
-        internal ConstantUnknown2FuncD()
+        internal Poly3FirstBodySlot()
         {
         }
 
@@ -648,9 +648,9 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class ConstantUnknown2FuncE : FSharpFunc<int, int>
+    internal class Poly3SecondBodySlot : FSharpFunc<int, int>
     {
-        internal ConstantUnknown2FuncE()
+        internal Poly3SecondBodySlot()
         {
         }
 
@@ -661,9 +661,9 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class ConstantZeroFuncC : FSharpFunc<int, int>
+    internal class ProductZero : FSharpFunc<int, int>
     {
-        internal ConstantZeroFuncC()
+        internal ProductZero()
         {
         }
 
@@ -738,9 +738,9 @@ public static partial class FreeEnergy
             this.InnerClosure = innerClosure;
         }
 
-        public override Unit Invoke(int arg30)
+        public override Unit Invoke(int third)
         {
-            return InnerClosure.Invoke(arg30);
+            return InnerClosure.Invoke(third);
         }
     }
 
@@ -754,9 +754,9 @@ public static partial class FreeEnergy
             this.MiddleClosure = middleClosure;
         }
 
-        public override FSharpFunc<int, Unit> Invoke(int arg20)
+        public override FSharpFunc<int, Unit> Invoke(int second)
         {
-            FSharpFunc<int, Unit> a = MiddleClosure.Invoke(arg20);
+            FSharpFunc<int, Unit> a = MiddleClosure.Invoke(second);
             return new PrintStepInner(a);
         }
     }
@@ -771,9 +771,9 @@ public static partial class FreeEnergy
             this.OuterClosure = outerClosure;
         }
 
-        public override FSharpFunc<int, FSharpFunc<int, Unit>> Invoke(int arg10)
+        public override FSharpFunc<int, FSharpFunc<int, Unit>> Invoke(int first)
         {
-            FSharpFunc<int, FSharpFunc<int, Unit>> a = OuterClosure.Invoke(arg10);
+            FSharpFunc<int, FSharpFunc<int, Unit>> a = OuterClosure.Invoke(first);
             return new PrintStepMiddle(a);
         }
     }
@@ -826,9 +826,9 @@ public static partial class FreeEnergy
     }
 
     [Serializable]
-    internal class ConstantZeroFuncE : FSharpFunc<int, int>
+    internal class PaddingZero : FSharpFunc<int, int>
     {
-        internal ConstantZeroFuncE()
+        internal PaddingZero()
         {
         }
 
@@ -847,7 +847,7 @@ public static partial class FreeEnergy
 
         public override int[] Invoke(int[] a, int desiredLength)
         {
-            int[] padding = ArrayModule.Initialize<int>(desiredLength - a.Length, new ConstantZeroFuncE());
+            int[] padding = ArrayModule.Initialize<int>(desiredLength - a.Length, new PaddingZero());
             return ArrayModule.Append<int>(a, padding);
         }
     }
