@@ -46,7 +46,7 @@ public static partial class ExpCount
     {
         get
         {
-            return CountingDefaults.CountFunction;
+            return CountingDefaults.IntegerSqrt;
         }
     }
 
@@ -269,19 +269,19 @@ public static partial class ExpCount
     }
 
     [Serializable]
-    internal class RowReader : FSharpFunc<int, char>
+    internal class PartnerColumnReader : FSharpFunc<int, char>
     {
         public char[,] matrix;
-        public int row;
-        internal RowReader(char[,] matrix, int row)
+        public int column;
+        internal PartnerColumnReader(char[,] matrix, int column)
         {
             this.matrix = matrix;
-            this.row = row;
+            this.column = column;
         }
 
         public override char Invoke(int x)
         {
-            return matrix[x, row];
+            return matrix[x, column];
         }
     }
 
@@ -329,15 +329,15 @@ public static partial class ExpCount
 
         public override double Invoke(int j)
         {
-            char[] u = ArrayModule.Initialize<char>(length, new ColumnReader(matrix, column));
-            char[] b2 = ArrayModule.Initialize<char>(length, new RowReader(matrix, j));
-            FSharpFunc<int, double> delta = new SymmetricProbabilityDelta(k4, glueNumber, u, b2);
+            char[] Mi = ArrayModule.Initialize<char>(length, new ColumnReader(matrix, column));
+            char[] Mj = ArrayModule.Initialize<char>(length, new PartnerColumnReader(matrix, j));
+            FSharpFunc<int, double> delta = new SymmetricProbabilityDelta(k4, glueNumber, Mi, Mj);
             double boundarySum = 0.0;
             for (int x = length - k4; x <= length - 2; x++)
             {
                 boundarySum += delta.Invoke(x);
             }
-            return Probability1(u, b2, constraint, glueNumber) + boundarySum;
+            return Probability1(Mi, Mj, constraint, glueNumber) + boundarySum;
         }
     }
 
@@ -431,21 +431,21 @@ public static partial class ExpCount
             return -1.0;
         }
         double innerSum = 0.0;
-        long pow = 1;
+        long binomial = 1;
         int maxConstraint = k1 < k4 ? k4 : k1;
         for (int d = 0; d < maxConstraint; d++)
         {
-            innerSum += (double)pow * Math.Pow(2.0, (double)(-el));
-            pow = pow * (el - d) / (d + 1);
+            innerSum += (double)binomial * Math.Pow(2.0, (double)(-el));
+            binomial = binomial * (el - d) / (d + 1);
         }
         double boundarySum = 0.0;
         for (int l = el - k4 + 1; l < el; l++)
         {
-            pow = 1;
+            binomial = 1;
             for (int s = 0; s < k4 - el + l; s++)
             {
-                boundarySum += (double)pow * Math.Pow(2.0, (double)(-l));
-                pow = pow * (l - s) / (s + 1);
+                boundarySum += (double)binomial * Math.Pow(2.0, (double)(-l));
+                binomial = binomial * (l - s) / (s + 1);
             }
         }
         return (innerSum + 2.0 * boundarySum) * combinations(n, 2);
@@ -565,9 +565,9 @@ public static partial class ExpCount
             this.inner = inner;
         }
 
-        public override Unit Invoke(int arg20)
+        public override Unit Invoke(int second)
         {
-            return inner.Invoke(arg20);
+            return inner.Invoke(second);
         }
     }
 
@@ -581,10 +581,10 @@ public static partial class ExpCount
             this.printer = printer;
         }
 
-        public override FSharpFunc<int, Unit> Invoke(int arg10)
+        public override FSharpFunc<int, Unit> Invoke(int first)
         {
-            FSharpFunc<int, Unit> clo = printer.Invoke(arg10);
-            return new IntActionWrapper(clo);
+            FSharpFunc<int, Unit> applied = printer.Invoke(first);
+            return new IntActionWrapper(applied);
         }
     }
 
@@ -598,9 +598,9 @@ public static partial class ExpCount
             this.inner = inner;
         }
 
-        public override Unit Invoke(double arg20)
+        public override Unit Invoke(double second)
         {
-            return inner.Invoke(arg20);
+            return inner.Invoke(second);
         }
     }
 
@@ -614,10 +614,10 @@ public static partial class ExpCount
             this.printer = printer;
         }
 
-        public override FSharpFunc<double, Unit> Invoke(char arg10)
+        public override FSharpFunc<double, Unit> Invoke(char first)
         {
-            FSharpFunc<double, Unit> clo = printer.Invoke(arg10);
-            return new DoubleActionWrapper(clo);
+            FSharpFunc<double, Unit> applied = printer.Invoke(first);
+            return new DoubleActionWrapper(applied);
         }
     }
 }

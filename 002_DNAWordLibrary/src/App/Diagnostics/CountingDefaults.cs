@@ -1,12 +1,12 @@
 namespace App.Diagnostics
 {
 static class CountingDefaults {
-    internal static readonly Microsoft.FSharp.Core.FSharpFunc<int,int> CountFunction;
+    internal static readonly Microsoft.FSharp.Core.FSharpFunc<int,int> IntegerSqrt;
     internal static int CurrentCount;
     static CountingDefaults() {
         Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,int>>> stepper=new ExpCount.SqrtStepper();
-        Microsoft.FSharp.Core.FSharpFunc<int,int> countFunction=Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast(stepper, 1, 0);
-        CountFunction=countFunction;
+        Microsoft.FSharp.Core.FSharpFunc<int,int> integerSqrt=Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast(stepper, 1, 0);
+        IntegerSqrt=integerSqrt;
     }
 }
 }
