@@ -334,8 +334,8 @@ public static partial class tester
 
         public override int Invoke(char[] x, char[] y)
         {
-            char[] a = ArrayModule.Reverse<char>(tester.generateComplement(x));
-            return ExpCount.HammingDistance(a, y);
+            char[] reverseComplement = ArrayModule.Reverse<char>(tester.generateComplement(x));
+            return ExpCount.HammingDistance(reverseComplement, y);
         }
     }
 
@@ -347,29 +347,29 @@ public static partial class tester
 
         public override int Invoke(char[] y)
         {
-            char[] a = ArrayModule.Reverse<char>(tester.generateComplement(y));
-            return ExpCount.HammingDistance(a, y);
+            char[] reverseComplement = ArrayModule.Reverse<char>(tester.generateComplement(y));
+            return ExpCount.HammingDistance(reverseComplement, y);
         }
     }
 
     internal class ShiftingHammingDistance : OptimizedClosures.FSharpFunc<char[], char[], int, int>
     {
-        public int upperLimit;
+        public int length;
 
-        internal ShiftingHammingDistance(int upperLimit)
+        internal ShiftingHammingDistance(int length)
         {
-            this.upperLimit = upperLimit;
+            this.length = length;
         }
 
         public override int Invoke(char[] x, char[] y, int i)
         {
             // This is basically the hamming distance of some substring; this substring is always from 0 to the index 'i'
-            char[] x1 = slice(y, 0, i - 1);
+            char[] yPrefix = slice(y, 0, i - 1);
 
             // This is this the same but everything is starting from 'upper' index 'i'
-            char[] y1 = slice(x, upperLimit - i, upperLimit - 1);
+            char[] xSuffix = slice(x, length - i, length - 1);
 
-            return ExpCount.HammingDistance(x1, y1);
+            return ExpCount.HammingDistance(yPrefix, xSuffix);
         }
     }
 
@@ -379,18 +379,18 @@ public static partial class tester
         {
         }
 
-        public override int Invoke(char[] x0, char[] y0, int i)
+        public override int Invoke(char[] x, char[] y, int i)
         {
             // First generate reverse complement
-            char[] x = ArrayModule.Reverse<char>(tester.generateComplement(x0));
+            char[] reverseComplement = ArrayModule.Reverse<char>(tester.generateComplement(x));
 
             // This is basically the hamming distance of some substring: this substring is always from 0 to the index 'i'
-            char[] x1 = slice(y0, 0, i - 1);
+            char[] yPrefix = slice(y, 0, i - 1);
 
             // This is this the same but everything is starting from 'upper' index i, 
-            char[] y1 = slice(x, 0, i - 1);
+            char[] reversePrefix = slice(reverseComplement, 0, i - 1);
 
-            return ExpCount.HammingDistance(x1, y1);
+            return ExpCount.HammingDistance(yPrefix, reversePrefix);
         }
     }
 
@@ -400,19 +400,19 @@ public static partial class tester
         {
         }
 
-        public override int Invoke(char[] x, char[] y0, int i)
+        public override int Invoke(char[] x, char[] y, int i)
         {
             // First generate reverse complement
-            char[] y = ArrayModule.Reverse<char>(tester.generateComplement(x));
+            char[] reverseComplement = ArrayModule.Reverse<char>(tester.generateComplement(x));
 
             // This is basically the hamming distance of some substring:
             // the substring is always from 0 to the index 'i' where i is from the upper bound
-            char[] x1 = slice(y0, y0.GetLength(0) - i, y0.GetLength(0) - 1);
+            char[] ySuffix = slice(y, y.GetLength(0) - i, y.GetLength(0) - 1);
 
-            // The same applies here for y
-            char[] y1 = slice(y, y.GetLength(0) - i, y.GetLength(0) - 1);
+            // The same applies here for the reverse complement
+            char[] reverseSuffix = slice(reverseComplement, reverseComplement.GetLength(0) - i, reverseComplement.GetLength(0) - 1);
 
-            return ExpCount.HammingDistance(x1, y1);
+            return ExpCount.HammingDistance(ySuffix, reverseSuffix);
         }
     }
 
@@ -422,35 +422,35 @@ public static partial class tester
         {
         }
 
-        public override int Invoke(char[] y0, int i)
+        public override int Invoke(char[] word, int i)
         {
             // First generate reverse complement
-            char[] y = ArrayModule.Reverse<char>(tester.generateComplement(y0));
+            char[] reverseComplement = ArrayModule.Reverse<char>(tester.generateComplement(word));
 
-            char[] x1 = slice(y0, 0, i - 1);
-            char[] y1 = slice(y, 0, i - 1);
+            char[] wordPrefix = slice(word, 0, i - 1);
+            char[] reversePrefix = slice(reverseComplement, 0, i - 1);
 
-            return ExpCount.HammingDistance(x1, y1);
+            return ExpCount.HammingDistance(wordPrefix, reversePrefix);
         }
     }
 
     internal class ShiftingSelfReverseComplementaryDistanceB : OptimizedClosures.FSharpFunc<char[], int, int>
     {
-        public int upperLimit;
+        public int length;
 
-        internal ShiftingSelfReverseComplementaryDistanceB(int upperLimit)
+        internal ShiftingSelfReverseComplementaryDistanceB(int length)
         {
-            this.upperLimit = upperLimit;
+            this.length = length;
         }
 
-        public override int Invoke(char[] y0, int i)
+        public override int Invoke(char[] word, int i)
         {
-            char[] y = ArrayModule.Reverse<char>(tester.generateComplement(y0));
+            char[] reverseComplement = ArrayModule.Reverse<char>(tester.generateComplement(word));
 
-            char[] x1 = slice(y0, upperLimit - i, upperLimit - 1);
-            char[] y1 = slice(y, upperLimit - i, upperLimit - 1);
+            char[] wordSuffix = slice(word, length - i, length - 1);
+            char[] reverseSuffix = slice(reverseComplement, length - i, length - 1);
 
-            return ExpCount.HammingDistance(x1, y1);
+            return ExpCount.HammingDistance(wordSuffix, reverseSuffix);
         }
     }
 
