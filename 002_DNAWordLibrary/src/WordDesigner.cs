@@ -16,10 +16,8 @@ namespace App.Diagnostics
 
 		static GlueTables()
 		{
-			char[] array = new char[2] { '0', '1' };
-			BinaryGlues = array;
-			array = new char[4] { 'A', 'T', 'C', 'G' };
-			DnaGlues = array;
+			BinaryGlues = new char[2] { '0', '1' };
+			DnaGlues = new char[4] { 'A', 'T', 'C', 'G' };
 		}
 	}
 }
@@ -68,9 +66,8 @@ public static partial class WordDesigner
 
 		public override double Invoke(int x)
 		{
-			var M = this.Matrix;
-			M[Row, Column] = glues[x];
-			return ExpCount.TotalPairProbability(M, BasicConstraint, ShiftConstraint, glues.Length);
+			Matrix[Row, Column] = glues[x];
+			return ExpCount.TotalPairProbability(Matrix, BasicConstraint, ShiftConstraint, glues.Length);
 		}
 	}
 
@@ -129,86 +126,79 @@ public static partial class WordDesigner
 	public static string outputDW(int n, int l, int k1, int k4)
 	{
 		var M = DetWords(n, l, k1, k4, BIN_GLUE_SET);
-		var str = $"{M.GetLength(0)}";
-		var str2 = $"{M.GetLength(1)}";
-		var str3 = "";
-		for (var j = 0; j < int.Parse(str2); j++)
+		var rows = "";
+		for (var j = 0; j < M.GetLength(1); j++)
 		{
-			str3 = str3 + $"<tr><td>Word {j + 1}: &nbsp; </td>";
-			for (var i = 0; i < int.Parse(str); i++)
+			rows = rows + $"<tr><td>Word {j + 1}: &nbsp; </td>";
+			for (var i = 0; i < M.GetLength(0); i++)
 			{
 				if (M[i, j] == '0')
 				{
-					str3 = str3 + "<td style=\"background-color: black; padding: .3em; color: white;\">" +
+					rows = rows + "<td style=\"background-color: black; padding: .3em; color: white;\">" +
 					       $"{'0'}" + "</td>";
 				}
 				else if (M[i, j] == '1')
 				{
-					str3 = str3 + "<td style=\"background-color: silver; padding: .3em; color: black;\">" +
+					rows = rows + "<td style=\"background-color: silver; padding: .3em; color: black;\">" +
 					       $"{'1'}" + "</td>";
 				}
 			}
 
-			str3 = str3 + "</tr>" + $"<tr><td>&nbsp;</td></tr>";
+			rows = rows + "</tr>" + $"<tr><td>&nbsp;</td></tr>";
 		}
 
-		var str4 = str3;
-		return $"{str4}";
+		return rows;
 	}
 
 	public static string outputDWDNA(int n, int l, int k1, int k4)
 	{
 		var M = DetWords(n, l, k1, k4, DNA_GLUE_SET);
-		var str = $"{M.GetLength(1)}";
 		var columns = new ColumnExtractor(M);
-		var array = new char[int.Parse(str)][];
-		for (var i = 0; i < int.Parse(str); i++)
+		var mbox = new char[M.GetLength(1)][];
+		for (var i = 0; i < mbox.Length; i++)
 		{
-			array[i] = columns.Invoke(i);
+			mbox[i] = columns.Invoke(i);
 		}
 
-		var m = array;
 		ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<char[,], Unit>>(
 				new PrintfFormat<FSharpFunc<char[,], Unit>, TextWriter, Unit, Unit, char[,]>("M: %A"))
 			.Invoke(M);
 		ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<char[][], Unit>>(
 				new PrintfFormat<FSharpFunc<char[][], Unit>, TextWriter, Unit, Unit, char[][]>("mbox: %A"))
-			.Invoke(m);
-		tester.testBasicHammingConstraint(m, k1);
-		tester.testShiftingHammingConstraint(m, k4);
-		var str2 = $"{m.GetLength(0)}";
-		var str3 = $"{m[0].GetLength(0)}";
-		var str4 = "";
-		for (var j = 0; j < int.Parse(str2); j++)
+			.Invoke(mbox);
+		tester.testBasicHammingConstraint(mbox, k1);
+		tester.testShiftingHammingConstraint(mbox, k4);
+		var rows = "";
+		for (var j = 0; j < mbox.Length; j++)
 		{
-			str4 = str4 + $"<tr><td>Word {j + 1}: &nbsp; 3'</td>";
-			for (var c = 0; c < int.Parse(str3); c++)
+			rows = rows + $"<tr><td>Word {j + 1}: &nbsp; 3'</td>";
+			for (var c = 0; c < mbox[j].Length; c++)
 			{
-				if (m[j][c] == 'A')
+				if (mbox[j][c] == 'A')
 				{
-					str4 = str4 + "<td style=\"background-color: #5050ff; padding: .3em; color: black;\">" +
+					rows = rows + "<td style=\"background-color: #5050ff; padding: .3em; color: black;\">" +
 					       $"{'A'}" + "</td>";
 				}
-				else if (m[j][c] == 'C')
+				else if (mbox[j][c] == 'C')
 				{
-					str4 = str4 + "<td style=\"background-color: #e00000; padding: .3em; color: black;\">" +
+					rows = rows + "<td style=\"background-color: #e00000; padding: .3em; color: black;\">" +
 					       $"{'C'}" + "</td>";
 				}
-				else if (m[j][c] == 'T')
+				else if (mbox[j][c] == 'T')
 				{
-					str4 = str4 + "<td style=\"background-color: #e6e600; padding: .3em; color: black;\">" +
+					rows = rows + "<td style=\"background-color: #e6e600; padding: .3em; color: black;\">" +
 					       $"{'T'}" + "</td>";
 				}
-				else if (m[j][c] == 'G')
+				else if (mbox[j][c] == 'G')
 				{
-					str4 = str4 + "<td style=\"background-color: #00c000; padding: .3em; color: black;\">" +
+					rows = rows + "<td style=\"background-color: #00c000; padding: .3em; color: black;\">" +
 					       $"{'G'}" + "</td>";
 				}
 			}
 
-			str4 = str4 + $"<td>5'</td></tr>" + $"<tr><td>&nbsp;</td></tr>";
+			rows = rows + $"<td>5'</td></tr>" + $"<tr><td>&nbsp;</td></tr>";
 		}
 
-		return $"{str4}";
+		return rows;
 	}
 }
