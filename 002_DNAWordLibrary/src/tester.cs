@@ -18,7 +18,7 @@ public static partial class tester
 
         int count = intArray.Length;
         int[] result = new int[count];
-        for (int i = 0, loopTo = count - 1; i <= loopTo; i++)
+        for (int i = 0; i < count; i++)
             result[i] = func.Invoke(intArray[i]);
         return result;
     }
@@ -26,9 +26,7 @@ public static partial class tester
 // COMPLEMENTS
     public static char getComplement(char dnaBase)
     {
-        char dnaBase_ = dnaBase;
-
-        switch (dnaBase_)
+        switch (dnaBase)
         {
             case 'A':
                 return 'T';
@@ -36,7 +34,7 @@ public static partial class tester
             case 'C':
                 break;
             default:
-                switch (dnaBase_)
+                switch (dnaBase)
                 {
                     case 'G':
                         return 'C';
@@ -53,16 +51,14 @@ public static partial class tester
 
     public static char[] generateComplement(char[] word)
     {
-        char[] array = word;
         FSharpFunc<char, char> func = new ComplementFunction();
 
-        char[] intArray = array;
-        if(intArray == null){ Operators.Raise<Unit>(new ArgumentNullException("array")); }
+        if(word == null){ Operators.Raise<Unit>(new ArgumentNullException("array")); }
 
-        int count = intArray.Length;
+        int count = word.Length;
         char[] result = new char[count];
-        for (int i = 0, loopTo = count - 1; i <= loopTo; i++)
-            result[i] = func.Invoke(intArray[i]);
+        for (int i = 0; i < count; i++)
+            result[i] = func.Invoke(word[i]);
         return result;
     }
 
@@ -80,8 +76,7 @@ public static partial class tester
     {
         int sum = 0;
 
-        int loopTo = x.GetLength(0) - 1;
-        for (int i = 0; i <= loopTo; i++)
+        for (int i = 0; i < x.Length; i++)
         {
             if (x[i] != y[i])
             {
@@ -96,8 +91,7 @@ public static partial class tester
     {
         FSharpFunc<char[], FSharpFunc<char[], int>> func = new HammingDistanceFunction();
 
-        int loopTo = words.GetLength(0) - 1;
-        for (int i = 1; i <= loopTo; i++)
+        for (int i = 1; i < words.Length; i++)
         {
             int dist = FSharpFunc<char[], char[]>.InvokeFast<int>(func, words[i - 1], words[i]);
             if (dist < k1)
@@ -111,8 +105,7 @@ public static partial class tester
     {
         FSharpFunc<char[], FSharpFunc<char[], int>> func = new ReverseComplementaryDistance();
 
-        int loopTo = words.GetLength(0) - 1;
-        for (int i = 1; i <= loopTo; i++)
+        for (int i = 1; i < words.Length; i++)
         {
             int dist = FSharpFunc<char[], char[]>.InvokeFast<int>(func, words[i - 1], words[i]);
             if (dist < k2)
@@ -126,8 +119,7 @@ public static partial class tester
     {
         FSharpFunc<char[], int> func = new SelfReverseComplementaryDistance();
 
-        int loopTo = words.GetLength(0) - 1;
-        for (int i = 0; i <= loopTo; i++)
+        for (int i = 0; i < words.Length; i++)
         {
             int dist = func.Invoke(words[i]);
             if (dist < k3)
@@ -144,10 +136,9 @@ public static partial class tester
 
         FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> func = new ShiftingHammingDistance(length);
 
-        int loopTo = words.GetLength(0) - 1;
-        for (int i = 1; i <= loopTo; i++)
+        for (int i = 1; i < words.Length; i++)
         {
-            for (int j = upperLimit, loopTo1 = length; j <= loopTo1; j++)
+            for (int j = upperLimit; j <= length; j++)
             {
                 int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(func, words[i - 1], words[i], j);
                 if (dist < k4 - (length - j) - 1)
@@ -168,10 +159,9 @@ public static partial class tester
             FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> func = new ShiftingReverseComplementaryDistanceA();
 
 
-            int loopTo = words.GetLength(0) - 1;
-            for (int i = 1; i <= loopTo; i++)
+            for (int i = 1; i < words.Length; i++)
             {
-                for (int j = upperLimit, loopTo1 = length; j <= loopTo1; j++)
+                for (int j = upperLimit; j <= length; j++)
                 {
                     int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(func, words[i - 1], words[i], j);
                     if (dist < k5 - (length - j) - 1)
@@ -184,14 +174,13 @@ public static partial class tester
 
         // IMPLEMENT TEST B
         {
-            FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> func1 = new ShiftingReverseComplementaryDistanceB();
+            FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> func = new ShiftingReverseComplementaryDistanceB();
 
-            int loopTo = words.GetLength(0) - 1;
-            for (int i = 1; i <= loopTo; i++)
+            for (int i = 1; i < words.Length; i++)
             {
-                for (int j = upperLimit, loopTo1 = length; j <= loopTo1; j++)
+                for (int j = upperLimit; j <= length; j++)
                 {
-                    int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(func1, words[i - 1], words[i], j);
+                    int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(func, words[i - 1], words[i], j);
                     if (dist < k5 - (length - j) - 1)
                     {
                         Operators.FailWith<Unit>(string.Format("Shifting Reverse Complementary Constraint failed test B on index {0} and {1}", i - 1, i));
@@ -210,10 +199,9 @@ public static partial class tester
         {
             FSharpFunc<char[], FSharpFunc<int, int>> func = new ShiftingSelfReverseComplementaryDistanceA();
 
-            int loopTo = words.GetLength(0) - 1;
-            for (int i = 0; i <= loopTo; i++)
+            for (int i = 0; i < words.Length; i++)
             {
-                for (int j = upperLimit, loopTo1 = length; j <= loopTo1; j++)
+                for (int j = upperLimit; j <= length; j++)
                 {
                     int dist = FSharpFunc<char[], int>.InvokeFast<int>(func, words[i], j);
 
@@ -229,8 +217,7 @@ public static partial class tester
         {
             FSharpFunc<char[], FSharpFunc<int, int>> func = new ShiftingSelfReverseComplementaryDistanceB(length);
 
-            int loopTo = words.GetLength(0) - 1;
-            for (int i = 0; i <= loopTo; i++)
+            for (int i = 0; i < words.Length; i++)
             {
                 for (int j = upperLimit; j <= length; j++)
                 {
@@ -254,8 +241,7 @@ public static partial class tester
 
         FSharpFunc<char[], Tuple<double, double>> func = new GcContentFunction(words);
 
-        int loopTo = words.GetLength(0) - 1;
-        for (int i = 0; i <= loopTo; i++)
+        for (int i = 0; i < words.Length; i++)
         {
             Tuple<double, double> tuple = func.Invoke(words[i]);
 
@@ -273,11 +259,10 @@ public static partial class tester
             Operators.FailWith<Unit>("d must be 2 or greater");
         }
 
-        int loopTo = words.GetLength(0) - 1;
-        for (int i = 0; i <= loopTo; i++)
+        for (int i = 0; i < words.Length; i++)
         {
             int run = 1;
-            for (int j = 1, loopTo1 = words[i].GetLength(0) - 1; j <= loopTo1; j++)
+            for (int j = 1; j < words[i].Length; j++)
             {
                 run = words[i][j] == words[i][j - 1] ? run + 1 : 1;
                 if (run > d)
@@ -486,7 +471,7 @@ public static partial class tester
         }
     }
 
-    internal partial class GcContentFunction : FSharpFunc<char[], Tuple<double, double>>
+    internal class GcContentFunction : FSharpFunc<char[], Tuple<double, double>>
     {
         public char[][] words;
 
