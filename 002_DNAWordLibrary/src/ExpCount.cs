@@ -32,10 +32,9 @@ public static partial class ExpCount
 
     public static void benchmark(FSharpFunc<Unit, Unit> f, int loops)
     {
-        System.Diagnostics.Stopwatch stopwatch;
-        stopwatch = new System.Diagnostics.Stopwatch();
+        Stopwatch stopwatch = new Stopwatch();
         stopwatch.Start();
-        for (int x = 0, loopTo = loops - 1; x <= loopTo; x = x + 1)
+        for (int x = 0; x < loops; x++)
         {
             f.Invoke(null);
         }
@@ -73,11 +72,9 @@ public static partial class ExpCount
         {
             while (n >= i)
             {
-                int a = i + 2;
-                int b = c + 1;
                 n = n - i;
-                c = b;
-                i = a;
+                c = c + 1;
+                i = i + 2;
             }
             return c;
         }
@@ -139,7 +136,7 @@ public static partial class ExpCount
         {
             unknownPairs = checked(unknownPairs + bothUnknown.Invoke(i));
         }
-        double p = 1.0 / (double)glueNumber;
+        double p = 1.0 / glueNumber;
         if (distanceLeft > 0)
         {
             int[] range = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(distanceLeft, 1, unknownPairs)));
@@ -183,7 +180,7 @@ public static partial class ExpCount
 
         public override long[] Invoke(long[] acc, int i)
         {
-            long a = Microsoft.FSharp.Collections.ArrayModule.Get<long>(acc, i - distanceLeft);
+            long a = ArrayModule.Get<long>(acc, i - distanceLeft);
             return ArrayModule.Append<long>(acc, new long[] { a * (unknownPairs - i) / (i + 1) });
         }
     }
@@ -205,7 +202,7 @@ public static partial class ExpCount
 
         public override double Invoke(double acc, int i)
         {
-            return acc + (double)coefficients[i - distanceLeft] * Math.Pow(probability, (double)i) * Math.Pow(1.0 - probability, (double)(unknownPairs - i));
+            return acc + coefficients[i - distanceLeft] * Math.Pow(probability, i) * Math.Pow(1.0 - probability, unknownPairs - i);
         }
     }
 
@@ -435,7 +432,7 @@ public static partial class ExpCount
         int maxConstraint = k1 < k4 ? k4 : k1;
         for (int d = 0; d < maxConstraint; d++)
         {
-            innerSum += (double)binomial * Math.Pow(2.0, (double)(-el));
+            innerSum += binomial * Math.Pow(2.0, -el);
             binomial = binomial * (el - d) / (d + 1);
         }
         double boundarySum = 0.0;
@@ -444,7 +441,7 @@ public static partial class ExpCount
             binomial = 1;
             for (int s = 0; s < k4 - el + l; s++)
             {
-                boundarySum += (double)binomial * Math.Pow(2.0, (double)(-l));
+                boundarySum += binomial * Math.Pow(2.0, -l);
                 binomial = binomial * (l - s) / (s + 1);
             }
         }

@@ -89,14 +89,12 @@ public static partial class FreeEnergy
 
     public static int[,] ConvertArray2DInt(int[] a, int width, int length)
     {
-        int[,] b = Array2DModule.Initialize<int>(width, length, new FlatIntMatrixInitializer(a, length));
-        return b;
+        return Array2DModule.Initialize<int>(width, length, new FlatIntMatrixInitializer(a, length));
     }
 
     public static char[,] ConvertArray2DChar(char[] a, int width, int length)
     {
-        char[,] b = Array2DModule.Initialize<char>(width, length, new FlatCharMatrixInitializer(a, length));
-        return b;
+        return Array2DModule.Initialize<char>(width, length, new FlatCharMatrixInitializer(a, length));
     }
 
     //computes freeEnergy given a poly configured as an int
@@ -210,10 +208,9 @@ public static partial class FreeEnergy
         double c = 2d + delta;
         double A = c / ((c - 2d) * Math.Log(2d));
         double B = c / 2d * (Math.Log(A) / Math.Log(2d)) + 2.5 - 1d / Math.Log(2d);
-        double lpart1 = c * (Math.Log((double)n) / Math.Log(2d));
-        double lpart2 = B;
+        double lpart1 = c * (Math.Log(n) / Math.Log(2d));
         int lpart3 = Math.Max(k1, k4);
-        return Math.Ceiling(lpart1 + lpart2 * lpart3);
+        return Math.Ceiling(lpart1 + B * lpart3);
     }
 
     public static int[,] ConvertToIntMatrix(char[,] a, char[] glueSet)
@@ -711,7 +708,7 @@ public static partial class FreeEnergy
 
         public override int Invoke(int i, int j)
         {
-            return convert[(int)Chars[i, j]];
+            return convert[Chars[i, j]];
         }
     }
 
@@ -756,8 +753,8 @@ public static partial class FreeEnergy
 
         public override FSharpFunc<int, Unit> Invoke(int second)
         {
-            FSharpFunc<int, Unit> a = MiddleClosure.Invoke(second);
-            return new PrintStepInner(a);
+            FSharpFunc<int, Unit> applied = MiddleClosure.Invoke(second);
+            return new PrintStepInner(applied);
         }
     }
 
@@ -773,8 +770,8 @@ public static partial class FreeEnergy
 
         public override FSharpFunc<int, FSharpFunc<int, Unit>> Invoke(int first)
         {
-            FSharpFunc<int, FSharpFunc<int, Unit>> a = OuterClosure.Invoke(first);
-            return new PrintStepMiddle(a);
+            FSharpFunc<int, FSharpFunc<int, Unit>> applied = OuterClosure.Invoke(first);
+            return new PrintStepMiddle(applied);
         }
     }
 

@@ -139,8 +139,7 @@ public static partial class dnaTools
             } // NEXT j
             output += "<td>5'</td></tr><tr><td>&nbsp;</td></tr>";
         } // NEXT i
-        string foutput = output;
-        return foutput;
+        return output;
     } // END outputCA()
 
     // This function appends a number of 1's to the left and to the right of the word matrix.
@@ -519,8 +518,7 @@ public static partial class dnaTools
         Console.Write("\tGenerating DetWords Matrix...\n");
         char[,] M = WordDesigner.DetWords(n, l, k1, k4, WordDesigner.BIN_GLUE_SET);
         Console.Write("\tGenerating Output Array...\n");
-        char[,] c = transformC8B(M, k2, k3, k4, k5, k6, gamma, d);
-        return c;
+        return transformC8B(M, k2, k3, k4, k5, k6, gamma, d);
     } // END outputC8BArray
 
 }

@@ -5,8 +5,7 @@ static class CountingDefaults {
     internal static int CurrentCount;
     static CountingDefaults() {
         Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,int>>> stepper=new ExpCount.SqrtStepper();
-        Microsoft.FSharp.Core.FSharpFunc<int,int> integerSqrt=Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast(stepper, 1, 0);
-        IntegerSqrt=integerSqrt;
+        IntegerSqrt=Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast(stepper, 1, 0);
     }
 }
 }
