@@ -9,17 +9,17 @@ public static partial class tester
     public static char[] TileSet { get { return NucleotideAlphabet.Bases; } }
     public static int TileSize { get { return NucleotideAlphabet.TileCount; } }
 
-    public static int[] ExpCounting<a, b>(a n, b l, int k1, int k2)
+    public static int[] ExpCounting<TN, TL>(TN n, TL l, int k1, int k2)
     {
-        FSharpFunc<int, int> func = new IncrementInt();
+        FSharpFunc<int, int> increment = new IncrementInt();
 
-        int[] intArray = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(1, 1, k1 * k2)));
-        if(intArray == null){ Operators.Raise<Unit>(new ArgumentNullException("array")); }
+        int[] range = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(1, 1, k1 * k2)));
+        if(range == null){ Operators.Raise<Unit>(new ArgumentNullException("array")); }
 
-        int count = intArray.Length;
+        int count = range.Length;
         int[] result = new int[count];
         for (int i = 0; i < count; i++)
-            result[i] = func.Invoke(intArray[i]);
+            result[i] = increment.Invoke(range[i]);
         return result;
     }
 
@@ -51,14 +51,14 @@ public static partial class tester
 
     public static char[] generateComplement(char[] word)
     {
-        FSharpFunc<char, char> func = new ComplementFunction();
+        FSharpFunc<char, char> complement = new ComplementFunction();
 
         if(word == null){ Operators.Raise<Unit>(new ArgumentNullException("array")); }
 
         int count = word.Length;
         char[] result = new char[count];
         for (int i = 0; i < count; i++)
-            result[i] = func.Invoke(word[i]);
+            result[i] = complement.Invoke(word[i]);
         return result;
     }
 
@@ -89,11 +89,11 @@ public static partial class tester
 
     public static void testBasicHammingConstraint(char[][] words, int k1)
     {
-        FSharpFunc<char[], FSharpFunc<char[], int>> func = new HammingDistanceFunction();
+        FSharpFunc<char[], FSharpFunc<char[], int>> distance = new HammingDistanceFunction();
 
         for (int i = 1; i < words.Length; i++)
         {
-            int dist = FSharpFunc<char[], char[]>.InvokeFast<int>(func, words[i - 1], words[i]);
+            int dist = FSharpFunc<char[], char[]>.InvokeFast<int>(distance, words[i - 1], words[i]);
             if (dist < k1)
             {
                 Operators.FailWith<Unit>(string.Format("Basic Hamming Constraint failed on index {0} and {1}", i - 1, i));
@@ -103,11 +103,11 @@ public static partial class tester
 
     public static void testReverseComplementaryConstraint(char[][] words, int k2)
     {
-        FSharpFunc<char[], FSharpFunc<char[], int>> func = new ReverseComplementaryDistance();
+        FSharpFunc<char[], FSharpFunc<char[], int>> distance = new ReverseComplementaryDistance();
 
         for (int i = 1; i < words.Length; i++)
         {
-            int dist = FSharpFunc<char[], char[]>.InvokeFast<int>(func, words[i - 1], words[i]);
+            int dist = FSharpFunc<char[], char[]>.InvokeFast<int>(distance, words[i - 1], words[i]);
             if (dist < k2)
             {
                 Operators.FailWith<Unit>(string.Format("Reverse Complementary Constraint failed on index {0} and {1}", i - 1, i));
@@ -117,11 +117,11 @@ public static partial class tester
 
     public static void testSelfReverseComplementaryConstraint(char[][] words, int k3)
     {
-        FSharpFunc<char[], int> func = new SelfReverseComplementaryDistance();
+        FSharpFunc<char[], int> distance = new SelfReverseComplementaryDistance();
 
         for (int i = 0; i < words.Length; i++)
         {
-            int dist = func.Invoke(words[i]);
+            int dist = distance.Invoke(words[i]);
             if (dist < k3)
             {
                 Operators.FailWith<Unit>(string.Format("Self Reverse Complementary Constraint failed on index {0}", i));
@@ -134,13 +134,13 @@ public static partial class tester
         int length = words[0].GetLength(0);
         int upperLimit = words[0].GetLength(0) - k4;
 
-        FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> func = new ShiftingHammingDistance(length);
+        FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> distance = new ShiftingHammingDistance(length);
 
         for (int i = 1; i < words.Length; i++)
         {
             for (int j = upperLimit; j <= length; j++)
             {
-                int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(func, words[i - 1], words[i], j);
+                int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(distance, words[i - 1], words[i], j);
                 if (dist < k4 - (length - j) - 1)
                 {
                     Operators.FailWith<Unit>(string.Format("Shifting Hammond Constraint failed on index {0} and {1}", i - 1, i));
@@ -156,14 +156,14 @@ public static partial class tester
 
         // IMPLEMENT TEST A
         {
-            FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> func = new ShiftingReverseComplementaryDistanceA();
+            FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> distance = new ShiftingReverseComplementaryDistanceA();
 
 
             for (int i = 1; i < words.Length; i++)
             {
                 for (int j = upperLimit; j <= length; j++)
                 {
-                    int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(func, words[i - 1], words[i], j);
+                    int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(distance, words[i - 1], words[i], j);
                     if (dist < k5 - (length - j) - 1)
                     {
                         Operators.FailWith<Unit>(string.Format("Shifting Reverse Complementary Constraint failed test A on index {0} and {1}", i - 1, i));
@@ -174,13 +174,13 @@ public static partial class tester
 
         // IMPLEMENT TEST B
         {
-            FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> func = new ShiftingReverseComplementaryDistanceB();
+            FSharpFunc<char[], FSharpFunc<char[], FSharpFunc<int, int>>> distance = new ShiftingReverseComplementaryDistanceB();
 
             for (int i = 1; i < words.Length; i++)
             {
                 for (int j = upperLimit; j <= length; j++)
                 {
-                    int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(func, words[i - 1], words[i], j);
+                    int dist = FSharpFunc<char[], char[]>.InvokeFast<int, int>(distance, words[i - 1], words[i], j);
                     if (dist < k5 - (length - j) - 1)
                     {
                         Operators.FailWith<Unit>(string.Format("Shifting Reverse Complementary Constraint failed test B on index {0} and {1}", i - 1, i));
@@ -197,13 +197,13 @@ public static partial class tester
 
         // IMPLEMENT TEST A
         {
-            FSharpFunc<char[], FSharpFunc<int, int>> func = new ShiftingSelfReverseComplementaryDistanceA();
+            FSharpFunc<char[], FSharpFunc<int, int>> distance = new ShiftingSelfReverseComplementaryDistanceA();
 
             for (int i = 0; i < words.Length; i++)
             {
                 for (int j = upperLimit; j <= length; j++)
                 {
-                    int dist = FSharpFunc<char[], int>.InvokeFast<int>(func, words[i], j);
+                    int dist = FSharpFunc<char[], int>.InvokeFast<int>(distance, words[i], j);
 
                     if (dist < k6 - (length - j))
                     {
@@ -215,13 +215,13 @@ public static partial class tester
 
         // IMPLEMENT TEST B
         {
-            FSharpFunc<char[], FSharpFunc<int, int>> func = new ShiftingSelfReverseComplementaryDistanceB(length);
+            FSharpFunc<char[], FSharpFunc<int, int>> distance = new ShiftingSelfReverseComplementaryDistanceB(length);
 
             for (int i = 0; i < words.Length; i++)
             {
                 for (int j = upperLimit; j <= length; j++)
                 {
-                    int dist = FSharpFunc<char[], int>.InvokeFast<int>(func, words[i], j);
+                    int dist = FSharpFunc<char[], int>.InvokeFast<int>(distance, words[i], j);
 
                     if (dist < k6 - (length - j))
                     {
@@ -239,13 +239,13 @@ public static partial class tester
             Operators.FailWith<Unit>("gamma must be a fractional float");
         }
 
-        FSharpFunc<char[], Tuple<double, double>> func = new GcContentFunction(words);
+        FSharpFunc<char[], Tuple<double, double>> gcContent = new GcContentFunction(words);
 
         for (int i = 0; i < words.Length; i++)
         {
-            Tuple<double, double> tuple = func.Invoke(words[i]);
+            Tuple<double, double> fractions = gcContent.Invoke(words[i]);
 
-            if (Operators.Fst<double, double>(tuple) > gamma || Operators.Snd<double, double>(tuple) > gamma)
+            if (Operators.Fst<double, double>(fractions) > gamma || Operators.Snd<double, double>(fractions) > gamma)
             {
                 Operators.FailWith<Unit>(string.Format("GC Content Constraint failed test on index {0}", i));
             }
