@@ -140,8 +140,8 @@ public static partial class ExpCount
         if (distanceLeft > 0)
         {
             int[] range = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(distanceLeft, 1, unknownPairs)));
-            long[] s2 = ArrayModule.Fold<int, long[]>(new PascalRowStep(distanceLeft, unknownPairs), new long[] { combinations(unknownPairs, distanceLeft) }, range);
-            return ArrayModule.Fold<int, double>(new BinomialTermSum(distanceLeft, unknownPairs, p, s2), 0.0, range);
+            long[] coefficients = ArrayModule.Fold<int, long[]>(new PascalRowStep(distanceLeft, unknownPairs), new long[] { combinations(unknownPairs, distanceLeft) }, range);
+            return ArrayModule.Fold<int, double>(new BinomialTermSum(distanceLeft, unknownPairs, p, coefficients), 0.0, range);
         }
         return 1.0;
     }
@@ -180,8 +180,8 @@ public static partial class ExpCount
 
         public override long[] Invoke(long[] acc, int i)
         {
-            long a = ArrayModule.Get<long>(acc, i - distanceLeft);
-            return ArrayModule.Append<long>(acc, new long[] { a * (unknownPairs - i) / (i + 1) });
+            long previous = ArrayModule.Get<long>(acc, i - distanceLeft);
+            return ArrayModule.Append<long>(acc, new long[] { previous * (unknownPairs - i) / (i + 1) });
         }
     }
 

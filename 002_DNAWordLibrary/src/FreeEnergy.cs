@@ -158,10 +158,10 @@ public static partial class FreeEnergy
         else
         {
             int[] body1 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new Poly2FirstBodySlot());
-            int[] template1 = ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body1), new int[] { d1 });
-            int[] mab = new int[] { d2 };
+            int[] firstHalf = ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body1), new int[] { d1 });
+            int[] secondStart = new int[] { d2 };
             int[] body2 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new Poly2SecondBodySlot());
-            template = ArrayModule.Append<int>(template1, ArrayModule.Append<int>(ArrayModule.Append<int>(mab, body2), new int[] { b }));
+            template = ArrayModule.Append<int>(firstHalf, ArrayModule.Append<int>(ArrayModule.Append<int>(secondStart, body2), new int[] { b }));
         }
         return CountFreePairs(template, glueMatrix);
     }
@@ -182,10 +182,10 @@ public static partial class FreeEnergy
         else
         {
             int[] body1 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new Poly3FirstBodySlot());
-            int[] template1 = ArrayModule.Append<int>(ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body1), new int[] { d1 }), new int[] { d3 });
-            int[] mab = new int[] { d2 };
+            int[] firstHalf = ArrayModule.Append<int>(ArrayModule.Append<int>(ArrayModule.Append<int>(new int[] { a }, body1), new int[] { d1 }), new int[] { d3 });
+            int[] secondStart = new int[] { d2 };
             int[] body2 = ArrayModule.Initialize<int>(Math.Max(el / 2 - 2, 0), new Poly3SecondBodySlot());
-            template = ArrayModule.Append<int>(template1, ArrayModule.Append<int>(ArrayModule.Append<int>(mab, body2), new int[] { b }));
+            template = ArrayModule.Append<int>(firstHalf, ArrayModule.Append<int>(ArrayModule.Append<int>(secondStart, body2), new int[] { b }));
         }
         return CountFreePairs(template, glueMatrix);
     }
