@@ -34,9 +34,9 @@ public static partial class DetWordGenerator
     
     public static char[,] DetWords(int n, int l, int k1, int k4) {
 
-        char[,] sigma = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillFirst());
-        char[,] sigma0 = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillSecond());
-        char[,] sigma1 = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillThird());
+        char[,] sigma = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillBinary());
+        char[,] sigma0 = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillSigma0());
+        char[,] sigma1 = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillSigma1());
         foreach(int i in Enumerable.Range(0, n)){
              foreach(int j in Enumerable.Range(0, l)){
 
@@ -60,11 +60,11 @@ public static partial class DetWordGenerator
 
     public static char[,] DetWordsDNA(int n, int l, int k1, int k4) {
 
-        char[,] sigma = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillFourth());
-        char[,] sigmaA = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillFifth());
-        char[,] sigmaC = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillSixth());
-        char[,] sigmaT = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillSeventh());
-        char[,] sigmaG = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillEighth());
+        char[,] sigma = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillDNA());
+        char[,] sigmaA = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillSigmaA());
+        char[,] sigmaC = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillSigmaC());
+        char[,] sigmaT = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillSigmaT());
+        char[,] sigmaG = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l, new UnknownFillSigmaG());
         foreach(int i in Enumerable.Range(0, sigma.GetLength(0))){
              foreach(int j in Enumerable.Range(0, sigma.GetLength(1))){
 
@@ -127,9 +127,9 @@ public static partial class DetWordGenerator
     }
 
     [Serializable]
-    internal class UnknownFillFirst : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
+    internal class UnknownFillBinary : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
     {
-        internal UnknownFillFirst()
+        internal UnknownFillBinary()
         {
         }
 
@@ -140,9 +140,9 @@ public static partial class DetWordGenerator
     }
 
     [Serializable]
-    internal class UnknownFillSecond : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
+    internal class UnknownFillSigma0 : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
     {
-        internal UnknownFillSecond()
+        internal UnknownFillSigma0()
         {
         }
 
@@ -153,9 +153,9 @@ public static partial class DetWordGenerator
     }
 
     [Serializable]
-    internal class UnknownFillThird : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
+    internal class UnknownFillSigma1 : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
     {
-        internal UnknownFillThird()
+        internal UnknownFillSigma1()
         {
         }
 
@@ -166,9 +166,9 @@ public static partial class DetWordGenerator
     }
 
     [Serializable]
-    internal class UnknownFillFourth : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
+    internal class UnknownFillDNA : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
     {
-        internal UnknownFillFourth()
+        internal UnknownFillDNA()
         {
         }
 
@@ -179,9 +179,9 @@ public static partial class DetWordGenerator
     }
 
     [Serializable]
-    internal class UnknownFillFifth : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
+    internal class UnknownFillSigmaA : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
     {
-        internal UnknownFillFifth()
+        internal UnknownFillSigmaA()
         {
         }
 
@@ -192,9 +192,9 @@ public static partial class DetWordGenerator
     }
 
     [Serializable]
-    internal class UnknownFillSixth : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
+    internal class UnknownFillSigmaC : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
     {
-        internal UnknownFillSixth()
+        internal UnknownFillSigmaC()
         {
         }
 
@@ -205,9 +205,9 @@ public static partial class DetWordGenerator
     }
 
     [Serializable]
-    internal class UnknownFillSeventh : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
+    internal class UnknownFillSigmaT : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
     {
-        internal UnknownFillSeventh()
+        internal UnknownFillSigmaT()
         {
         }
 
@@ -218,9 +218,9 @@ public static partial class DetWordGenerator
     }
 
     [Serializable]
-    internal class UnknownFillEighth : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
+    internal class UnknownFillSigmaG : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, int, char>
     {
-        internal UnknownFillEighth()
+        internal UnknownFillSigmaG()
         {
         }
 
