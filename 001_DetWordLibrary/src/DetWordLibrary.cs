@@ -17,16 +17,16 @@ public static partial class DetWordGenerator
         foreach(int i in Enumerable.Range(0, n)){
             Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatLine(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.Unit, System.IO.TextWriter, Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>(""));
             foreach(int j in Enumerable.Range(0, l)){ 
-                double m = 0;
-                char g = unknown;
-                foreach(char e in glues){
-                    sigma[i,j] = e;
-                    double x = ExpCount.TotalProbability(sigma, k1, k4, glues.Length);
-                    if(x <= m) continue;
-                    g = e;
-                    m = x;
+                double best = 0;
+                char bestGlue = unknown;
+                foreach(char glue in glues){
+                    sigma[i,j] = glue;
+                    double probability = ExpCount.TotalProbability(sigma, k1, k4, glues.Length);
+                    if(probability <= best) continue;
+                    bestGlue = glue;
+                    best = probability;
                 }
-                sigma[i,j] = g;
+                sigma[i,j] = bestGlue;
             }
         }
         return sigma;
