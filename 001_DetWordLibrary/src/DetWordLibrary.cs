@@ -241,7 +241,7 @@ public static partial class FSvars{
         }
     }
 
-    public static T Min<T>(T k1, T k4)
+    public static T Max<T>(T k1, T k4)
     {
         T k = k1;
         T k0 = k4;
