@@ -243,13 +243,11 @@ public static partial class FSvars{
 
     public static T Max<T>(T k1, T k4)
     {
-        T k = k1;
-        T k0 = k4;
-        if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<T>(k, k0))
+        if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<T>(k1, k4))
         {
-            return k0;
+            return k4;
         }
-        return k;
+        return k1;
     }
 
     public static Microsoft.FSharp.Core.FSharpFunc<double, Microsoft.FSharp.Core.FSharpFunc<double, Microsoft.FSharp.Core.FSharpFunc<double, Microsoft.FSharp.Core.FSharpFunc<double, double>>>> LStar
