@@ -11,17 +11,17 @@ public static partial class ExpCount {
     Console.WriteLine(message);
   }
   public static int HammingDistance(char[] a, char[] b) {
-    int x = 0;
+    int distance = 0;
     int i = 0;
     if ((i <= (a.Length - 1))) {
       do {
         if ((((a[i] != unknown) && (b[i] != unknown)) && (a[i] != b[i]))) {
-          x = (x + 1);
+          distance = (distance + 1);
         }
         i = (i + 1);
       } while ((i <= (a.Length - 1)));
     }
-    return x;
+    return distance;
   }
   public static int factorial(int a) {
     if (a < 0)
@@ -29,30 +29,30 @@ public static partial class ExpCount {
       return 0;
     } else
     {
-      int x = 1;
+      int product = 1;
       int i = 1;
       if (i <= a) {
         do {
-          x = (x * i);
+          product = (product * i);
           i = (i + 1);
         } while (i <= a);
       }
-      return x;
+      return product;
     }
   }
   public static int combinations(int a, int b) {
     if (((b > a) || (a < 0)) || (b < 0)) {
       return 0;
     } else {
-      int x = 1;
+      int binomial = 1;
       int i = 0;
       if (i <= (b - 1)) {
         do {
-          x = (int) (((long) x * (a - i)) / (i + 1));
+          binomial = (int) (((long) binomial * (a - i)) / (i + 1));
           i = (i + 1);
         } while (i <= (b - 1));
       }
-      return x;
+      return binomial;
     }
   }
   public static double Exp1(char[] a, char[] b, int k, int glueNumber) {
@@ -69,12 +69,12 @@ public static partial class ExpCount {
       return -1.0;
     } else {
       int x = (k - HammingDistance(a, b));
-      int unkownMatch = 0;
+      int unknownPositions = 0;
       int i = 0;
       if ((i <= (a.Length - 1))) {
         do {
           if (((a[i] == unknown) || (b[i] == unknown))) {
-            unkownMatch = (unkownMatch + 1);
+            unknownPositions = (unknownPositions + 1);
           }
           i = (i + 1);
         } while ((i <= (a.Length - 1)));
@@ -85,15 +85,15 @@ public static partial class ExpCount {
       if ((startingPoint < 0)) {
         runningSum = 1.0;
       } else {
-        long com = combinations(unkownMatch, startingPoint);
-        int i0 = startingPoint;
-        if ((i0 <= unkownMatch)) {
+        long com = combinations(unknownPositions, startingPoint);
+        int mismatches = startingPoint;
+        if ((mismatches <= unknownPositions)) {
           do {
-            double x0 = ((com * Math.Pow(p, i0)) * Math.Pow((1.0 - p), (unkownMatch - i0)));
-            runningSum = (runningSum + x0);
-            com = ((com * (unkownMatch - i0)) / (i0 + 1));
-            i0 = (i0 + 1);
-          } while ((i0 <= unkownMatch));
+            double term = ((com * Math.Pow(p, mismatches)) * Math.Pow((1.0 - p), (unknownPositions - mismatches)));
+            runningSum = (runningSum + term);
+            com = ((com * (unknownPositions - mismatches)) / (mismatches + 1));
+            mismatches = (mismatches + 1);
+          } while ((mismatches <= unknownPositions));
         }
       }
       return runningSum;
@@ -112,18 +112,18 @@ public static partial class ExpCount {
       IssueError("The number of different glues must be greater than negative");
       return -1.0;
     } else {
-      int y = (a.Length);
+      int length = (a.Length);
       double runningSum = 0.0;
-      int i2 = (y - k + 1);
-      if ((i2 <= (y - 1))) {
+      int overlap = (length - k + 1);
+      if ((overlap <= (length - 1))) {
         do {
-          char[] head = new char[i2];
-          Array.Copy(a, 0, head, 0, i2);
-          char[] tail = new char[i2];
-          Array.Copy(b, (y - i2), tail, 0, i2);
-          runningSum = (runningSum + Exp1(head, tail, i2 - y + k, glueNumber));
-          i2 = (i2 + 1);
-        } while ((i2 <= (y - 1)));
+          char[] head = new char[overlap];
+          Array.Copy(a, 0, head, 0, overlap);
+          char[] tail = new char[overlap];
+          Array.Copy(b, (length - overlap), tail, 0, overlap);
+          runningSum = (runningSum + Exp1(head, tail, overlap - length + k, glueNumber));
+          overlap = (overlap + 1);
+        } while ((overlap <= (length - 1)));
       }
       return runningSum;
     }
@@ -175,7 +175,7 @@ public static partial class ExpCount {
     } else {
       double runningSum = 0.0;
       long com = 1;
-      int i = 0;
+      int distance = 0;
       {
         int j = k1;
         int k = k4;
@@ -185,37 +185,37 @@ public static partial class ExpCount {
         } else {
           bound = j;
         }
-        int l = (bound - 1);
-        if ((i <= l)) {
+        int lastDistance = (bound - 1);
+        if ((distance <= lastDistance)) {
           do {
-            double x = (com * Math.Pow(2.0, -(el)));
-            runningSum = (runningSum + x);
-            com = ((com * (el - i)) / (i + 1));
-            i = (i + 1);
-          } while ((i <= l));
+            double term = (com * Math.Pow(2.0, -(el)));
+            runningSum = (runningSum + term);
+            com = ((com * (el - distance)) / (distance + 1));
+            distance = (distance + 1);
+          } while ((distance <= lastDistance));
         }
       }
       double runningSum2 = 0.0;
       {
-        int i0 = (el - k4 + 1);
+        int overlap = (el - k4 + 1);
         int upper = (el - 1);
-        if ((i0 <= upper)) {
+        if ((overlap <= upper)) {
           do {
             {
               com = 1;
-              int j0 = 0;
-              int last = (k4 - el + i0 - 1);
-              if ((j0 <= last)) {
+              int shiftDistance = 0;
+              int lastShiftDistance = (k4 - el + overlap - 1);
+              if ((shiftDistance <= lastShiftDistance)) {
                 do {
-                  double y = (com * Math.Pow(2.0, -(i0)));
-                  runningSum2 = (runningSum2 + y);
-                  com = ((com * (i0 - j0)) / (j0 + 1));
-                  j0 = (j0 + 1);
-                } while ((j0 <= last));
+                  double term = (com * Math.Pow(2.0, -(overlap)));
+                  runningSum2 = (runningSum2 + term);
+                  com = ((com * (overlap - shiftDistance)) / (shiftDistance + 1));
+                  shiftDistance = (shiftDistance + 1);
+                } while ((shiftDistance <= lastShiftDistance));
               }
             }
-            i0 = (i0 + 1);
-          } while ((i0 <= upper));
+            overlap = (overlap + 1);
+          } while ((overlap <= upper));
         }
       }
       return ((runningSum + (2.0 * runningSum2)) * (double)(combinations(n, 2)));
@@ -235,22 +235,22 @@ public static partial class ExpCount {
       IssueError("k1 and k4, the constraints, cannot be negative");
       return -1;
     } else {
-      int j = k4;
-      int k = l_star;
-      int l = ((j + k + 1) / 2);
+      int low = k4;
+      int high = l_star;
+      int l = ((low + high + 1) / 2);
       int old = 0;
       double min = 1.0;
       while ((l != old)) {
         old = l;
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "OptimalL {0:F6}:{1:F6}", min, ExpCount2(n, l, k1, k4)));
         if ((((double)(ExpCount2(n, l, k1, k4))) < min)) {
-          k = l;
-          l = ((j + k + 1) / 2);
-          Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "a:{0}:{1}", j, k));
+          high = l;
+          l = ((low + high + 1) / 2);
+          Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "a:{0}:{1}", low, high));
         } else {
-          j = l;
-          l = ((j + k + 1) / 2);
-          Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "b:{0}:{1}", j, k));
+          low = l;
+          l = ((low + high + 1) / 2);
+          Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "b:{0}:{1}", low, high));
         }
       }
       return l;
@@ -272,9 +272,9 @@ public static partial class ExpCount {
     } else {
       int l = k4;
       double min = ExpCount2(n, l, k1, k4);
-      double x = 1;
+      double threshold = 1;
       Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "OptimalL {0}:{1:F6}", l, ExpCount2(n, l, k1, k4)));
-      while ((((double)(ExpCount2(n, l, k1, k4))) >= x)) {
+      while ((((double)(ExpCount2(n, l, k1, k4))) >= threshold)) {
         l = (l + 1);
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "OptimalL {0}:{1:F6}", l, ExpCount2(n, l, k1, k4)));
       }
