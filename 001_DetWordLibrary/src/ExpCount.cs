@@ -218,7 +218,7 @@ public static partial class ExpCount {
           } while ((overlap <= upper));
         }
       }
-      return ((runningSum + (2.0 * runningSum2)) * (double)(combinations(n, 2)));
+      return ((runningSum + (2.0 * runningSum2)) * combinations(n, 2));
     }
   }
   public static int findOptimalL(int n, int l_star, int k1, int k4) {
@@ -243,7 +243,7 @@ public static partial class ExpCount {
       while ((l != old)) {
         old = l;
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "OptimalL {0:F6}:{1:F6}", min, ExpCount2(n, l, k1, k4)));
-        if ((((double)(ExpCount2(n, l, k1, k4))) < min)) {
+        if ((ExpCount2(n, l, k1, k4) < min)) {
           high = l;
           l = ((low + high + 1) / 2);
           Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "a:{0}:{1}", low, high));
@@ -274,7 +274,7 @@ public static partial class ExpCount {
       double min = ExpCount2(n, l, k1, k4);
       double threshold = 1;
       Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "OptimalL {0}:{1:F6}", l, ExpCount2(n, l, k1, k4)));
-      while ((((double)(ExpCount2(n, l, k1, k4))) >= threshold)) {
+      while ((ExpCount2(n, l, k1, k4) >= threshold)) {
         l = (l + 1);
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "OptimalL {0}:{1:F6}", l, ExpCount2(n, l, k1, k4)));
       }
