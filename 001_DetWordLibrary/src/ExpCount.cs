@@ -56,9 +56,7 @@ public static partial class ExpCount {
     }
   }
   public static double Exp1(char[] a, char[] b, int k, int glueNumber) {
-    int x1 = (a.Length);
-    int x2 = (b.Length);
-    if ((x1 != x2)) {
+    if ((a.Length != b.Length)) {
       IssueError("The two char arrays are of different lengths");
       return -1.0;
     } else if ((k < 0)) {
@@ -68,7 +66,7 @@ public static partial class ExpCount {
       IssueError("The number of different glues must be greater than negative");
       return -1.0;
     } else {
-      int x = (k - HammingDistance(a, b));
+      int startingPoint = (k - HammingDistance(a, b));
       int unknownPositions = 0;
       int i = 0;
       if ((i <= (a.Length - 1))) {
@@ -81,7 +79,6 @@ public static partial class ExpCount {
       }
       double runningSum = 0.0;
       double p = (1.0 - (1.0 / glueNumber));
-      int startingPoint = x;
       if ((startingPoint < 0)) {
         runningSum = 1.0;
       } else {
@@ -100,9 +97,7 @@ public static partial class ExpCount {
     }
   }
   public static double Exp4(char[] a, char[] b, int k, int glueNumber) {
-    int x1 = (a.Length);
-    int x2 = (b.Length);
-    if ((x1 != x2)) {
+    if ((a.Length != b.Length)) {
       IssueError("The two char arrays are of different lengths");
       return -1.0;
     } else if ((k < 0)) {
@@ -177,13 +172,11 @@ public static partial class ExpCount {
       long com = 1;
       int distance = 0;
       {
-        int j = k1;
-        int k = k4;
         int bound;
-        if ((j < k)) {
-          bound = k;
+        if ((k1 < k4)) {
+          bound = k4;
         } else {
-          bound = j;
+          bound = k1;
         }
         int lastDistance = (bound - 1);
         if ((distance <= lastDistance)) {
