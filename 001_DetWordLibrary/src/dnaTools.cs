@@ -35,59 +35,59 @@ public static class dnaTools
         if(lk3 >= wk3){cLim = lk3;}
         }
         
-        int m1 = M.GetLength(0);
-        int m2 = M.GetLength(1);
+        int rows = M.GetLength(0);
+        int columns = M.GetLength(1);
 
-        char[,] M0 = Microsoft.FSharp.Collections.Array2DModule.Initialize(m1, m2 + cLim, new FillWithB());
+        char[,] padded = Microsoft.FSharp.Collections.Array2DModule.Initialize(rows, columns + cLim, new FillWithB());
 
-        foreach(int i in Enumerable.Range(0, m1)){
+        foreach(int i in Enumerable.Range(0, rows)){
             for(int j = 0; j < cLim; j++){
-                    M0[i,j] = 'C';    
+                    padded[i,j] = 'C';    
                 }
-            for(int j = Math.Max(cLim, 0); j < m2 + cLim; j++){
-                    M0[i,j] = M[i,j - cLim];    
+            for(int j = Math.Max(cLim, 0); j < columns + cLim; j++){
+                    padded[i,j] = M[i,j - cLim];    
                 }
         }
 
-        return M0;
+        return padded;
     }
 
     public static char[,] appendK(int n, int l, int k1, int k2, int k3, int k4, int k5, int k6)
     {
-        int a= 0;
+        int padding= 0;
         for(int ii = 0; ii < 4; ii++){
 
             int lk = k2 < k3 ? k3 : k2;
             int wk = k5 < k6 ? k6 : k5;
 
-            if(lk >= wk){a = lk; continue;}
+            if(lk >= wk){padding = lk; continue;}
 
             int lk2 = k3 < k5 ? k5 : k3;
             int wk2 = k2 < k6 ? k6 : k2;
-            if(lk2 >= wk2){a = lk2; continue;}
+            if(lk2 >= wk2){padding = lk2; continue;}
 
             int lk3 = k5 < k6 ? k6 : k5;
             int wk3 = k2 < k3 ? k3 : k2;
-            if(lk3 >= wk3){a = lk3;}
+            if(lk3 >= wk3){padding = lk3;}
         }
         
         char[,] sigma = DetWordGenerator.DetWords(n, l, k1, k4);
 
-        char[,] sigmasigma = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l + a + a, new FillWithZero());
+        char[,] padded = Microsoft.FSharp.Collections.Array2DModule.Initialize(n, l + padding + padding, new FillWithZero());
 
         foreach(int i in Enumerable.Range(0, n)){
-            for(int j = 0; j < a; j++){
-                    sigmasigma[i,j] = '1';    
+            for(int j = 0; j < padding; j++){
+                    padded[i,j] = '1';    
                 }
-            for(int j = Math.Max(a, 0); j < l + a; j++){
-                    sigmasigma[i,j] = sigma[i,j - a];    
+            for(int j = Math.Max(padding, 0); j < l + padding; j++){
+                    padded[i,j] = sigma[i,j - padding];    
                 }
-            for(int j = Math.Max(l + a, 0); j < l + a + a; j++){
-                    sigmasigma[i,j] = '1';    
+            for(int j = Math.Max(l + padding, 0); j < l + padding + padding; j++){
+                    padded[i,j] = '1';    
                 }
         }
 
-        return sigmasigma;
+        return padded;
     }
 
     public static char[,] convertACG(char[,] B, double y)
