@@ -92,9 +92,8 @@ public static class dnaTools
 
     public static char[,] convertACG(char[,] B, double y)
     {
-        char[,] A = B;
-        int n = A.GetLength(0);
-        int l = A.GetLength(1);
+        int n = B.GetLength(0);
+        int l = B.GetLength(1);
         int count = (int) Math.Floor(l/y);
         int[] rowInsert = Microsoft.FSharp.Collections.ArrayModule.Initialize(count, new ZeroIndexFunction());
         for (int i = 0; i < rowInsert.Length; i++)
@@ -105,28 +104,28 @@ public static class dnaTools
         {
             foreach (int j in rowInsert)
             {
-                if (A[i, j - 1] == '0')
+                if (B[i, j - 1] == '0')
                 {
-                    A[i, j - 1] = 'C';
+                    B[i, j - 1] = 'C';
                 }
-                else if (A[i, j - 1] == '1')
+                else if (B[i, j - 1] == '1')
                 {
-                    A[i, j - 1] = 'G';
+                    B[i, j - 1] = 'G';
                 }
             }
             foreach (int j in Enumerable.Range(0, l))
             {
-                if (A[i, j] == '0')
+                if (B[i, j] == '0')
                 {
-                    A[i, j] = 'A';
+                    B[i, j] = 'A';
                 }
-                else if (A[i, j] == '1')
+                else if (B[i, j] == '1')
                 {
-                    A[i, j] = 'T';
+                    B[i, j] = 'T';
                 }
             }
         }
-        return A;
+        return B;
     }
 
     [Serializable]
