@@ -447,7 +447,7 @@ public static partial class Rectangulate
     }
 }
 
-// the other half of ClosureState, moved here from RectLibrary/Rectangulate.cs (out of the build with this file)
+// the other half of ClosureState, moved here from Rectangulate.SplitLineClosures.cs (out of the build with this file)
 public static partial class Rectangulate
 {
     [Serializable]
