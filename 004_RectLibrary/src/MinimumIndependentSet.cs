@@ -10,16 +10,16 @@ public static class MinimumIndependentSet
 {
     public static bool ListContainsElem<a>(a x, a[] list)
     {
-        bool tupledArg = false;
+        bool found = false;
         int index = 0;
         int length = list.Length;
 
-        while (tupledArg == false && index < length)
+        while (found == false && index < length)
         {
             a elem = list[index];
             if (Equals(elem, x))
             {
-                tupledArg = true;
+                found = true;
                 index = index + 1;
             }
             else
@@ -27,34 +27,34 @@ public static class MinimumIndependentSet
                 index = index + 1;
             }
         }
-        return tupledArg;
+        return found;
     }
 
     public static int[][] FindLongestAugmentedPath(int[][] possibleMatches, int vertex)
     {
-        int[][] tupledArg = new int[1][];
-        tupledArg[0] = new int[] { vertex };
+        int[][] fullPath = new int[1][];
+        fullPath[0] = new int[] { vertex };
         int k = possibleMatches.Length;
         bool isNonEmpty = true;
         while (isNonEmpty && k > 0)
         {
             k = k - 1;
-            int[][] paths = tupledArg;
+            int[][] paths = fullPath;
             Func<Tuple<int, int>[], Tuple<int, int>[]> selector = (Tuple<int, int>[] x) => x;
             Func<Tuple<int, int>[], bool> predicate = (Tuple<int, int>[] x) => x.Length > 0;
 
-            Tuple<int, int>[][] array = Enumerable.ToArray(Enumerable.Range(0, paths.Length)).Select(delegate(int i)
+            Tuple<int, int>[][] expansions = Enumerable.ToArray(Enumerable.Range(0, paths.Length)).Select(delegate(int i)
             {
                 int[] route = paths[i];
                 if (route.Length > 0)
                 {
                     int origin = route[route.Length - 1];
-                    int[] array2 = (from x in possibleMatches[origin]
+                    int[] candidates = (from x in possibleMatches[origin]
                                     where !ListContainsElem<int>(x, route)
                                     select x).ToArray();
-                    if (array2.Length > 0)
+                    if (candidates.Length > 0)
                     {
-                        return (from j in Enumerable.Range(0, array2.Length).ToArray<int>()
+                        return (from j in Enumerable.Range(0, candidates.Length).ToArray<int>()
                                 select new Tuple<int, int>(i, j)).ToArray<Tuple<int, int>>();
                     }
                     else
@@ -68,14 +68,14 @@ public static class MinimumIndependentSet
                 }
             }).Where(predicate).ToArray<Tuple<int, int>[]>();
      
-            Tuple<int, int>[] tupledArg2 = array.SelectMany(selector).ToArray<Tuple<int, int>>();
+            Tuple<int, int>[] steps = expansions.SelectMany(selector).ToArray<Tuple<int, int>>();
 
-            isNonEmpty = tupledArg2.Length > 0;
-            if (tupledArg2.Length > 0)
+            isNonEmpty = steps.Length > 0;
+            if (steps.Length > 0)
             {
                 Func<int[], bool> predicate2 = (int[] x) => x.Length > 0;
 
-                int[][] array3 = tupledArg2.Select(delegate(Tuple<int, int> t)
+                int[][] extendedPaths = steps.Select(delegate(Tuple<int, int> t)
                 {
                     int item = t.Item1;
                     int item2 = t.Item2;
@@ -95,14 +95,14 @@ public static class MinimumIndependentSet
                     }
                 }).Where(predicate2).ToArray<int[]>();
 
-                tupledArg = array3;
+                fullPath = extendedPaths;
             }
             else
             {
                 continue;
             }
         }
-        return tupledArg;
+        return fullPath;
     }
 
     public static int[] MaximumMatching(int[][] left, int[][] right)

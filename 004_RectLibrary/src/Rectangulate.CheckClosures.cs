@@ -11,9 +11,9 @@ public static partial class Rectangulate
   [Serializable]
   internal class TripleToPair : FSharpFunc<Tuple<int, int, int>, Tuple<int, int>>
   {
-    public override Tuple<int, int> Invoke(Tuple<int, int, int> tupledArg)
+    public override Tuple<int, int> Invoke(Tuple<int, int, int> point)
     {
-      return Tuple.Create<int, int>(tupledArg.Item1, tupledArg.Item2);
+      return Tuple.Create<int, int>(point.Item1, point.Item2);
     }
   }
 
@@ -49,13 +49,13 @@ public static partial class Rectangulate
       this.FirstY = firstY;
     }
 
-    public override int Invoke(Tuple<int, int> tupledArg)
+    public override int Invoke(Tuple<int, int> point)
     {
-      int a = tupledArg.Item1;
-      int b = tupledArg.Item2;
+      int x = point.Item1;
+      int y = point.Item2;
       var first = Tuple.Create(FirstX, FirstY);
       var second = Tuple.Create(SecondX, SecondY);
-      var third = Tuple.Create(a, b);
+      var third = Tuple.Create(x, y);
       return ((Operators.Fst(second) - Operators.Fst(first)) * (Operators.Snd(third) - Operators.Snd(first)) - (Operators.Snd(second) - Operators.Snd(first)) * (Operators.Fst(third) - Operators.Fst(first)));
     }
   }
@@ -75,22 +75,22 @@ public static partial class Rectangulate
       this.FirstY = firstY;
     }
 
-    public override FSharpFunc<Tuple<int, int>, int> Invoke(Tuple<int, int> tupledArg)
+    public override FSharpFunc<Tuple<int, int>, int> Invoke(Tuple<int, int> point)
     {
-      int a = tupledArg.Item1;
-      int b = tupledArg.Item2;
-      return new OrientationCross(a, b, FirstX, FirstY);
+      int x = point.Item1;
+      int y = point.Item2;
+      return new OrientationCross(x, y, FirstX, FirstY);
     }
   }
 
   [Serializable]
   internal class CrossProductComputer : FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, int>>>
   {
-    public override FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, int>> Invoke(Tuple<int, int> tupledArg)
+    public override FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>, int>> Invoke(Tuple<int, int> point)
     {
-      int a = tupledArg.Item1;
-      int b = tupledArg.Item2;
-      return new CrossFromPoint(a, b);
+      int x = point.Item1;
+      int y = point.Item2;
+      return new CrossFromPoint(x, y);
     }
   }
 
@@ -169,12 +169,12 @@ public static partial class Rectangulate
         }
       });
       int[] indices = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(1, 1, r.Length)));
-      PointClassifier launcher = new PointClassifier(findOrientation, r, p);
+      PointClassifier classify = new PointClassifier(findOrientation, r, p);
       int count = indices.Length;
       Tuple<int, int, int>[] classified = new Tuple<int, int, int>[count];
       for (int i = 0; i <= count - 1; i = i + 1)
       {
-        classified[i] = launcher.Invoke(indices[i]);
+        classified[i] = classify.Invoke(indices[i]);
       }
       return classified;
     }
@@ -184,9 +184,9 @@ public static partial class Rectangulate
   [Serializable]
   internal class IsCodeThree : FSharpFunc<Tuple<int, int, int>, bool>
   {
-    public override bool Invoke(Tuple<int, int, int> tupledArg)
+    public override bool Invoke(Tuple<int, int, int> point)
     {
-      return tupledArg.Item3 == 3;
+      return point.Item3 == 3;
     }
   }
 

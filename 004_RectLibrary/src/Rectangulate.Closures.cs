@@ -11,18 +11,18 @@ public static partial class Rectangulate
     {
         public override Tuple<int, int>[] Invoke(int i)
         {
-            int[] array = this.list[i];
-            if (array.Length <= 0)
+            int[] route = this.paths[i];
+            if (route.Length <= 0)
             {
                 return new Tuple<int, int>[0];
             }
-            int num = array[array.Length - 1];
-            int[] array2 = ArrayModule.Filter<int>(new Rectangulate.NotInRouteTest(array), this.possibleMatches[num]);
-            if (array2.Length <= 0)
+            int last = route[route.Length - 1];
+            int[] candidates = ArrayModule.Filter<int>(new Rectangulate.NotInRouteTest(route), this.possibleMatches[last]);
+            if (candidates.Length <= 0)
             {
                 return new Tuple<int, int>[0];
             }
-            return ArrayModule.Map<int, Tuple<int, int>>(new Rectangulate.PairWithFirst(i), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, array2.Length - 1))));
+            return ArrayModule.Map<int, Tuple<int, int>>(new Rectangulate.PairWithFirst(i), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, candidates.Length - 1))));
         }
     }
 
@@ -58,33 +58,33 @@ public static partial class Rectangulate
     [Serializable]
     internal class PathExtender : FSharpFunc<Tuple<int, int>, int[]>
     {
-        public override int[] Invoke(Tuple<int, int> tupledArg)
+        public override int[] Invoke(Tuple<int, int> step)
         {
-            int item = tupledArg.Item1;
-            int item2 = tupledArg.Item2;
+            int item = step.Item1;
+            int item2 = step.Item2;
             Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
-            int[] array = this.list[tuple.Item1];
-            if (array.Length <= 0)
+            int[] route = this.paths[tuple.Item1];
+            if (route.Length <= 0)
             {
                 return new int[0];
             }
-            int num = array[array.Length - 1];
-            int[] array2 = ArrayModule.Filter<int>(new Rectangulate.RouteExclusionTest(array), this.possibleMatches[num]);
-            return ArrayModule.Append<int>(array, new int[]
+            int last = route[route.Length - 1];
+            int[] candidates = ArrayModule.Filter<int>(new Rectangulate.RouteExclusionTest(route), this.possibleMatches[last]);
+            return ArrayModule.Append<int>(route, new int[]
             {
-                array2[tuple.Item2]
+                candidates[tuple.Item2]
             });
         }
 
-        internal PathExtender(int[][] possibleMatches, int[][] list)
+        internal PathExtender(int[][] possibleMatches, int[][] paths)
         {
             this.possibleMatches = possibleMatches;
-            this.list = list;
+            this.paths = paths;
         }
 
         public int[][] possibleMatches;
 
-        public int[][] list;
+        public int[][] paths;
     }
 
     [Serializable]
@@ -326,21 +326,21 @@ public static partial class Rectangulate
     {
         public override int Invoke(int i, int j)
         {
-            return this.shape[(i - 1 < 0) ? 0 : (i - 1), (j - 1 < 0) ? 0 : (j - 1)] | this.shape[(i < this.width) ? i : this.width, (j - 1 < 0) ? 0 : (j - 1)] | this.shape[(i - 1 < 0) ? 0 : (i - 1), (j < this.height) ? j : this.height] | this.shape[(i < this.width) ? i : this.width, (j < this.height) ? j : this.height];
+            return this.shape[(i - 1 < 0) ? 0 : (i - 1), (j - 1 < 0) ? 0 : (j - 1)] | this.shape[(i < this.lastX) ? i : this.lastX, (j - 1 < 0) ? 0 : (j - 1)] | this.shape[(i - 1 < 0) ? 0 : (i - 1), (j < this.lastY) ? j : this.lastY] | this.shape[(i < this.lastX) ? i : this.lastX, (j < this.lastY) ? j : this.lastY];
         }
 
-        internal NeighborhoodOrCombiner(int[,] shape, int width, int height)
+        internal NeighborhoodOrCombiner(int[,] shape, int lastX, int lastY)
         {
             this.shape = shape;
-            this.width = width;
-            this.height = height;
+            this.lastX = lastX;
+            this.lastY = lastY;
         }
 
         public int[,] shape;
 
-        public int width;
+        public int lastX;
 
-        public int height;
+        public int lastY;
     }
 
     [Serializable]
@@ -362,9 +362,9 @@ public static partial class Rectangulate
     [Serializable]
     internal class PrintMatrixFromList : FSharpFunc<Tuple<int, int>[], Unit>
     {
-        public override Unit Invoke(Tuple<int, int>[] i)
+        public override Unit Invoke(Tuple<int, int>[] points)
         {
-            return ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int[,], Unit>>(new PrintfFormat<FSharpFunc<int[,], Unit>, TextWriter, Unit, Unit, int[,]>("%A\n")).Invoke(Rectangulate.ListToMatrix(i));
+            return ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int[,], Unit>>(new PrintfFormat<FSharpFunc<int[,], Unit>, TextWriter, Unit, Unit, int[,]>("%A\n")).Invoke(Rectangulate.ListToMatrix(points));
         }
 
         internal PrintMatrixFromList()
@@ -901,12 +901,12 @@ public static partial class Rectangulate
     internal partial class AugmentedPathExpander : FSharpFunc<int, Tuple<int, int>[]>
     {
         public int[][] possibleMatches;
-        public int[][] list;
+        public int[][] paths;
 
-        internal AugmentedPathExpander(int[][] possibleMatches, int[][] list)
+        internal AugmentedPathExpander(int[][] possibleMatches, int[][] paths)
         {
             this.possibleMatches = possibleMatches;
-            this.list = list;
+            this.paths = paths;
         }
     }
 }

@@ -81,23 +81,23 @@ public static partial class Rectangulate
 
   public static Tuple<int, int>[][] ChordlessRectangulate(Tuple<int, int, int>[] perimeter)
   {
-    int[] array = ArrayModule.Filter<int>((FSharpFunc<int, bool>) new Rectangulate.IsBoundaryMarked(perimeter), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, perimeter.Length - 1))));
-    Tuple<int, int, int>[] left = ArrayModule.Map<int, Tuple<int, int, int>>((FSharpFunc<int, Tuple<int, int, int>>) new Rectangulate.PerimeterItemAt(perimeter), array);
-    Tuple<int, int>[] tuples = ArrayModule.Map<int, Tuple<int, int>>((FSharpFunc<int, Tuple<int, int>>) new Rectangulate.EdgeVectorAt(perimeter), array);
-    Tuple<int, int, int>[][] newArray = new Tuple<int, int, int>[][]
+    int[] concaveIndices = ArrayModule.Filter<int>((FSharpFunc<int, bool>) new Rectangulate.IsBoundaryMarked(perimeter), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, perimeter.Length - 1))));
+    Tuple<int, int, int>[] concaveVertices = ArrayModule.Map<int, Tuple<int, int, int>>((FSharpFunc<int, Tuple<int, int, int>>) new Rectangulate.PerimeterItemAt(perimeter), concaveIndices);
+    Tuple<int, int>[] directions = ArrayModule.Map<int, Tuple<int, int>>((FSharpFunc<int, Tuple<int, int>>) new Rectangulate.EdgeVectorAt(perimeter), concaveIndices);
+    Tuple<int, int, int>[][] rectangles = new Tuple<int, int, int>[][]
     {
       perimeter
     };
-    for (int index1 = 0; index1 < left.Length; ++index1)
+    for (int i = 0; i < concaveVertices.Length; ++i)
     {
-      Tuple<int, int, int> point = left[index1];
-      int index2 = Rectangulate.pointIsInRectangle(newArray, point.Item1, point.Item2, point.Item3)[0];
-      Tuple<int, int> direction = tuples[index1];
+      Tuple<int, int, int> point = concaveVertices[i];
+      int rectangleIndex = Rectangulate.pointIsInRectangle(rectangles, point.Item1, point.Item2, point.Item3)[0];
+      Tuple<int, int> direction = directions[i];
       Tuple<int, int, int>[] candidates;
       if (Operators.Fst<int, int>(direction) == 0)
-        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>((FSharpFunc<Tuple<int, int, int>, int>) new Rectangulate.AbsYDistance(point), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.InDirectionY(point, direction), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.ContainsPointFilter(point), newArray[index2])));
+        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>((FSharpFunc<Tuple<int, int, int>, int>) new Rectangulate.AbsYDistance(point), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.InDirectionY(point, direction), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.ContainsPointFilter(point), rectangles[rectangleIndex])));
       else
-        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>((FSharpFunc<Tuple<int, int, int>, int>) new Rectangulate.AbsXDistance(point), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.InDirectionX(point, direction), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.OppositeContainsFilter(point), newArray[index2])));
+        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>((FSharpFunc<Tuple<int, int, int>, int>) new Rectangulate.AbsXDistance(point), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.InDirectionX(point, direction), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.OppositeContainsFilter(point), rectangles[rectangleIndex])));
       Tuple<Tuple<int, int, int>, Tuple<int, int, int>> ends;
       if (Operators.Fst<int, int>(direction) >= 0 && Operators.Snd<int, int>(direction) >= 0)
         ends = new Tuple<Tuple<int, int, int>, Tuple<int, int, int>>(point, candidates[0]);
@@ -105,15 +105,15 @@ public static partial class Rectangulate
         ends = new Tuple<Tuple<int, int, int>, Tuple<int, int, int>>(candidates[0], point);
       Tuple<int, int, int> to = ends.Item2;
       Tuple<int, int, int> from = ends.Item1;
-      newArray = ArrayModule.Append<Tuple<int, int, int>[]>(newArray, Rectangulate.DrawSplitLine(from.Item1, from.Item2, from.Item3, to.Item1, to.Item2, to.Item3, newArray[index2]));
-      Tuple<int, int, int>[][] before = new Tuple<int, int, int>[index2][];
+      rectangles = ArrayModule.Append<Tuple<int, int, int>[]>(rectangles, Rectangulate.DrawSplitLine(from.Item1, from.Item2, from.Item3, to.Item1, to.Item2, to.Item3, rectangles[rectangleIndex]));
+      Tuple<int, int, int>[][] before = new Tuple<int, int, int>[rectangleIndex][];
       for (int k = 0; k < before.Length; ++k)
-        before[k] = newArray[k];
-      Tuple<int, int, int>[][] after = new Tuple<int, int, int>[newArray.Length - 1 - index2][];
+        before[k] = rectangles[k];
+      Tuple<int, int, int>[][] after = new Tuple<int, int, int>[rectangles.Length - 1 - rectangleIndex][];
       for (int k = 0; k < after.Length; ++k)
-        after[k] = newArray[index2 + 1 + k];
-      newArray = ArrayModule.Append<Tuple<int, int, int>[]>(before, after);
+        after[k] = rectangles[rectangleIndex + 1 + k];
+      rectangles = ArrayModule.Append<Tuple<int, int, int>[]>(before, after);
     }
-    return ArrayModule.Map<Tuple<int, int, int>[], Tuple<int, int>[]>((FSharpFunc<Tuple<int, int, int>[], Tuple<int, int>[]>) new Rectangulate.ProjectAllToPlane(), newArray);
+    return ArrayModule.Map<Tuple<int, int, int>[], Tuple<int, int>[]>((FSharpFunc<Tuple<int, int, int>[], Tuple<int, int>[]>) new Rectangulate.ProjectAllToPlane(), rectangles);
   }
 }

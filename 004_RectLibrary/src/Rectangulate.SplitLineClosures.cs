@@ -12,9 +12,9 @@ public static partial class Rectangulate
         {
         }
 
-        public override int Invoke(System.Tuple<int, int, int> tupledArg)
+        public override int Invoke(System.Tuple<int, int, int> point)
         {
-            return tupledArg.Item1;
+            return point.Item1;
         }
     }
 
@@ -25,9 +25,9 @@ public static partial class Rectangulate
         {
         }
 
-        public override int Invoke(System.Tuple<int, int, int> tupledArg)
+        public override int Invoke(System.Tuple<int, int, int> point)
         {
-            return tupledArg.Item2;
+            return point.Item2;
         }
     }
 
@@ -160,11 +160,11 @@ public static partial class Rectangulate
             this.Point1Z = Point1Z;
         }
 
-        public override int Invoke(System.Tuple<int, int, int> tupledArg)
+        public override int Invoke(System.Tuple<int, int, int> point)
         {
             int dx = Point2X - Point1X;
             int dy = Point2Y - Point1Y;
-            return dx * (tupledArg.Item2 - Point1Y) - dy * (tupledArg.Item1 - Point1X);
+            return dx * (point.Item2 - Point1Y) - dy * (point.Item1 - Point1X);
         }
     }
 
@@ -187,9 +187,9 @@ public static partial class Rectangulate
             this.Point1Z = Point1Z;
         }
 
-        public override FSharpFunc<System.Tuple<int, int, int>, int> Invoke(System.Tuple<int, int, int> tupledArg)
+        public override FSharpFunc<System.Tuple<int, int, int>, int> Invoke(System.Tuple<int, int, int> point)
         {
-            return new OrientationCheck(tupledArg.Item1, tupledArg.Item2, tupledArg.Item3, Point1X, Point1Y, Point1Z);
+            return new OrientationCheck(point.Item1, point.Item2, point.Item3, Point1X, Point1Y, Point1Z);
         }
     }
 
@@ -200,9 +200,9 @@ public static partial class Rectangulate
         {
         }
 
-        public override FSharpFunc<System.Tuple<int, int, int>, FSharpFunc<System.Tuple<int, int, int>, int>> Invoke(System.Tuple<int, int, int> tupledArg)
+        public override FSharpFunc<System.Tuple<int, int, int>, FSharpFunc<System.Tuple<int, int, int>, int>> Invoke(System.Tuple<int, int, int> point)
         {
-            return new OrientationPartial(tupledArg.Item1, tupledArg.Item2, tupledArg.Item3);
+            return new OrientationPartial(point.Item1, point.Item2, point.Item3);
         }
     }
 
@@ -286,10 +286,10 @@ public static partial class Rectangulate
         }
 
         [DebuggerNonUserCode]
-        public override System.Tuple<int, int, T>[] Invoke(int i, T o)
+        public override System.Tuple<int, int, T>[] Invoke(int i, T tag)
         {
             System.Tuple<int, int, int> point = Owner.list[i];
-            return new System.Tuple<int, int, T>[] { new System.Tuple<int, int, T>(point.Item1, point.Item2, o) };
+            return new System.Tuple<int, int, T>[] { new System.Tuple<int, int, T>(point.Item1, point.Item2, tag) };
         }
     }
 
@@ -353,9 +353,9 @@ public static partial class Rectangulate
             this.point = point;
         }
 
-        public override bool Invoke(System.Tuple<int, int, int>[] i)
+        public override bool Invoke(System.Tuple<int, int, int>[] rectangle)
         {
-            return pointIsInList2(i, point.Item1, point.Item2, point.Item3);
+            return pointIsInList2(rectangle, point.Item1, point.Item2, point.Item3);
         }
     }
 
@@ -542,9 +542,9 @@ public static partial class Rectangulate
         {
         }
 
-        public override System.Tuple<int, int> Invoke(System.Tuple<int, int, int> tupledArg)
+        public override System.Tuple<int, int> Invoke(System.Tuple<int, int, int> point)
         {
-            return new System.Tuple<int, int>(tupledArg.Item1, tupledArg.Item2);
+            return new System.Tuple<int, int>(point.Item1, point.Item2);
         }
     }
 
@@ -562,12 +562,12 @@ public static partial class Rectangulate
             {
                 throw new ArgumentNullException("array");
             }
-            System.Tuple<int, int>[] array = new System.Tuple<int, int>[r.Length];
+            System.Tuple<int, int>[] projected = new System.Tuple<int, int>[r.Length];
             for (int index = 0; index < r.Length; index++)
             {
-                array[index] = mapping.Invoke(r[index]);
+                projected[index] = mapping.Invoke(r[index]);
             }
-            return array;
+            return projected;
         }
     }
 

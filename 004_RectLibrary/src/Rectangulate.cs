@@ -141,19 +141,19 @@ public static partial class Rectangulate
 
     public static int[,] TileMatrixToVertexMatrix(int[,] shape)
     {
-      int up = shape.GetLength(0) - 1;
-      int right = shape.GetLength(1) - 1;
-      return Array2DModule.Initialize<int>(up + 2, right + 2,
-        new NeighborhoodOrCombiner(shape, up, right));
+      int lastX = shape.GetLength(0) - 1;
+      int lastY = shape.GetLength(1) - 1;
+      return Array2DModule.Initialize<int>(lastX + 2, lastY + 2,
+        new NeighborhoodOrCombiner(shape, lastX, lastY));
     }
 
-    public static void print2D(int[,] ls)
+    public static void print2D(int[,] matrix)
     {
-        for(int temp_iy = 0; temp_iy <= Array2DModule.Length2<int>(ls) - 1; temp_iy++)
+        for(int y = 0; y <= Array2DModule.Length2<int>(matrix) - 1; y++)
         {
-            for(int temp_ix = 0; temp_ix <= Array2DModule.Length1<int>(ls) - 1; temp_ix++)
+            for(int x = 0; x <= Array2DModule.Length1<int>(matrix) - 1; x++)
             {
-                Console.Write("{0}", ls[temp_ix, temp_iy]);
+                Console.Write("{0}", matrix[x, y]);
             }
             Console.WriteLine("");
         }
@@ -213,7 +213,7 @@ public static partial class Rectangulate
       Tuple<int, int>[] exteriorVertices = ArrayModule.Filter<Tuple<int, int>>(
         new BoundaryEdgeFilter(maxY, maxX),
         allVertices);
-      FSharpFunc<Tuple<int, int>, int> getVertex = new CornerSumSelector(polygon);
+      FSharpFunc<Tuple<int, int>, int> cornerCode = new CornerSumSelector(polygon);
 
       FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Tuple<int, int, int>[]>>>>>
         getLines
@@ -252,7 +252,7 @@ public static partial class Rectangulate
         1);
 
       Tuple<int, int, int>[] middleEdges = ArrayModule.Map<Tuple<int, int>, Tuple<int, int, int>>(
-            new PerimeterEdgeMapper(getVertex),
+            new PerimeterEdgeMapper(cornerCode),
             ArrayModule.Filter<Tuple<int, int>>(
               new InteriorFilter(maxY, maxX),
               exteriorVertices));
