@@ -133,9 +133,9 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class IdentityPathMapper : FSharpFunc<int[], int[]>
+    internal class MatchedPairsOfPath : FSharpFunc<int[], int[]>
     {
-        internal IdentityPathMapper()
+        internal MatchedPairsOfPath()
         {
         }
 
@@ -151,7 +151,7 @@ public static partial class Rectangulate
     {
         public override int[] Invoke(int i)
         {
-            return ArrayModule.Collect<int[], int>(new Rectangulate.IdentityPathMapper(), Rectangulate.FindLongestAugmentedPath(this.possibleMatches, i));
+            return ArrayModule.Collect<int[], int>(new Rectangulate.MatchedPairsOfPath(), Rectangulate.FindLongestAugmentedPath(this.possibleMatches, i));
         }
 
         internal CollectAugmentedPaths(int[][] possibleMatches)
@@ -373,7 +373,7 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class RowIndexSelector3 : FSharpFunc<Tuple<int, int, int>, int>
+    internal class TripleRowIndexSelector : FSharpFunc<Tuple<int, int, int>, int>
     {
         public override int Invoke(Tuple<int, int, int> tupledArg)
         {
@@ -385,13 +385,13 @@ public static partial class Rectangulate
             return tuple2.Item1;
         }
 
-        internal RowIndexSelector3()
+        internal TripleRowIndexSelector()
         {
         }
     }
 
     [Serializable]
-    internal class ColumnIndexSelector3 : FSharpFunc<Tuple<int, int, int>, int>
+    internal class TripleColumnIndexSelector : FSharpFunc<Tuple<int, int, int>, int>
     {
         public override int Invoke(Tuple<int, int, int> tupledArg)
         {
@@ -403,7 +403,7 @@ public static partial class Rectangulate
             return tuple2.Item2;
         }
 
-        internal ColumnIndexSelector3()
+        internal TripleColumnIndexSelector()
         {
         }
     }
@@ -481,7 +481,7 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class BoundaryEdgeFilter : FSharpFunc<Tuple<int, int>, bool>
+    internal class NotBoxCornerFilter : FSharpFunc<Tuple<int, int>, bool>
     {
         public override bool Invoke(Tuple<int, int> t)
         {
@@ -534,7 +534,7 @@ public static partial class Rectangulate
             return false;
         }
 
-        internal BoundaryEdgeFilter(int ymax, int xmax)
+        internal NotBoxCornerFilter(int ymax, int xmax)
         {
             this.ymax = ymax;
             this.xmax = xmax;
@@ -631,27 +631,27 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class HorizontalEdgeFilter : FSharpFunc<Tuple<int, int>, bool>
+    internal class XIsZeroTest : FSharpFunc<Tuple<int, int>, bool>
     {
         public override bool Invoke(Tuple<int, int> t)
         {
             return Operators.Fst<int, int>(t) == 0;
         }
 
-        internal HorizontalEdgeFilter()
+        internal XIsZeroTest()
         {
         }
     }
 
     [Serializable]
-    internal class IsRightEdgeTest : FSharpFunc<Tuple<int, int>, bool>
+    internal class XIsMaxTest : FSharpFunc<Tuple<int, int>, bool>
     {
         public override bool Invoke(Tuple<int, int> t)
         {
             return Operators.Fst<int, int>(t) == this.xmax;
         }
 
-        internal IsRightEdgeTest(int xmax)
+        internal XIsMaxTest(int xmax)
         {
             this.xmax = xmax;
         }
@@ -660,27 +660,27 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class IsBottomEdgeTest : FSharpFunc<Tuple<int, int>, bool>
+    internal class YIsZeroTest : FSharpFunc<Tuple<int, int>, bool>
     {
         public override bool Invoke(Tuple<int, int> t)
         {
             return Operators.Snd<int, int>(t) == 0;
         }
 
-        internal IsBottomEdgeTest()
+        internal YIsZeroTest()
         {
         }
     }
 
     [Serializable]
-    internal class BottomEdgeFilter : FSharpFunc<Tuple<int, int>, bool>
+    internal class YIsMaxTest : FSharpFunc<Tuple<int, int>, bool>
     {
         public override bool Invoke(Tuple<int, int> t)
         {
             return Operators.Snd<int, int>(t) == this.ymax;
         }
 
-        internal BottomEdgeFilter(int ymax)
+        internal YIsMaxTest(int ymax)
         {
             this.ymax = ymax;
         }
@@ -840,9 +840,9 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class AdjacentVertexSelector : FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>
+    internal class IdentitySteps : FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]>
     {
-        internal AdjacentVertexSelector()
+        internal IdentitySteps()
         {
         }
 
@@ -853,9 +853,9 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class NonEmptyPerimeterTest : FSharpFunc<Tuple<int, int>[], bool>
+    internal class NonEmptyStepsTest : FSharpFunc<Tuple<int, int>[], bool>
     {
-        internal NonEmptyPerimeterTest()
+        internal NonEmptyStepsTest()
         {
         }
 

@@ -9,7 +9,7 @@ public static partial class Rectangulate
     public static Tuple<int, int>[][] SplitIntoRectangles(int[,] tiledShape)
     {
         Tuple<int, int, int>[] perimeterList = TracePerimeter(tiledShape);
-        Tuple<int, int, int>[] horizontalSortedPerimeterList = ArrayModule.Filter(new EdgeFilter(), perimeterList);
+        Tuple<int, int, int>[] horizontalSortedPerimeterList = ArrayModule.Filter(new ConcaveVertexFilter(), perimeterList);
         FSharpTypeFunc getFullRectanglesList = new PerimeterSpecializer(perimeterList);
         var fullRectanglesList = (FSharpFunc<Tuple<int, int, int>[], FSharpFunc<FSharpFunc<Tuple<int, int, int>, int>, FSharpFunc<FSharpFunc<Tuple<int, int, int>, int>, FSharpFunc<Tuple<int, int, int>, FSharpFunc<Tuple<int, int, int>, Tuple<int, int, int>[][]>>>>>)((FSharpTypeFunc)getFullRectanglesList.Specialize<int>()).Specialize<int>();
         Tuple<int, int, int>[][] verticalRectangleList = FSharpFunc<Tuple<int, int, int>[], FSharpFunc<Tuple<int, int, int>, int>>.InvokeFast(fullRectanglesList, horizontalSortedPerimeterList, new ProjectionXKey(), new ProjectionYKey(), new Tuple<int, int, int>(0, 1, 0), new Tuple<int, int, int>(1, 0, 0));

@@ -81,7 +81,7 @@ public static partial class Rectangulate
 
   public static Tuple<int, int>[][] ChordlessRectangulate(Tuple<int, int, int>[] perimeter)
   {
-    int[] concaveIndices = ArrayModule.Filter<int>((FSharpFunc<int, bool>) new Rectangulate.IsBoundaryMarked(perimeter), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, perimeter.Length - 1))));
+    int[] concaveIndices = ArrayModule.Filter<int>((FSharpFunc<int, bool>) new Rectangulate.IsConcaveAt(perimeter), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, perimeter.Length - 1))));
     Tuple<int, int, int>[] concaveVertices = ArrayModule.Map<int, Tuple<int, int, int>>((FSharpFunc<int, Tuple<int, int, int>>) new Rectangulate.PerimeterItemAt(perimeter), concaveIndices);
     Tuple<int, int>[] directions = ArrayModule.Map<int, Tuple<int, int>>((FSharpFunc<int, Tuple<int, int>>) new Rectangulate.EdgeVectorAt(perimeter), concaveIndices);
     Tuple<int, int, int>[][] rectangles = new Tuple<int, int, int>[][]
@@ -95,9 +95,9 @@ public static partial class Rectangulate
       Tuple<int, int> direction = directions[i];
       Tuple<int, int, int>[] candidates;
       if (Operators.Fst<int, int>(direction) == 0)
-        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>((FSharpFunc<Tuple<int, int, int>, int>) new Rectangulate.AbsYDistance(point), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.InDirectionY(point, direction), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.ContainsPointFilter(point), rectangles[rectangleIndex])));
+        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>((FSharpFunc<Tuple<int, int, int>, int>) new Rectangulate.AbsYDistance(point), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.InDirectionY(point, direction), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.SameXFilter(point), rectangles[rectangleIndex])));
       else
-        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>((FSharpFunc<Tuple<int, int, int>, int>) new Rectangulate.AbsXDistance(point), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.InDirectionX(point, direction), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.OppositeContainsFilter(point), rectangles[rectangleIndex])));
+        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>((FSharpFunc<Tuple<int, int, int>, int>) new Rectangulate.AbsXDistance(point), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.InDirectionX(point, direction), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.SameYFilter(point), rectangles[rectangleIndex])));
       Tuple<Tuple<int, int, int>, Tuple<int, int, int>> ends;
       if (Operators.Fst<int, int>(direction) >= 0 && Operators.Snd<int, int>(direction) >= 0)
         ends = new Tuple<Tuple<int, int, int>, Tuple<int, int, int>>(point, candidates[0]);

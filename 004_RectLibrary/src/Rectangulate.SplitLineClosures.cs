@@ -376,11 +376,11 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class IsBoundaryMarked : FSharpFunc<int, bool>
+    internal class IsConcaveAt : FSharpFunc<int, bool>
     {
         public System.Tuple<int, int, int>[] perimeter;
 
-        internal IsBoundaryMarked(System.Tuple<int, int, int>[] perimeter)
+        internal IsConcaveAt(System.Tuple<int, int, int>[] perimeter)
         {
             this.perimeter = perimeter;
         }
@@ -465,11 +465,11 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class ContainsPointFilter : FSharpFunc<System.Tuple<int, int, int>, bool>
+    internal class SameXFilter : FSharpFunc<System.Tuple<int, int, int>, bool>
     {
         public System.Tuple<int, int, int> start;
 
-        internal ContainsPointFilter(System.Tuple<int, int, int> start)
+        internal SameXFilter(System.Tuple<int, int, int> start)
         {
             this.start = start;
         }
@@ -520,11 +520,11 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class OppositeContainsFilter : FSharpFunc<System.Tuple<int, int, int>, bool>
+    internal class SameYFilter : FSharpFunc<System.Tuple<int, int, int>, bool>
     {
         public System.Tuple<int, int, int> start;
 
-        internal OppositeContainsFilter(System.Tuple<int, int, int> start)
+        internal SameYFilter(System.Tuple<int, int, int> start)
         {
             this.start = start;
         }
@@ -572,9 +572,9 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal class EdgeFilter : FSharpFunc<System.Tuple<int, int, int>, bool>
+    internal class ConcaveVertexFilter : FSharpFunc<System.Tuple<int, int, int>, bool>
     {
-        internal EdgeFilter()
+        internal ConcaveVertexFilter()
         {
         }
 

@@ -32,9 +32,9 @@ public static partial class Rectangulate
             int[][] localPath = fullPath;
             Tuple<int, int>[] remainingPath =
               ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(
-                new AdjacentVertexSelector(),
+                new IdentitySteps(),
                 ArrayModule.Filter<Tuple<int, int>[]>(
-                    new NonEmptyPerimeterTest(),
+                    new NonEmptyStepsTest(),
                     ArrayModule.Map<int, Tuple<int, int>[]>(
                       new AugmentedPathExpander(possibleMatches, localPath),
                       SeqModule.ToArray<int>(
@@ -171,11 +171,11 @@ public static partial class Rectangulate
     {
       int maxX = ArrayModule.Max<int>(
         ArrayModule.Map<Tuple<int, int, int>, int>(
-          new RowIndexSelector3(),
+          new TripleRowIndexSelector(),
           list));
       int maxY = ArrayModule.Max<int>(
         ArrayModule.Map<Tuple<int, int, int>, int>(
-          new ColumnIndexSelector3(),
+          new TripleColumnIndexSelector(),
           list));
 
       int[,] matrix = Array2DModule.ZeroCreate<int>(maxX + 1, maxY + 1);
@@ -210,52 +210,52 @@ public static partial class Rectangulate
       int maxX = polygon.GetLength(0);
       int maxY = polygon.GetLength(1);
 
-      Tuple<int, int>[] exteriorVertices = ArrayModule.Filter<Tuple<int, int>>(
-        new BoundaryEdgeFilter(maxY, maxX),
+      Tuple<int, int>[] nonCornerVertices = ArrayModule.Filter<Tuple<int, int>>(
+        new NotBoxCornerFilter(maxY, maxX),
         allVertices);
       FSharpFunc<Tuple<int, int>, int> cornerCode = new CornerSumSelector(polygon);
 
       FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Tuple<int, int, int>[]>>>>>
         getLines
-          = new FilterAndTagRest(polygon, exteriorVertices);
+          = new FilterAndTagRest(polygon, nonCornerVertices);
 
-      Tuple<int, int, int>[] bottomEdges = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
+      Tuple<int, int, int>[] xZeroSide = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
         getLines,
-        new HorizontalEdgeFilter(),
+        new XIsZeroTest(),
         0,
         1,
         0,
         0);
 
-      Tuple<int, int, int>[] rightEdges = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
+      Tuple<int, int, int>[] xMaxSide = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
         getLines,
-        new IsRightEdgeTest(maxX),
+        new XIsMaxTest(maxX),
         1,
         1,
         1,
         0);
 
-      Tuple<int, int, int>[] topEdges = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
+      Tuple<int, int, int>[] yZeroSide = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
         getLines,
-        new IsBottomEdgeTest(),
+        new YIsZeroTest(),
         1,
         0,
         0,
         0);
 
-      Tuple<int, int, int>[] leftEdges = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
+      Tuple<int, int, int>[] yMaxSide = FSharpFunc<FSharpFunc<Tuple<int, int>, bool>, int>.InvokeFast<int, int, int, Tuple<int, int, int>[]>(
         getLines,
-        new BottomEdgeFilter(maxY),
+        new YIsMaxTest(maxY),
         1,
         1,
         0,
         1);
 
-      Tuple<int, int, int>[] middleEdges = ArrayModule.Map<Tuple<int, int>, Tuple<int, int, int>>(
+      Tuple<int, int, int>[] innerVertices = ArrayModule.Map<Tuple<int, int>, Tuple<int, int, int>>(
             new PerimeterEdgeMapper(cornerCode),
             ArrayModule.Filter<Tuple<int, int>>(
               new InteriorFilter(maxY, maxX),
-              exteriorVertices));
+              nonCornerVertices));
 
       Tuple<int, int> firstVertex =
         GetInitialPoint<Tuple<int, int>, int, int>(allVertices,
@@ -275,7 +275,7 @@ public static partial class Rectangulate
                     new Tuple<int, int, int>(0, maxY, 1),
                     new Tuple<int, int, int>(maxX, maxY, 1)
                   },
-                bottomEdges, rightEdges, topEdges, leftEdges, middleEdges});
+                xZeroSide, xMaxSide, yZeroSide, yMaxSide, innerVertices});
 
       Tuple<int, int, int> startPoint =
         GetInitialPoint<Tuple<int, int, int>, int, int>(verticesWithPolygonInfo,
