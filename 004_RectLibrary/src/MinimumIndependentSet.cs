@@ -75,19 +75,16 @@ public static class MinimumIndependentSet
             {
                 Func<int[], bool> predicate2 = (int[] x) => x.Length > 0;
 
-                int[][] extendedPaths = steps.Select(delegate(Tuple<int, int> t)
+                int[][] extendedPaths = steps.Select(delegate(Tuple<int, int> step)
                 {
-                    int item = t.Item1;
-                    int item2 = t.Item2;
-                    Tuple<int, int> tupledArg3 = new Tuple<int, int>(item, item2);
-                    int[] route = paths[tupledArg3.Item1];
+                    int[] route = paths[step.Item1];
                     if (route.Length > 0)
                     {
                         int origin = route[route.Length - 1];
-                        int[] source = (from x in possibleMatches[origin]
+                        int[] candidates = (from x in possibleMatches[origin]
                                         where !ListContainsElem<int>(x, route)
                                         select x).ToArray();
-                        return route.Concat(new int[] { source[tupledArg3.Item2] }).ToArray<int>();
+                        return route.Concat(new int[] { candidates[step.Item2] }).ToArray<int>();
                     }
                     else
                     {

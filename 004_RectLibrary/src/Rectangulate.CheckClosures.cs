@@ -409,9 +409,8 @@ public static partial class Rectangulate
     
     public override Tuple<int, int>[] Invoke(int i)
     {
-      Tuple<FSharpList<int>, FSharpList<int>> bounds = new Tuple<FSharpList<int>, FSharpList<int>> (dimensions[i][0], dimensions[i][1]);
-      FSharpList<int> lower = bounds.Item1;
-      FSharpList<int> upper = bounds.Item2;
+      FSharpList<int> lower = dimensions[i][0];
+      FSharpList<int> upper = dimensions[i][1];
       PassThroughPoints selector = new PassThroughPoints ();
       int[] xs = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(lower[0], 1, upper[0] - 1)));
       GridRowPoints rowPoints = new GridRowPoints(lower, upper);

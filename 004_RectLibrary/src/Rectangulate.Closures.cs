@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
@@ -60,10 +59,7 @@ public static partial class Rectangulate
     {
         public override int[] Invoke(Tuple<int, int> step)
         {
-            int item = step.Item1;
-            int item2 = step.Item2;
-            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
-            int[] route = this.paths[tuple.Item1];
+            int[] route = this.paths[step.Item1];
             if (route.Length <= 0)
             {
                 return new int[0];
@@ -72,7 +68,7 @@ public static partial class Rectangulate
             int[] candidates = ArrayModule.Filter<int>(new Rectangulate.RouteExclusionTest(route), this.possibleMatches[last]);
             return ArrayModule.Append<int>(route, new int[]
             {
-                candidates[tuple.Item2]
+                candidates[step.Item2]
             });
         }
 
@@ -292,12 +288,9 @@ public static partial class Rectangulate
     [Serializable]
     internal class RowIndexSelector : FSharpFunc<Tuple<int, int>, int>
     {
-        public override int Invoke(Tuple<int, int> tupledArg)
+        public override int Invoke(Tuple<int, int> point)
         {
-            int item = tupledArg.Item1;
-            int item2 = tupledArg.Item2;
-            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
-            return tuple.Item1;
+            return point.Item1;
         }
 
         internal RowIndexSelector()
@@ -308,12 +301,9 @@ public static partial class Rectangulate
     [Serializable]
     internal class ColumnIndexSelector : FSharpFunc<Tuple<int, int>, int>
     {
-        public override int Invoke(Tuple<int, int> tupledArg)
+        public override int Invoke(Tuple<int, int> point)
         {
-            int item = tupledArg.Item1;
-            int item2 = tupledArg.Item2;
-            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
-            return tuple.Item2;
+            return point.Item2;
         }
 
         internal ColumnIndexSelector()
@@ -375,14 +365,9 @@ public static partial class Rectangulate
     [Serializable]
     internal class TripleRowIndexSelector : FSharpFunc<Tuple<int, int, int>, int>
     {
-        public override int Invoke(Tuple<int, int, int> tupledArg)
+        public override int Invoke(Tuple<int, int, int> point)
         {
-            int item = tupledArg.Item1;
-            int item2 = tupledArg.Item2;
-            int item3 = tupledArg.Item3;
-            Tuple<int, int, int> tuple = new Tuple<int, int, int>(item, item2, item3);
-            Tuple<int, int, int> tuple2 = tuple;
-            return tuple2.Item1;
+            return point.Item1;
         }
 
         internal TripleRowIndexSelector()
@@ -393,14 +378,9 @@ public static partial class Rectangulate
     [Serializable]
     internal class TripleColumnIndexSelector : FSharpFunc<Tuple<int, int, int>, int>
     {
-        public override int Invoke(Tuple<int, int, int> tupledArg)
+        public override int Invoke(Tuple<int, int, int> point)
         {
-            int item = tupledArg.Item1;
-            int item2 = tupledArg.Item2;
-            int item3 = tupledArg.Item3;
-            Tuple<int, int, int> tuple = new Tuple<int, int, int>(item, item2, item3);
-            Tuple<int, int, int> tuple2 = tuple;
-            return tuple2.Item2;
+            return point.Item2;
         }
 
         internal TripleColumnIndexSelector()
@@ -485,49 +465,13 @@ public static partial class Rectangulate
     {
         public override bool Invoke(Tuple<int, int> t)
         {
-            Tuple<int, int> tuple = t;
-            Tuple<int, int> other = new Tuple<int, int>(0, 0);
-            IEqualityComparer genericEqualityComparer = LanguagePrimitives.GenericEqualityComparer;
-            Tuple<int, int> tuple2 = tuple;
-            Tuple<int, int> tuple3 = other;
-            int item = tuple2.Item1;
-            int item2 = tuple2.Item2;
-            int item3 = tuple3.Item1;
-            int item4 = tuple3.Item2;
-            if (item != item3 || item2 != item4)
+            if (t.Item1 != 0 || t.Item2 != 0)
             {
-                Tuple<int, int> tuple4 = t;
-                Tuple<int, int> other2 = new Tuple<int, int>(this.xmax, 0);
-                IEqualityComparer genericEqualityComparer2 = LanguagePrimitives.GenericEqualityComparer;
-                Tuple<int, int> tuple5 = tuple4;
-                Tuple<int, int> tuple6 = other2;
-                int item5 = tuple5.Item1;
-                int item6 = tuple5.Item2;
-                int item7 = tuple6.Item1;
-                int item8 = tuple6.Item2;
-                if (item5 != item7 || item6 != item8)
+                if (t.Item1 != this.xmax || t.Item2 != 0)
                 {
-                    Tuple<int, int> tuple7 = t;
-                    Tuple<int, int> other3 = new Tuple<int, int>(0, this.ymax);
-                    IEqualityComparer genericEqualityComparer3 = LanguagePrimitives.GenericEqualityComparer;
-                    Tuple<int, int> tuple8 = tuple7;
-                    Tuple<int, int> tuple9 = other3;
-                    int item9 = tuple8.Item1;
-                    int item10 = tuple8.Item2;
-                    int item11 = tuple9.Item1;
-                    int item12 = tuple9.Item2;
-                    if (item9 != item11 || item10 != item12)
+                    if (t.Item1 != 0 || t.Item2 != this.ymax)
                     {
-                        Tuple<int, int> tuple10 = t;
-                        Tuple<int, int> other4 = new Tuple<int, int>(this.xmax, this.ymax);
-                        IEqualityComparer genericEqualityComparer4 = LanguagePrimitives.GenericEqualityComparer;
-                        Tuple<int, int> tuple11 = tuple10;
-                        Tuple<int, int> tuple12 = other4;
-                        int item13 = tuple11.Item1;
-                        int item14 = tuple11.Item2;
-                        int item15 = tuple12.Item1;
-                        int item16 = tuple12.Item2;
-                        return !(item13 == item15 && item14 == item16);
+                        return !(t.Item1 == this.xmax && t.Item2 == this.ymax);
                     }
                 }
             }
@@ -548,12 +492,9 @@ public static partial class Rectangulate
     [Serializable]
     internal class CornerSumSelector : FSharpFunc<Tuple<int, int>, int>
     {
-        public override int Invoke(Tuple<int, int> tupledArg)
+        public override int Invoke(Tuple<int, int> vertex)
         {
-            int item = tupledArg.Item1;
-            int item2 = tupledArg.Item2;
-            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
-            return this.polygon[tuple.Item1 - 1, tuple.Item2 - 1] + this.polygon[tuple.Item1 - 1, tuple.Item2] + this.polygon[tuple.Item1, tuple.Item2 - 1] + this.polygon[tuple.Item1, tuple.Item2];
+            return this.polygon[vertex.Item1 - 1, vertex.Item2 - 1] + this.polygon[vertex.Item1 - 1, vertex.Item2] + this.polygon[vertex.Item1, vertex.Item2 - 1] + this.polygon[vertex.Item1, vertex.Item2];
         }
 
         internal CornerSumSelector(int[,] polygon)
@@ -583,12 +524,9 @@ public static partial class Rectangulate
     [Serializable]
     internal class PointWithCornerValue : FSharpFunc<Tuple<int, int>, Tuple<int, int, int>>
     {
-        public override Tuple<int, int, int> Invoke(Tuple<int, int> tupledArg)
+        public override Tuple<int, int, int> Invoke(Tuple<int, int> vertex)
         {
-            int item = tupledArg.Item1;
-            int item2 = tupledArg.Item2;
-            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
-            return new Tuple<int, int, int>(tuple.Item1, tuple.Item2, this.polygon[tuple.Item1 - this.x0, tuple.Item2 - this.y0] + this.polygon[tuple.Item1 - this.x1, tuple.Item2 - this.y1]);
+            return new Tuple<int, int, int>(vertex.Item1, vertex.Item2, this.polygon[vertex.Item1 - this.x0, vertex.Item2 - this.y0] + this.polygon[vertex.Item1 - this.x1, vertex.Item2 - this.y1]);
         }
 
         internal PointWithCornerValue(int[,] polygon, int x0, int y0, int x1, int y1)
@@ -710,12 +648,9 @@ public static partial class Rectangulate
     [Serializable]
     internal class PerimeterEdgeMapper : FSharpFunc<Tuple<int, int>, Tuple<int, int, int>>
     {
-        public override Tuple<int, int, int> Invoke(Tuple<int, int> tupledArg)
+        public override Tuple<int, int, int> Invoke(Tuple<int, int> vertex)
         {
-            int item = tupledArg.Item1;
-            int item2 = tupledArg.Item2;
-            Tuple<int, int> tuple = new Tuple<int, int>(item, item2);
-            return new Tuple<int, int, int>(tuple.Item1, tuple.Item2, this.categorizePoint.Invoke(tuple));
+            return new Tuple<int, int, int>(vertex.Item1, vertex.Item2, this.categorizePoint.Invoke(vertex));
         }
 
         internal PerimeterEdgeMapper(FSharpFunc<Tuple<int, int>, int> categorizePoint)
@@ -761,14 +696,7 @@ public static partial class Rectangulate
             {
                 return true;
             }
-            int num = Operators.Fst<int, int>(elem);
-            Tuple<int, int, int> tuple = this.Target;
-            int item = tuple.Item1;
-            int item2 = tuple.Item2;
-            int item3 = tuple.Item3;
-            int num2 = item;
-            int num3 = item2;
-            return num == num2 && Operators.Snd<int, int>(elem) == num3;
+            return Operators.Fst<int, int>(elem) == this.Target.Item1 && Operators.Snd<int, int>(elem) == this.Target.Item2;
         }
 
         internal PointMatchFold(Tuple<int, int, int> t)
@@ -784,13 +712,7 @@ public static partial class Rectangulate
     {
         public override bool Invoke(Tuple<int, int, int> t)
         {
-            Tuple<int, int, int> tuple = t;
-            int item = tuple.Item1;
-            int item2 = tuple.Item2;
-            int item3 = tuple.Item3;
-            int num = item;
-            int num2 = item2;
-            return item3 != 4 && ArrayModule.Fold<Tuple<int, int>, bool>(new Rectangulate.PointMatchFold(t), false, this.vertexList);
+            return t.Item3 != 4 && ArrayModule.Fold<Tuple<int, int>, bool>(new Rectangulate.PointMatchFold(t), false, this.vertexList);
         }
 
         internal HasMatchingVertex(Tuple<int, int>[] vertexList)
@@ -833,9 +755,7 @@ public static partial class Rectangulate
             {
                 return true;
             }
-            T fst = elem;
-            T snd = this.Target;
-            return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<T>(fst, snd);
+            return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<T>(elem, this.Target);
         }
     }
 
