@@ -8,8 +8,8 @@ public static partial class Rectangulate
   {
     Tuple<int, int, int> a = new Tuple<int, int, int>(a_0, a_1, a_2);
     Tuple<int, int, int> b = new Tuple<int, int, int>(b_0, b_1, b_2);
-    int startIndex = ArrayModule.Fold<int, int>((FSharpFunc<int, FSharpFunc<int, int>>) new Rectangulate.BoundaryIndexFolder(a, list), -1, SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))));
-    int endIndex = ArrayModule.Fold<int, int>((FSharpFunc<int, FSharpFunc<int, int>>) new Rectangulate.OppositeBoundaryIndexFolder(b, list), -1, SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))));
+    int startIndex = ArrayModule.Fold<int, int>(new Rectangulate.BoundaryIndexFolder(a, list), -1, SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))));
+    int endIndex = ArrayModule.Fold<int, int>(new Rectangulate.OppositeBoundaryIndexFolder(b, list), -1, SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))));
     FSharpFunc<Tuple<int, int, int>, FSharpFunc<Tuple<int, int, int>, FSharpFunc<Tuple<int, int, int>, int>>> alignment = new Rectangulate.PointAlignmentComparer();
     FSharpFunc<int, int> wrap = new Rectangulate.WrapIndexer(list);
     Tuple<int, int> bounds = startIndex < endIndex ? new Tuple<int, int>(startIndex, endIndex) : new Tuple<int, int>(endIndex, startIndex);
@@ -19,12 +19,12 @@ public static partial class Rectangulate
     if (b.Item1 - a.Item1 == 0)
     {
       int[] ys = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(a.Item2 + 1, 1, b.Item2 - 1)));
-      between = ArrayModule.Map<int, Tuple<int, int, int>>((FSharpFunc<int, Tuple<int, int, int>>) new Rectangulate.PointWithY(a), ys);
+      between = ArrayModule.Map<int, Tuple<int, int, int>>(new Rectangulate.PointWithY(a), ys);
     }
     else
     {
       int[] xs = SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(a.Item1 + 1, 1, b.Item1 - 1)));
-      between = ArrayModule.Map<int, Tuple<int, int, int>>((FSharpFunc<int, Tuple<int, int, int>>) new Rectangulate.PointWithX(a), xs);
+      between = ArrayModule.Map<int, Tuple<int, int, int>>(new Rectangulate.PointWithX(a), xs);
     }
     Tuple<int, int, int>[] path = startIndex < endIndex ? between : ArrayModule.Reverse<Tuple<int, int, int>>(between);
     Tuple<int, int, int> first = path.Length > 0 ? path[0] : list[high];
@@ -47,7 +47,7 @@ public static partial class Rectangulate
     for (int k = 0; k < tail.Length; ++k)
       tail[k] = list[high + 1 + k];
     firstParts[4] = tail;
-    Tuple<int, int, int>[] firstRectangle = ArrayModule.Collect<Tuple<int, int, int>[], Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>[], Tuple<int, int, int>[]>) new Rectangulate.IdentityArray(), firstParts);
+    Tuple<int, int, int>[] firstRectangle = ArrayModule.Collect<Tuple<int, int, int>[], Tuple<int, int, int>>(new Rectangulate.IdentityArray(), firstParts);
 
     Tuple<int, int, int>[][] secondParts = new Tuple<int, int, int>[4][];
     secondParts[0] = FSharpFunc<int, int>.InvokeFast<Tuple<int, int, int>[]>((FSharpFunc<int, FSharpFunc<int, Tuple<int, int, int>[]>>) specializer.Specialize<int>(), low, lowAfterStep);
@@ -57,7 +57,7 @@ public static partial class Rectangulate
     secondParts[1] = middle;
     secondParts[2] = FSharpFunc<int, int>.InvokeFast<Tuple<int, int, int>[]>((FSharpFunc<int, FSharpFunc<int, Tuple<int, int, int>[]>>) specializer.Specialize<int>(), high, highBeforeStep);
     secondParts[3] = ArrayModule.Reverse<Tuple<int, int, int>>(path);
-    Tuple<int, int, int>[] secondRectangle = ArrayModule.Collect<Tuple<int, int, int>[], Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>[], Tuple<int, int, int>[]>) new Rectangulate.PassThroughArray(), secondParts);
+    Tuple<int, int, int>[] secondRectangle = ArrayModule.Collect<Tuple<int, int, int>[], Tuple<int, int, int>>(new Rectangulate.PassThroughArray(), secondParts);
     return new Tuple<int, int, int>[][]
     {
       firstRectangle,
@@ -68,7 +68,7 @@ public static partial class Rectangulate
   internal static bool pointIsInList2(Tuple<int, int, int>[] list, int point_0, int point_1, int point_2)
   {
     Tuple<int, int, int> point = new Tuple<int, int, int>(point_0, point_1, point_2);
-    return ArrayModule.Fold<Tuple<int, int, int>, bool>((FSharpFunc<bool, FSharpFunc<Tuple<int, int, int>, bool>>) new Rectangulate.ContainsPointFold(point), false, list);
+    return ArrayModule.Fold<Tuple<int, int, int>, bool>(new Rectangulate.ContainsPointFold(point), false, list);
   }
 
   internal static int[] pointIsInRectangle(Tuple<int, int, int>[][] rectangles, int point_0, int point_1, int point_2)
@@ -76,14 +76,14 @@ public static partial class Rectangulate
     Tuple<int, int, int> point = new Tuple<int, int, int>(point_0, point_1, point_2);
     FSharpFunc<Tuple<int, int, int>[], bool> containsPoint = new Rectangulate.ContainsPointPredicate(point);
     bool[] mask = ArrayModule.Map<Tuple<int, int, int>[], bool>(containsPoint, rectangles);
-    return ArrayModule.Filter<int>((FSharpFunc<int, bool>) new Rectangulate.InsideRectangleFilter(mask), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, rectangles.Length - 1))));
+    return ArrayModule.Filter<int>(new Rectangulate.InsideRectangleFilter(mask), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, rectangles.Length - 1))));
   }
 
   public static Tuple<int, int>[][] ChordlessRectangulate(Tuple<int, int, int>[] perimeter)
   {
-    int[] concaveIndices = ArrayModule.Filter<int>((FSharpFunc<int, bool>) new Rectangulate.IsConcaveAt(perimeter), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, perimeter.Length - 1))));
-    Tuple<int, int, int>[] concaveVertices = ArrayModule.Map<int, Tuple<int, int, int>>((FSharpFunc<int, Tuple<int, int, int>>) new Rectangulate.PerimeterItemAt(perimeter), concaveIndices);
-    Tuple<int, int>[] directions = ArrayModule.Map<int, Tuple<int, int>>((FSharpFunc<int, Tuple<int, int>>) new Rectangulate.EdgeVectorAt(perimeter), concaveIndices);
+    int[] concaveIndices = ArrayModule.Filter<int>(new Rectangulate.IsConcaveAt(perimeter), SeqModule.ToArray<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, perimeter.Length - 1))));
+    Tuple<int, int, int>[] concaveVertices = ArrayModule.Map<int, Tuple<int, int, int>>(new Rectangulate.PerimeterItemAt(perimeter), concaveIndices);
+    Tuple<int, int>[] directions = ArrayModule.Map<int, Tuple<int, int>>(new Rectangulate.EdgeVectorAt(perimeter), concaveIndices);
     Tuple<int, int, int>[][] rectangles = new Tuple<int, int, int>[][]
     {
       perimeter
@@ -95,9 +95,9 @@ public static partial class Rectangulate
       Tuple<int, int> direction = directions[i];
       Tuple<int, int, int>[] candidates;
       if (Operators.Fst<int, int>(direction) == 0)
-        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>((FSharpFunc<Tuple<int, int, int>, int>) new Rectangulate.AbsYDistance(point), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.InDirectionY(point, direction), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.SameXFilter(point), rectangles[rectangleIndex])));
+        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>(new Rectangulate.AbsYDistance(point), ArrayModule.Filter<Tuple<int, int, int>>(new Rectangulate.InDirectionY(point, direction), ArrayModule.Filter<Tuple<int, int, int>>(new Rectangulate.SameXFilter(point), rectangles[rectangleIndex])));
       else
-        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>((FSharpFunc<Tuple<int, int, int>, int>) new Rectangulate.AbsXDistance(point), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.InDirectionX(point, direction), ArrayModule.Filter<Tuple<int, int, int>>((FSharpFunc<Tuple<int, int, int>, bool>) new Rectangulate.SameYFilter(point), rectangles[rectangleIndex])));
+        candidates = ArrayModule.SortBy<Tuple<int, int, int>, int>(new Rectangulate.AbsXDistance(point), ArrayModule.Filter<Tuple<int, int, int>>(new Rectangulate.InDirectionX(point, direction), ArrayModule.Filter<Tuple<int, int, int>>(new Rectangulate.SameYFilter(point), rectangles[rectangleIndex])));
       Tuple<Tuple<int, int, int>, Tuple<int, int, int>> ends;
       if (Operators.Fst<int, int>(direction) >= 0 && Operators.Snd<int, int>(direction) >= 0)
         ends = new Tuple<Tuple<int, int, int>, Tuple<int, int, int>>(point, candidates[0]);
@@ -114,6 +114,6 @@ public static partial class Rectangulate
         after[k] = rectangles[rectangleIndex + 1 + k];
       rectangles = ArrayModule.Append<Tuple<int, int, int>[]>(before, after);
     }
-    return ArrayModule.Map<Tuple<int, int, int>[], Tuple<int, int>[]>((FSharpFunc<Tuple<int, int, int>[], Tuple<int, int>[]>) new Rectangulate.ProjectAllToPlane(), rectangles);
+    return ArrayModule.Map<Tuple<int, int, int>[], Tuple<int, int>[]>(new Rectangulate.ProjectAllToPlane(), rectangles);
   }
 }
