@@ -102,9 +102,9 @@ public static partial class Rectangulate
     [Serializable]
     internal class LeftMatchMapper : FSharpFunc<int[], int[]>
     {
-        public override int[] Invoke(int[] i)
+        public override int[] Invoke(int[] rightIndices)
         {
-            return ArrayModule.Map<int, int>(new Rectangulate.OffsetByLeftLength(this.left), i);
+            return ArrayModule.Map<int, int>(new Rectangulate.OffsetByLeftLength(this.left), rightIndices);
         }
 
         internal LeftMatchMapper(int[][] left)
@@ -334,14 +334,14 @@ public static partial class Rectangulate
     }
 
     [Serializable]
-    internal partial class ShapeClosure : OptimizedClosures.FSharpFunc<int, int, int>
+    internal partial class ShapeCellAt : OptimizedClosures.FSharpFunc<int, int, int>
     {
         public override int Invoke(int i, int j)
         {
             return this.shape[i, j];
         }
 
-        internal ShapeClosure(int[,] shape)
+        internal ShapeCellAt(int[,] shape)
         {
             this.shape = shape;
         }

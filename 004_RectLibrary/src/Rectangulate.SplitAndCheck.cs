@@ -9,11 +9,11 @@ public static partial class Rectangulate
     public static Tuple<int, int>[][] SplitIntoRectangles(int[,] tiledShape)
     {
         Tuple<int, int, int>[] perimeterList = TracePerimeter(tiledShape);
-        Tuple<int, int, int>[] horizontalSortedPerimeterList = ArrayModule.Filter(new ConcaveVertexFilter(), perimeterList);
+        Tuple<int, int, int>[] concaveVertices = ArrayModule.Filter(new ConcaveVertexFilter(), perimeterList);
         FSharpTypeFunc getFullRectanglesList = new PerimeterSpecializer(perimeterList);
         var fullRectanglesList = (FSharpFunc<Tuple<int, int, int>[], FSharpFunc<FSharpFunc<Tuple<int, int, int>, int>, FSharpFunc<FSharpFunc<Tuple<int, int, int>, int>, FSharpFunc<Tuple<int, int, int>, FSharpFunc<Tuple<int, int, int>, Tuple<int, int, int>[][]>>>>>)((FSharpTypeFunc)getFullRectanglesList.Specialize<int>()).Specialize<int>();
-        Tuple<int, int, int>[][] verticalRectangleList = FSharpFunc<Tuple<int, int, int>[], FSharpFunc<Tuple<int, int, int>, int>>.InvokeFast(fullRectanglesList, horizontalSortedPerimeterList, new ProjectionXKey(), new ProjectionYKey(), new Tuple<int, int, int>(0, 1, 0), new Tuple<int, int, int>(1, 0, 0));
-        Tuple<int, int, int>[][] horizontalRectangleList = FSharpFunc<Tuple<int, int, int>[], FSharpFunc<Tuple<int, int, int>, int>>.InvokeFast(fullRectanglesList, horizontalSortedPerimeterList, new ProjectionYSelector(), new ProjectionXSelector(), new Tuple<int, int, int>(1, 0, 0), new Tuple<int, int, int>(0, 1, 0));
+        Tuple<int, int, int>[][] verticalRectangleList = FSharpFunc<Tuple<int, int, int>[], FSharpFunc<Tuple<int, int, int>, int>>.InvokeFast(fullRectanglesList, concaveVertices, new ProjectionXKey(), new ProjectionYKey(), new Tuple<int, int, int>(0, 1, 0), new Tuple<int, int, int>(1, 0, 0));
+        Tuple<int, int, int>[][] horizontalRectangleList = FSharpFunc<Tuple<int, int, int>[], FSharpFunc<Tuple<int, int, int>, int>>.InvokeFast(fullRectanglesList, concaveVertices, new ProjectionYSelector(), new ProjectionXSelector(), new Tuple<int, int, int>(1, 0, 0), new Tuple<int, int, int>(0, 1, 0));
         int[][] newVerticalRectangleList = ArrayModule.Map(new OverlapCandidates(horizontalRectangleList, new ElementKeyX(), new ElementKeyY()), verticalRectangleList);
         int[][] newHorizontalRectangleList = ArrayModule.Map(new ColumnIndexMapper(verticalRectangleList, new ColumnKeySelector(), new ColumnValueSelector()), horizontalRectangleList);
         int[] minimumIndependantList = MinimumIndependentSet(newVerticalRectangleList, newHorizontalRectangleList);

@@ -65,7 +65,7 @@ public static partial class Rectangulate
     };
   }
 
-  internal static bool pointIsInList2(Tuple<int, int, int>[] list, int point_0, int point_1, int point_2)
+  internal static bool pointIsInTripleList(Tuple<int, int, int>[] list, int point_0, int point_1, int point_2)
   {
     Tuple<int, int, int> point = new Tuple<int, int, int>(point_0, point_1, point_2);
     return ArrayModule.Fold<Tuple<int, int, int>, bool>(new Rectangulate.ContainsPointFold(point), false, list);

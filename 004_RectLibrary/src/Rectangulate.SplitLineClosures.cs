@@ -355,7 +355,7 @@ public static partial class Rectangulate
 
         public override bool Invoke(System.Tuple<int, int, int>[] rectangle)
         {
-            return pointIsInList2(rectangle, point.Item1, point.Item2, point.Item3);
+            return pointIsInTripleList(rectangle, point.Item1, point.Item2, point.Item3);
         }
     }
 

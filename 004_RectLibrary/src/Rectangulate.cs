@@ -29,26 +29,26 @@ public static partial class Rectangulate
         while(continueLoop && i > 0)
         {
             i--;
-            int[][] localPath = fullPath;
-            Tuple<int, int>[] remainingPath =
+            int[][] paths = fullPath;
+            Tuple<int, int>[] steps =
               ArrayModule.Collect<Tuple<int, int>[], Tuple<int, int>>(
                 new IdentitySteps(),
                 ArrayModule.Filter<Tuple<int, int>[]>(
                     new NonEmptyStepsTest(),
                     ArrayModule.Map<int, Tuple<int, int>[]>(
-                      new AugmentedPathExpander(possibleMatches, localPath),
+                      new AugmentedPathExpander(possibleMatches, paths),
                       SeqModule.ToArray<int>(
                         Operators.CreateSequence<int>(
-                          Operators.OperatorIntrinsics.RangeInt32(0, 1, localPath.Length - 1))))));
-            continueLoop = remainingPath.Length > 0;
-            if(remainingPath.Length > 0)
+                          Operators.OperatorIntrinsics.RangeInt32(0, 1, paths.Length - 1))))));
+            continueLoop = steps.Length > 0;
+            if(steps.Length > 0)
             {
                 fullPath =
                     ArrayModule.Filter<int[]>(
                       new NonEmptyPathTest(),
                       ArrayModule.Map<Tuple<int, int>, int[]>(
-                        new PathExtender(possibleMatches, localPath),
-                        remainingPath));
+                        new PathExtender(possibleMatches, paths),
+                        steps));
             }
         }
         return fullPath;
@@ -167,7 +167,7 @@ public static partial class Rectangulate
             list);
     }
 
-    public static int[,] ListToMatrix2(Tuple<int, int, int>[] list)
+    public static int[,] TripleListToMatrix(Tuple<int, int, int>[] list)
     {
       int maxX = ArrayModule.Max<int>(
         ArrayModule.Map<Tuple<int, int, int>, int>(
