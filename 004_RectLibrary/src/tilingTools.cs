@@ -32,7 +32,7 @@ public static partial class tilingTools
         for (int i = 0; i <= num - 1; i++)
         {
             Tuple<int, int>[] item = ArrayModule.Sort<Tuple<int, int>>(v[i]);
-            Tuple<int, int>[] tupleArrays1 = new Tuple<int, int>[] { ArrayModule.Find<Tuple<int, int>>(new tilingTools.TopRightCornerTest(item), item), item[item.GetLength(0) + -1], ArrayModule.Find<Tuple<int, int>>(new tilingTools.BottomLeftCornerTest(item), item), item[0] };
+            Tuple<int, int>[] tupleArrays1 = new Tuple<int, int>[] { ArrayModule.Find<Tuple<int, int>>(new tilingTools.TopLeftCornerTest(item), item), item[item.GetLength(0) + -1], ArrayModule.Find<Tuple<int, int>>(new tilingTools.BottomRightCornerTest(item), item), item[0] };
             tupleArrays = ArrayModule.Append<Tuple<int, int>[]>(tupleArrays, new Tuple<int, int>[][] { tupleArrays1 });
         }
         Tuple<int, int>[][] tupleArrays2 = new Tuple<int, int>[0][];
@@ -215,11 +215,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class TopRightCornerTest : FSharpFunc<Tuple<int, int>, bool>
+    internal class TopLeftCornerTest : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int>[] sortedV;
 
-        internal TopRightCornerTest(Tuple<int, int>[] sortedV)
+        internal TopLeftCornerTest(Tuple<int, int>[] sortedV)
         {
             this.sortedV = sortedV;
         }
@@ -231,11 +231,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class BottomLeftCornerTest : FSharpFunc<Tuple<int, int>, bool>
+    internal class BottomRightCornerTest : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int>[] sortedV;
 
-        internal BottomLeftCornerTest(Tuple<int, int>[] sortedV)
+        internal BottomRightCornerTest(Tuple<int, int>[] sortedV)
         {
             this.sortedV = sortedV;
         }
