@@ -247,11 +247,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class NorthNeighbourTest : FSharpFunc<Tuple<int, int>, bool>
+    internal class NorthNeighbourTestFor2N : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal NorthNeighbourTest(Tuple<int, int> point)
+        internal NorthNeighbourTestFor2N(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -263,11 +263,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class EastNeighbourTest : FSharpFunc<Tuple<int, int>, bool>
+    internal class EastNeighbourTestForNorth2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal EastNeighbourTest(Tuple<int, int> point)
+        internal EastNeighbourTestForNorth2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -279,11 +279,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTest : FSharpFunc<Tuple<int, int>, bool>
+    internal class WestNeighbourTestForNorth2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTest(Tuple<int, int> point)
+        internal WestNeighbourTestForNorth2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -295,11 +295,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class NorthNeighbourAltTest : FSharpFunc<Tuple<int, int>, bool>
+    internal class NorthNeighbourTestFor2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal NorthNeighbourAltTest(Tuple<int, int> point)
+        internal NorthNeighbourTestFor2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -311,11 +311,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class EastNeighbourAltTest : FSharpFunc<Tuple<int, int>, bool>
+    internal class NorthNeighbourTestFor1F : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal EastNeighbourAltTest(Tuple<int, int> point)
+        internal NorthNeighbourTestFor1F(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -327,11 +327,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class EastNeighbourTestB : FSharpFunc<Tuple<int, int>, bool>
+    internal class EastNeighbourTestFor2N : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal EastNeighbourTestB(Tuple<int, int> point)
+        internal EastNeighbourTestFor2N(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -343,11 +343,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class NorthNeighbourTestB : FSharpFunc<Tuple<int, int>, bool>
+    internal class NorthNeighbourTestForEast2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal NorthNeighbourTestB(Tuple<int, int> point)
+        internal NorthNeighbourTestForEast2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -359,11 +359,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class SouthNeighbourTest : FSharpFunc<Tuple<int, int>, bool>
+    internal class SouthNeighbourTestForEast2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal SouthNeighbourTest(Tuple<int, int> point)
+        internal SouthNeighbourTestForEast2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -375,11 +375,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class EastNeighbourTestC : FSharpFunc<Tuple<int, int>, bool>
+    internal class EastNeighbourTestFor2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal EastNeighbourTestC(Tuple<int, int> point)
+        internal EastNeighbourTestFor2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -391,11 +391,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class EastNeighbourTestD : FSharpFunc<Tuple<int, int>, bool>
+    internal class EastNeighbourTestFor1F : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal EastNeighbourTestD(Tuple<int, int> point)
+        internal EastNeighbourTestFor1F(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -407,11 +407,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class SouthNeighbourTestB : FSharpFunc<Tuple<int, int>, bool>
+    internal class SouthNeighbourTestFor2N : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal SouthNeighbourTestB(Tuple<int, int> point)
+        internal SouthNeighbourTestFor2N(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -423,11 +423,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class EastNeighbourTestE : FSharpFunc<Tuple<int, int>, bool>
+    internal class EastNeighbourTestForSouth2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal EastNeighbourTestE(Tuple<int, int> point)
+        internal EastNeighbourTestForSouth2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -439,11 +439,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestB : FSharpFunc<Tuple<int, int>, bool>
+    internal class WestNeighbourTestForSouth2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestB(Tuple<int, int> point)
+        internal WestNeighbourTestForSouth2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -455,11 +455,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class SouthNeighbourTestC : FSharpFunc<Tuple<int, int>, bool>
+    internal class SouthNeighbourTestFor2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal SouthNeighbourTestC(Tuple<int, int> point)
+        internal SouthNeighbourTestFor2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -471,11 +471,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class SouthNeighbourTestD : FSharpFunc<Tuple<int, int>, bool>
+    internal class SouthNeighbourTestFor1F : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal SouthNeighbourTestD(Tuple<int, int> point)
+        internal SouthNeighbourTestFor1F(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -487,11 +487,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestC : FSharpFunc<Tuple<int, int>, bool>
+    internal class WestNeighbourTestFor2N : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestC(Tuple<int, int> point)
+        internal WestNeighbourTestFor2N(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -503,11 +503,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class NorthNeighbourTestC : FSharpFunc<Tuple<int, int>, bool>
+    internal class NorthNeighbourTestForWest2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal NorthNeighbourTestC(Tuple<int, int> point)
+        internal NorthNeighbourTestForWest2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -519,11 +519,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestD : FSharpFunc<Tuple<int, int>, bool>
+    internal class SouthNeighbourTestForWest2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestD(Tuple<int, int> point)
+        internal SouthNeighbourTestForWest2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -535,11 +535,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestE : FSharpFunc<Tuple<int, int>, bool>
+    internal class WestNeighbourTestFor2B : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestE(Tuple<int, int> point)
+        internal WestNeighbourTestFor2B(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -551,11 +551,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestF : FSharpFunc<Tuple<int, int>, bool>
+    internal class WestNeighbourTestFor1F : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestF(Tuple<int, int> point)
+        internal WestNeighbourTestFor1F(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -567,11 +567,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class EastNeighbourTestF : FSharpFunc<Tuple<int, int>, bool>
+    internal class EastNeighbourTestForNorth2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal EastNeighbourTestF(Tuple<int, int> point)
+        internal EastNeighbourTestForNorth2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -583,11 +583,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestG : FSharpFunc<Tuple<int, int>, bool>
+    internal class WestNeighbourTestForNorth2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestG(Tuple<int, int> point)
+        internal WestNeighbourTestForNorth2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -599,11 +599,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class NorthNeighbourTestD : FSharpFunc<Tuple<int, int>, bool>
+    internal class NorthNeighbourTestFor2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal NorthNeighbourTestD(Tuple<int, int> point)
+        internal NorthNeighbourTestFor2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -615,11 +615,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class NorthNeighbourTestE : FSharpFunc<Tuple<int, int>, bool>
+    internal class NorthNeighbourTestFor1FAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal NorthNeighbourTestE(Tuple<int, int> point)
+        internal NorthNeighbourTestFor1FAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -631,11 +631,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class EastNeighbourTestG : FSharpFunc<Tuple<int, int>, bool>
+    internal class NorthNeighbourTestForEast2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal EastNeighbourTestG(Tuple<int, int> point)
+        internal NorthNeighbourTestForEast2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -647,11 +647,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestH : FSharpFunc<Tuple<int, int>, bool>
+    internal class SouthNeighbourTestForEast2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestH(Tuple<int, int> point)
+        internal SouthNeighbourTestForEast2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -663,11 +663,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class EastNeighbourTestH : FSharpFunc<Tuple<int, int>, bool>
+    internal class EastNeighbourTestFor2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal EastNeighbourTestH(Tuple<int, int> point)
+        internal EastNeighbourTestFor2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -679,11 +679,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class EastNeighbourTestI : FSharpFunc<Tuple<int, int>, bool>
+    internal class EastNeighbourTestFor1FAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal EastNeighbourTestI(Tuple<int, int> point)
+        internal EastNeighbourTestFor1FAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -695,11 +695,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class NorthNeighbourTestF : FSharpFunc<Tuple<int, int>, bool>
+    internal class EastNeighbourTestForSouth2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal NorthNeighbourTestF(Tuple<int, int> point)
+        internal EastNeighbourTestForSouth2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -711,11 +711,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestI : FSharpFunc<Tuple<int, int>, bool>
+    internal class WestNeighbourTestForSouth2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestI(Tuple<int, int> point)
+        internal WestNeighbourTestForSouth2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -727,11 +727,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestJ : FSharpFunc<Tuple<int, int>, bool>
+    internal class SouthNeighbourTestFor2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestJ(Tuple<int, int> point)
+        internal SouthNeighbourTestFor2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -743,11 +743,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestK : FSharpFunc<Tuple<int, int>, bool>
+    internal class SouthNeighbourTestFor1FAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestK(Tuple<int, int> point)
+        internal SouthNeighbourTestFor1FAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -759,11 +759,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class NorthNeighbourTestG : FSharpFunc<Tuple<int, int>, bool>
+    internal class NorthNeighbourTestForWest2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal NorthNeighbourTestG(Tuple<int, int> point)
+        internal NorthNeighbourTestForWest2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -775,11 +775,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestL : FSharpFunc<Tuple<int, int>, bool>
+    internal class SouthNeighbourTestForWest2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestL(Tuple<int, int> point)
+        internal SouthNeighbourTestForWest2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -791,11 +791,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestM : FSharpFunc<Tuple<int, int>, bool>
+    internal class WestNeighbourTestFor2BAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestM(Tuple<int, int> point)
+        internal WestNeighbourTestFor2BAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -807,11 +807,11 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class WestNeighbourTestN : FSharpFunc<Tuple<int, int>, bool>
+    internal class WestNeighbourTestFor1FAlone : FSharpFunc<Tuple<int, int>, bool>
     {
         public Tuple<int, int> point;
 
-        internal WestNeighbourTestN(Tuple<int, int> point)
+        internal WestNeighbourTestFor1FAlone(Tuple<int, int> point)
         {
             this.point = point;
         }
@@ -852,38 +852,38 @@ public static partial class tilingTools
                 {
                     if (string.Equals(direction, "North"))
                     {
-                        if (Exists(new NorthNeighbourTest(point), pointArray[polygonIndex]))
+                        if (Exists(new NorthNeighbourTestFor2N(point), pointArray[polygonIndex]))
                             glueType = "2N";
-                        else if ((!Exists(new EastNeighbourTest(point), currentArray) || !Exists(new WestNeighbourTest(point), currentArray)) && Exists(new NorthNeighbourAltTest(point), currentArray))
+                        else if ((!Exists(new EastNeighbourTestForNorth2B(point), currentArray) || !Exists(new WestNeighbourTestForNorth2B(point), currentArray)) && Exists(new NorthNeighbourTestFor2B(point), currentArray))
                             glueType = "2B";
-                        else if (Exists(new EastNeighbourAltTest(point), currentArray))
+                        else if (Exists(new NorthNeighbourTestFor1F(point), currentArray))
                             glueType = "1F";
                     }
                     else if (string.Equals(direction, "East"))
                     {
-                        if (Exists(new EastNeighbourTestB(point), pointArray[polygonIndex]))
+                        if (Exists(new EastNeighbourTestFor2N(point), pointArray[polygonIndex]))
                             glueType = "2N";
-                        else if ((!Exists(new NorthNeighbourTestB(point), currentArray) || !Exists(new SouthNeighbourTest(point), currentArray)) && Exists(new EastNeighbourTestC(point), currentArray))
+                        else if ((!Exists(new NorthNeighbourTestForEast2B(point), currentArray) || !Exists(new SouthNeighbourTestForEast2B(point), currentArray)) && Exists(new EastNeighbourTestFor2B(point), currentArray))
                             glueType = "2B";
-                        else if (Exists(new EastNeighbourTestD(point), currentArray))
+                        else if (Exists(new EastNeighbourTestFor1F(point), currentArray))
                             glueType = "1F";
                     }
                     else if (string.Equals(direction, "South"))
                     {
-                        if (Exists(new SouthNeighbourTestB(point), pointArray[polygonIndex]))
+                        if (Exists(new SouthNeighbourTestFor2N(point), pointArray[polygonIndex]))
                             glueType = "2N";
-                        else if ((!Exists(new EastNeighbourTestE(point), currentArray) || !Exists(new WestNeighbourTestB(point), currentArray)) && Exists(new SouthNeighbourTestC(point), currentArray))
+                        else if ((!Exists(new EastNeighbourTestForSouth2B(point), currentArray) || !Exists(new WestNeighbourTestForSouth2B(point), currentArray)) && Exists(new SouthNeighbourTestFor2B(point), currentArray))
                             glueType = "2B";
-                        else if (Exists(new SouthNeighbourTestD(point), currentArray))
+                        else if (Exists(new SouthNeighbourTestFor1F(point), currentArray))
                             glueType = "1F";
                     }
                     else if (string.Equals(direction, "West"))
                     {
-                        if (Exists(new WestNeighbourTestC(point), pointArray[polygonIndex]))
+                        if (Exists(new WestNeighbourTestFor2N(point), pointArray[polygonIndex]))
                             glueType = "2N";
-                        else if ((!Exists(new NorthNeighbourTestC(point), currentArray) || !Exists(new WestNeighbourTestD(point), currentArray)) && Exists(new WestNeighbourTestE(point), currentArray))
+                        else if ((!Exists(new NorthNeighbourTestForWest2B(point), currentArray) || !Exists(new SouthNeighbourTestForWest2B(point), currentArray)) && Exists(new WestNeighbourTestFor2B(point), currentArray))
                             glueType = "2B";
-                        else if (Exists(new WestNeighbourTestF(point), currentArray))
+                        else if (Exists(new WestNeighbourTestFor1F(point), currentArray))
                             glueType = "1F";
                     }
                 }
@@ -892,30 +892,30 @@ public static partial class tilingTools
             {
                 if (string.Equals(direction, "North"))
                 {
-                    if ((!Exists(new EastNeighbourTestF(point), currentArray) || !Exists(new WestNeighbourTestG(point), currentArray)) && Exists(new NorthNeighbourTestD(point), currentArray))
+                    if ((!Exists(new EastNeighbourTestForNorth2BAlone(point), currentArray) || !Exists(new WestNeighbourTestForNorth2BAlone(point), currentArray)) && Exists(new NorthNeighbourTestFor2BAlone(point), currentArray))
                         glueType = "2B";
-                    else if (Exists(new NorthNeighbourTestE(point), currentArray))
+                    else if (Exists(new NorthNeighbourTestFor1FAlone(point), currentArray))
                         glueType = "1F";
                 }
                 else if (string.Equals(direction, "East"))
                 {
-                    if ((!Exists(new EastNeighbourTestG(point), currentArray) || !Exists(new WestNeighbourTestH(point), currentArray)) && Exists(new EastNeighbourTestH(point), currentArray))
+                    if ((!Exists(new NorthNeighbourTestForEast2BAlone(point), currentArray) || !Exists(new SouthNeighbourTestForEast2BAlone(point), currentArray)) && Exists(new EastNeighbourTestFor2BAlone(point), currentArray))
                         glueType = "2B";
-                    else if (Exists(new EastNeighbourTestI(point), currentArray))
+                    else if (Exists(new EastNeighbourTestFor1FAlone(point), currentArray))
                         glueType = "1F";
                 }
                 else if (string.Equals(direction, "South"))
                 {
-                    if ((!Exists(new NorthNeighbourTestF(point), currentArray) || !Exists(new WestNeighbourTestI(point), currentArray)) && Exists(new WestNeighbourTestJ(point), currentArray))
+                    if ((!Exists(new EastNeighbourTestForSouth2BAlone(point), currentArray) || !Exists(new WestNeighbourTestForSouth2BAlone(point), currentArray)) && Exists(new SouthNeighbourTestFor2BAlone(point), currentArray))
                         glueType = "2B";
-                    else if (Exists(new WestNeighbourTestK(point), currentArray))
+                    else if (Exists(new SouthNeighbourTestFor1FAlone(point), currentArray))
                         glueType = "1F";
                 }
                 else if (string.Equals(direction, "West"))
                 {
-                    if ((!Exists(new NorthNeighbourTestG(point), currentArray) || !Exists(new WestNeighbourTestL(point), currentArray)) && Exists(new WestNeighbourTestM(point), currentArray))
+                    if ((!Exists(new NorthNeighbourTestForWest2BAlone(point), currentArray) || !Exists(new SouthNeighbourTestForWest2BAlone(point), currentArray)) && Exists(new WestNeighbourTestFor2BAlone(point), currentArray))
                         glueType = "2B";
-                    else if (Exists(new WestNeighbourTestN(point), currentArray))
+                    else if (Exists(new WestNeighbourTestFor1FAlone(point), currentArray))
                         glueType = "1F";
                 }
             }
