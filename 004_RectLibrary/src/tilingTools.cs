@@ -24,44 +24,42 @@ public static partial class tilingTools
         tilingTools.conWindow.addText(text);
     }
 
-    public static Tuple<int, int>[][] sortVertices(Tuple<int, int>[][] V)
+    public static Tuple<int, int>[][] sortVertices(Tuple<int, int>[][] rectangles)
     {
-        Tuple<int, int>[][] v = V;
-        int num = v.GetLength(0);
-        Tuple<int, int>[][] tupleArrays = new Tuple<int, int>[0][];
-        for (int i = 0; i <= num - 1; i++)
+        int count = rectangles.GetLength(0);
+        Tuple<int, int>[][] cornerSets = new Tuple<int, int>[0][];
+        for (int i = 0; i <= count - 1; i++)
         {
-            Tuple<int, int>[] item = ArrayModule.Sort<Tuple<int, int>>(v[i]);
-            Tuple<int, int>[] tupleArrays1 = new Tuple<int, int>[] { ArrayModule.Find<Tuple<int, int>>(new tilingTools.TopLeftCornerTest(item), item), item[item.GetLength(0) + -1], ArrayModule.Find<Tuple<int, int>>(new tilingTools.BottomRightCornerTest(item), item), item[0] };
-            tupleArrays = ArrayModule.Append<Tuple<int, int>[]>(tupleArrays, new Tuple<int, int>[][] { tupleArrays1 });
+            Tuple<int, int>[] sorted = ArrayModule.Sort<Tuple<int, int>>(rectangles[i]);
+            Tuple<int, int>[] corners = new Tuple<int, int>[] { ArrayModule.Find<Tuple<int, int>>(new tilingTools.TopLeftCornerTest(sorted), sorted), sorted[sorted.GetLength(0) + -1], ArrayModule.Find<Tuple<int, int>>(new tilingTools.BottomRightCornerTest(sorted), sorted), sorted[0] };
+            cornerSets = ArrayModule.Append<Tuple<int, int>[]>(cornerSets, new Tuple<int, int>[][] { corners });
         }
-        Tuple<int, int>[][] tupleArrays2 = new Tuple<int, int>[0][];
-        for (int i = 0; i <= num - 1; i++)
+        Tuple<int, int>[][] cornerCells = new Tuple<int, int>[0][];
+        for (int i = 0; i <= count - 1; i++)
         {
-            Tuple<int, int>[] item = tupleArrays[i];
-            int num1 = (from el in item select el.Item1).Max();
-            int num2 = (from el in item select el.Item2).Max();
+            Tuple<int, int>[] corners = cornerSets[i];
+            int maxX = (from el in corners select el.Item1).Max();
+            int maxY = (from el in corners select el.Item2).Max();
             for (int j = 0; j < 3 + 1; j++)
             {
-                if (Operators.Fst(item[j]) == num1 && Operators.Snd(item[j]) == num2)
-                    item[j] = new Tuple<int, int>(Operators.Fst(item[j]) - 1, Operators.Snd(item[j]) - 1);
-                else if (Operators.Fst(item[j]) == num1)
-                    item[j] = new Tuple<int, int>(Operators.Fst(item[j]) - 1, Operators.Snd(item[j]));
-                if (Operators.Snd(item[j]) == num2)
-                    item[j] = new Tuple<int, int>(Operators.Fst(item[j]), Operators.Snd(item[j]) - 1);
+                if (Operators.Fst(corners[j]) == maxX && Operators.Snd(corners[j]) == maxY)
+                    corners[j] = new Tuple<int, int>(Operators.Fst(corners[j]) - 1, Operators.Snd(corners[j]) - 1);
+                else if (Operators.Fst(corners[j]) == maxX)
+                    corners[j] = new Tuple<int, int>(Operators.Fst(corners[j]) - 1, Operators.Snd(corners[j]));
+                if (Operators.Snd(corners[j]) == maxY)
+                    corners[j] = new Tuple<int, int>(Operators.Fst(corners[j]), Operators.Snd(corners[j]) - 1);
             }
-            tupleArrays2 = ArrayModule.Append<Tuple<int, int>[]>(tupleArrays2, new Tuple<int, int>[][] { item });
+            cornerCells = ArrayModule.Append<Tuple<int, int>[]>(cornerCells, new Tuple<int, int>[][] { corners });
         }
-        conTextAdd(string.Concat("newArray: ", ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Tuple<int, int>[][], string>>(new PrintfFormat<FSharpFunc<Tuple<int, int>[][], string>, Unit, string, string, Tuple<int, int>[][]>("%A")).Invoke(tupleArrays)));
-        conTextAdd(string.Concat("finishedArray: ", ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Tuple<int, int>[][], string>>(new PrintfFormat<FSharpFunc<Tuple<int, int>[][], string>, Unit, string, string, Tuple<int, int>[][]>("%A")).Invoke(tupleArrays2)));
-        return tupleArrays2;
+        conTextAdd(string.Concat("newArray: ", ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Tuple<int, int>[][], string>>(new PrintfFormat<FSharpFunc<Tuple<int, int>[][], string>, Unit, string, string, Tuple<int, int>[][]>("%A")).Invoke(cornerSets)));
+        conTextAdd(string.Concat("finishedArray: ", ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Tuple<int, int>[][], string>>(new PrintfFormat<FSharpFunc<Tuple<int, int>[][], string>, Unit, string, string, Tuple<int, int>[][]>("%A")).Invoke(cornerCells)));
+        return cornerCells;
     }
 
-    public static string[][] createTiles(Tuple<int, int>[][] V)
+    public static string[][] createTiles(Tuple<int, int>[][] rectangles)
     {
-        Tuple<int, int>[][] v = V;
-        int num = v.GetLength(0);
-        string[][] strArrays = new string[0][];
+        int count = rectangles.GetLength(0);
+        string[][] rectangleTiles = new string[0][];
 
         FSharpFunc<string, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>>>> detGlueType = new tilingTools.GlueTypeDetectorFactory();
         FSharpFunc<int, FSharpFunc<int, FSharpList<int>>> createXside = new tilingTools.XRangeBuilder();
@@ -69,21 +67,21 @@ public static partial class tilingTools
         FSharpFunc<Tuple<int, int>[], Tuple<int, int>[][]> drawBorders = new tilingTools.BorderBuilder(createXside, createYside);
         FSharpFunc<Tuple<int, int>[][], Tuple<int, int>[]> produceGrid = new tilingTools.GridProducer(createYside);
 
-        string[][] strArrays1 = new string[0][];
-        for (int i = 0; i <= num - 1; i++)
+        string[][] allTiles = new string[0][];
+        for (int i = 0; i <= count - 1; i++)
         {
-            Tuple<int, int>[] tupleArrays = produceGrid.Invoke(drawBorders.Invoke(v[i]));
-            Tuple<int, int>[][] tupleArrays1 = ArrayModule.Filter<Tuple<int, int>[]>(new tilingTools.NotEqualToRowFilter(v, i), v);
+            Tuple<int, int>[] grid = produceGrid.Invoke(drawBorders.Invoke(rectangles[i]));
+            Tuple<int, int>[][] otherRectangles = ArrayModule.Filter<Tuple<int, int>[]>(new tilingTools.NotEqualToRowFilter(rectangles, i), rectangles);
             FSharpFunc<Tuple<int, int>[], Tuple<int, int>[]> bordersToGrid = new tilingTools.BorderToGridPipeline(drawBorders, produceGrid);
-            Tuple<int, int>[][] tupleArrays2 = ArrayModule.Map<Tuple<int, int>[], Tuple<int, int>[]>(bordersToGrid, tupleArrays1);
-            FSharpFunc<Tuple<int, int>, string[]> buildTileRow = new tilingTools.TileRowBuilder(detGlueType, i, tupleArrays, tupleArrays2);
-            strArrays = ArrayModule.Map<Tuple<int, int>, string[]>(buildTileRow, tupleArrays);
-            strArrays1 = ArrayModule.Append<string[]>(strArrays1, strArrays);
+            Tuple<int, int>[][] otherGrids = ArrayModule.Map<Tuple<int, int>[], Tuple<int, int>[]>(bordersToGrid, otherRectangles);
+            FSharpFunc<Tuple<int, int>, string[]> buildTileRow = new tilingTools.TileRowBuilder(detGlueType, i, grid, otherGrids);
+            rectangleTiles = ArrayModule.Map<Tuple<int, int>, string[]>(buildTileRow, grid);
+            allTiles = ArrayModule.Append<string[]>(allTiles, rectangleTiles);
         }
 
         FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string[][], int>>>>> findTile = new tilingTools.MatchingTileIndexFinder();
 
-        string[][] finalTiles = ArrayModule.Copy<string[]>(strArrays1);
+        string[][] finalTiles = ArrayModule.Copy<string[]>(allTiles);
         string[][] stats = ArrayModule.Initialize<string[]>(ArrayModule.Length<string[]>(finalTiles), new tilingTools.TileRowFromCoordinates(finalTiles));
         int countA = 0;
         int countB = 0;
@@ -94,23 +92,23 @@ public static partial class tilingTools
             if (!string.Equals(finalTiles[j][3], "0X") && string.Equals(stats[j][3], ""))
             {
                 ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile north of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][3]);
-                int item3 = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "North", stats[j][1], stats[j][2], finalTiles[j][3], finalTiles);
+                int northIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "North", stats[j][1], stats[j][2], finalTiles[j][3], finalTiles);
                 if (string.Equals(finalTiles[j][3], "2N"))
                 {
                     stats[j][3] = string.Concat("A", (countA.ToString()));
-                    stats[item3][5] = string.Concat("A", (countA.ToString()), "c");
+                    stats[northIndex][5] = string.Concat("A", (countA.ToString()), "c");
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][3], "2B"))
                 {
                     stats[j][3] = string.Concat("B", (countB.ToString()));
-                    stats[item3][5] = string.Concat("B", (countB.ToString()), "c");
+                    stats[northIndex][5] = string.Concat("B", (countB.ToString()), "c");
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][3], "1F"))
                 {
                     stats[j][3] = string.Concat("F", (countF.ToString()));
-                    stats[item3][5] = string.Concat("F", (countF.ToString()), "c");
+                    stats[northIndex][5] = string.Concat("F", (countF.ToString()), "c");
                 }
             }
             else if (string.Equals(finalTiles[j][3], "0X") && string.Equals(stats[j][3], ""))
@@ -120,23 +118,23 @@ public static partial class tilingTools
             if (!string.Equals(finalTiles[j][4], "0X") && string.Equals(stats[j][4], ""))
             {
                 ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile east of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][4]);
-                int item4 = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "East", stats[j][1], stats[j][2], finalTiles[j][4], finalTiles);
+                int eastIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "East", stats[j][1], stats[j][2], finalTiles[j][4], finalTiles);
                 if (string.Equals(finalTiles[j][4], "2N"))
                 {
                     stats[j][4] = (string.Concat("A", (countA.ToString())));
-                    stats[item4][6] = (string.Concat("A", (countA.ToString()), "c"));
+                    stats[eastIndex][6] = (string.Concat("A", (countA.ToString()), "c"));
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][4], "2B"))
                 {
                     stats[j][4] = (string.Concat("B", (countB.ToString())));
-                    stats[item4][6] = (string.Concat("B", (countB.ToString()), "c"));
+                    stats[eastIndex][6] = (string.Concat("B", (countB.ToString()), "c"));
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][4], "1F"))
                 {
                     stats[j][4] = (string.Concat("F", (countF.ToString())));
-                    stats[item4][6] = (string.Concat("F", (countF.ToString()), "c"));
+                    stats[eastIndex][6] = (string.Concat("F", (countF.ToString()), "c"));
                 }
             }
             else if (string.Equals(finalTiles[j][4], "0X") && string.Equals(stats[j][4], ""))
@@ -146,23 +144,23 @@ public static partial class tilingTools
             if (!string.Equals(finalTiles[j][5], "0X") && string.Equals(stats[j][5], ""))
             {
                 ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile south of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][5]);
-                int item5 = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "South", stats[j][1], stats[j][2], finalTiles[j][5], finalTiles);
+                int southIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "South", stats[j][1], stats[j][2], finalTiles[j][5], finalTiles);
                 if (string.Equals(finalTiles[j][5], "2N"))
                 {
                     stats[j][5] = (string.Concat("A", (countA.ToString())));
-                    stats[item5][3] = (string.Concat("A", (countA.ToString()), "c"));
+                    stats[southIndex][3] = (string.Concat("A", (countA.ToString()), "c"));
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][5], "2B"))
                 {
                     stats[j][5] = (string.Concat("B", (countB.ToString())));
-                    stats[item5][3] = (string.Concat("B", (countB.ToString()), "c"));
+                    stats[southIndex][3] = (string.Concat("B", (countB.ToString()), "c"));
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][5], "1F"))
                 {
                     stats[j][5] = (string.Concat("F", (countF.ToString())));
-                    stats[item5][3] = (string.Concat("F", (countF.ToString()), "c"));
+                    stats[southIndex][3] = (string.Concat("F", (countF.ToString()), "c"));
                 }
             }
             else if (string.Equals(finalTiles[j][5], "0X") && string.Equals(stats[j][5], ""))
@@ -172,23 +170,23 @@ public static partial class tilingTools
             if (!string.Equals(finalTiles[j][6], "0X") && string.Equals(stats[j][6], ""))
             {
                 ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile west of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][6]);
-                int item6 = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "West", stats[j][1], stats[j][2], finalTiles[j][6], finalTiles);
+                int westIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "West", stats[j][1], stats[j][2], finalTiles[j][6], finalTiles);
                 if (string.Equals(finalTiles[j][6], "2N"))
                 {
                     stats[j][6] = (string.Concat("A", (countA.ToString())));
-                    stats[item6][4] = (string.Concat("A", (countA.ToString()), "c"));
+                    stats[westIndex][4] = (string.Concat("A", (countA.ToString()), "c"));
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][6], "2B"))
                 {
                     stats[j][6] = (string.Concat("B", (countB.ToString())));
-                    stats[item6][4] = (string.Concat("B", (countB.ToString()), "c"));
+                    stats[westIndex][4] = (string.Concat("B", (countB.ToString()), "c"));
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][6], "1F"))
                 {
                     stats[j][6] = (string.Concat("F", (countF.ToString())));
-                    stats[item6][4] = (string.Concat("F", (countF.ToString()), "c"));
+                    stats[westIndex][4] = (string.Concat("F", (countF.ToString()), "c"));
                 }
             }
             else if (string.Equals(finalTiles[j][6], "0X") && string.Equals(stats[j][6], ""))
@@ -196,13 +194,10 @@ public static partial class tilingTools
                 stats[j][6] = ("N0X");
             }
         }
-        string[][] item = stats;
-        string[][] strArrays4 = new string[][] {
+        string[][] statistics = new string[][] {
         new string[] { "Statistics:", "A = ", (countA.ToString()), "B = ", (countB.ToString()), "F = ", (countF + 1).ToString() }, };
 
-        strArrays = ArrayModule.Append<string[]>(item, strArrays4);
-        string[][] strArrays5 = strArrays;
-        return strArrays5;
+        return ArrayModule.Append<string[]>(stats, statistics);
     }
 
     [CompilationMapping(SourceConstructFlags.Value)]
@@ -841,49 +836,49 @@ public static partial class tilingTools
             return ArrayModule.TryFind<Tuple<int, int>>(test, points) != null;
         }
 
-        public override string Invoke(Tuple<int, int>[] currentArray, Tuple<int, int>[][] pointArray)
+        public override string Invoke(Tuple<int, int>[] grid, Tuple<int, int>[][] otherGrids)
         {
             Tuple<int, int> point = new Tuple<int, int>(OriginX, OriginY);
             string glueType = "0X";
-            int count = pointArray.GetLength(0);
-            if (pointArray.GetLength(0) != 0)
+            int count = otherGrids.GetLength(0);
+            if (otherGrids.GetLength(0) != 0)
             {
                 for (int polygonIndex = 0; polygonIndex <= count - 1; polygonIndex++)
                 {
                     if (string.Equals(direction, "North"))
                     {
-                        if (Exists(new NorthNeighbourTestFor2N(point), pointArray[polygonIndex]))
+                        if (Exists(new NorthNeighbourTestFor2N(point), otherGrids[polygonIndex]))
                             glueType = "2N";
-                        else if ((!Exists(new EastNeighbourTestForNorth2B(point), currentArray) || !Exists(new WestNeighbourTestForNorth2B(point), currentArray)) && Exists(new NorthNeighbourTestFor2B(point), currentArray))
+                        else if ((!Exists(new EastNeighbourTestForNorth2B(point), grid) || !Exists(new WestNeighbourTestForNorth2B(point), grid)) && Exists(new NorthNeighbourTestFor2B(point), grid))
                             glueType = "2B";
-                        else if (Exists(new NorthNeighbourTestFor1F(point), currentArray))
+                        else if (Exists(new NorthNeighbourTestFor1F(point), grid))
                             glueType = "1F";
                     }
                     else if (string.Equals(direction, "East"))
                     {
-                        if (Exists(new EastNeighbourTestFor2N(point), pointArray[polygonIndex]))
+                        if (Exists(new EastNeighbourTestFor2N(point), otherGrids[polygonIndex]))
                             glueType = "2N";
-                        else if ((!Exists(new NorthNeighbourTestForEast2B(point), currentArray) || !Exists(new SouthNeighbourTestForEast2B(point), currentArray)) && Exists(new EastNeighbourTestFor2B(point), currentArray))
+                        else if ((!Exists(new NorthNeighbourTestForEast2B(point), grid) || !Exists(new SouthNeighbourTestForEast2B(point), grid)) && Exists(new EastNeighbourTestFor2B(point), grid))
                             glueType = "2B";
-                        else if (Exists(new EastNeighbourTestFor1F(point), currentArray))
+                        else if (Exists(new EastNeighbourTestFor1F(point), grid))
                             glueType = "1F";
                     }
                     else if (string.Equals(direction, "South"))
                     {
-                        if (Exists(new SouthNeighbourTestFor2N(point), pointArray[polygonIndex]))
+                        if (Exists(new SouthNeighbourTestFor2N(point), otherGrids[polygonIndex]))
                             glueType = "2N";
-                        else if ((!Exists(new EastNeighbourTestForSouth2B(point), currentArray) || !Exists(new WestNeighbourTestForSouth2B(point), currentArray)) && Exists(new SouthNeighbourTestFor2B(point), currentArray))
+                        else if ((!Exists(new EastNeighbourTestForSouth2B(point), grid) || !Exists(new WestNeighbourTestForSouth2B(point), grid)) && Exists(new SouthNeighbourTestFor2B(point), grid))
                             glueType = "2B";
-                        else if (Exists(new SouthNeighbourTestFor1F(point), currentArray))
+                        else if (Exists(new SouthNeighbourTestFor1F(point), grid))
                             glueType = "1F";
                     }
                     else if (string.Equals(direction, "West"))
                     {
-                        if (Exists(new WestNeighbourTestFor2N(point), pointArray[polygonIndex]))
+                        if (Exists(new WestNeighbourTestFor2N(point), otherGrids[polygonIndex]))
                             glueType = "2N";
-                        else if ((!Exists(new NorthNeighbourTestForWest2B(point), currentArray) || !Exists(new SouthNeighbourTestForWest2B(point), currentArray)) && Exists(new WestNeighbourTestFor2B(point), currentArray))
+                        else if ((!Exists(new NorthNeighbourTestForWest2B(point), grid) || !Exists(new SouthNeighbourTestForWest2B(point), grid)) && Exists(new WestNeighbourTestFor2B(point), grid))
                             glueType = "2B";
-                        else if (Exists(new WestNeighbourTestFor1F(point), currentArray))
+                        else if (Exists(new WestNeighbourTestFor1F(point), grid))
                             glueType = "1F";
                     }
                 }
@@ -892,30 +887,30 @@ public static partial class tilingTools
             {
                 if (string.Equals(direction, "North"))
                 {
-                    if ((!Exists(new EastNeighbourTestForNorth2BAlone(point), currentArray) || !Exists(new WestNeighbourTestForNorth2BAlone(point), currentArray)) && Exists(new NorthNeighbourTestFor2BAlone(point), currentArray))
+                    if ((!Exists(new EastNeighbourTestForNorth2BAlone(point), grid) || !Exists(new WestNeighbourTestForNorth2BAlone(point), grid)) && Exists(new NorthNeighbourTestFor2BAlone(point), grid))
                         glueType = "2B";
-                    else if (Exists(new NorthNeighbourTestFor1FAlone(point), currentArray))
+                    else if (Exists(new NorthNeighbourTestFor1FAlone(point), grid))
                         glueType = "1F";
                 }
                 else if (string.Equals(direction, "East"))
                 {
-                    if ((!Exists(new NorthNeighbourTestForEast2BAlone(point), currentArray) || !Exists(new SouthNeighbourTestForEast2BAlone(point), currentArray)) && Exists(new EastNeighbourTestFor2BAlone(point), currentArray))
+                    if ((!Exists(new NorthNeighbourTestForEast2BAlone(point), grid) || !Exists(new SouthNeighbourTestForEast2BAlone(point), grid)) && Exists(new EastNeighbourTestFor2BAlone(point), grid))
                         glueType = "2B";
-                    else if (Exists(new EastNeighbourTestFor1FAlone(point), currentArray))
+                    else if (Exists(new EastNeighbourTestFor1FAlone(point), grid))
                         glueType = "1F";
                 }
                 else if (string.Equals(direction, "South"))
                 {
-                    if ((!Exists(new EastNeighbourTestForSouth2BAlone(point), currentArray) || !Exists(new WestNeighbourTestForSouth2BAlone(point), currentArray)) && Exists(new SouthNeighbourTestFor2BAlone(point), currentArray))
+                    if ((!Exists(new EastNeighbourTestForSouth2BAlone(point), grid) || !Exists(new WestNeighbourTestForSouth2BAlone(point), grid)) && Exists(new SouthNeighbourTestFor2BAlone(point), grid))
                         glueType = "2B";
-                    else if (Exists(new SouthNeighbourTestFor1FAlone(point), currentArray))
+                    else if (Exists(new SouthNeighbourTestFor1FAlone(point), grid))
                         glueType = "1F";
                 }
                 else if (string.Equals(direction, "West"))
                 {
-                    if ((!Exists(new NorthNeighbourTestForWest2BAlone(point), currentArray) || !Exists(new SouthNeighbourTestForWest2BAlone(point), currentArray)) && Exists(new WestNeighbourTestFor2BAlone(point), currentArray))
+                    if ((!Exists(new NorthNeighbourTestForWest2BAlone(point), grid) || !Exists(new SouthNeighbourTestForWest2BAlone(point), grid)) && Exists(new WestNeighbourTestFor2BAlone(point), grid))
                         glueType = "2B";
-                    else if (Exists(new WestNeighbourTestFor1FAlone(point), currentArray))
+                    else if (Exists(new WestNeighbourTestFor1FAlone(point), grid))
                         glueType = "1F";
                 }
             }
@@ -930,9 +925,9 @@ public static partial class tilingTools
         {
         }
 
-        public override FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>> Invoke(string direction, Tuple<int, int> tupledArg)
+        public override FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>> Invoke(string direction, Tuple<int, int> point)
         {
-            return new GlueTypeDetector(direction, tupledArg.Item1, tupledArg.Item2);
+            return new GlueTypeDetector(direction, point.Item1, point.Item2);
         }
     }
 
@@ -1112,9 +1107,8 @@ public static partial class tilingTools
             this.createYside = createYside;
         }
 
-        public override Tuple<int, int>[][] Invoke(Tuple<int, int>[] V)
+        public override Tuple<int, int>[][] Invoke(Tuple<int, int>[] vertices)
         {
-            Tuple<int, int>[] vertices = V;
             Tuple<int, int>[][] borders = new Tuple<int, int>[0][];
             Tuple<int, int>[] closedVertices = ArrayModule.Append<Tuple<int, int>>(vertices, new Tuple<int, int>[] { vertices[0] });
             int count = closedVertices.Length;
@@ -1145,12 +1139,12 @@ public static partial class tilingTools
     }
 
     [Serializable]
-    internal class VerticalEdgePointCopy : FSharpFunc<int, Tuple<int, int>>
+    internal class GridColumnPoint : FSharpFunc<int, Tuple<int, int>>
     {
         public int FixedX;
         public FSharpList<int> side;
 
-        internal VerticalEdgePointCopy(int fixedX, FSharpList<int> side)
+        internal GridColumnPoint(int fixedX, FSharpList<int> side)
         {
             this.FixedX = fixedX;
             this.side = side;
@@ -1185,7 +1179,7 @@ public static partial class tilingTools
                 if (x0 == x1)
                 {
                     FSharpList<int> side = FSharpFunc<int, int>.InvokeFast<FSharpList<int>>(createYside, y0, y1);
-                    Tuple<int, int>[] column = ArrayModule.Initialize<Tuple<int, int>>(side.Length, new VerticalEdgePointCopy(x0, side));
+                    Tuple<int, int>[] column = ArrayModule.Initialize<Tuple<int, int>>(side.Length, new GridColumnPoint(x0, side));
                     grid = ArrayModule.Append<Tuple<int, int>>(grid, column);
                 }
                 else
@@ -1238,28 +1232,27 @@ public static partial class tilingTools
     {
         public FSharpFunc<string, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>>>> detGlueType;
         public int Index;
-        public Tuple<int, int>[] currentArray;
-        public Tuple<int, int>[][] pointsArray;
+        public Tuple<int, int>[] grid;
+        public Tuple<int, int>[][] otherGrids;
 
-        internal TileRowBuilder(FSharpFunc<string, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>>>> detGlueType, int index, Tuple<int, int>[] currentArray, Tuple<int, int>[][] pointsArray)
+        internal TileRowBuilder(FSharpFunc<string, FSharpFunc<Tuple<int, int>, FSharpFunc<Tuple<int, int>[], FSharpFunc<Tuple<int, int>[][], string>>>> detGlueType, int index, Tuple<int, int>[] grid, Tuple<int, int>[][] otherGrids)
         {
             this.detGlueType = detGlueType;
             this.Index = index;
-            this.currentArray = currentArray;
-            this.pointsArray = pointsArray;
+            this.grid = grid;
+            this.otherGrids = otherGrids;
         }
 
-        public override string[] Invoke(Tuple<int, int> tupledArg)
+        public override string[] Invoke(Tuple<int, int> point)
         {
-            Tuple<int, int> point = new Tuple<int, int>(tupledArg.Item1, tupledArg.Item2);
             string[] row = new string[7];
             row[0] = string.Concat("B", Index.ToString(CultureInfo.InvariantCulture));
             row[1] = Operators.Fst(point).ToString(CultureInfo.InvariantCulture);
             row[2] = Operators.Snd(point).ToString(CultureInfo.InvariantCulture);
-            row[3] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "North", point, currentArray, pointsArray);
-            row[4] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "East", point, currentArray, pointsArray);
-            row[5] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "South", point, currentArray, pointsArray);
-            row[6] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "West", point, currentArray, pointsArray);
+            row[3] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "North", point, grid, otherGrids);
+            row[4] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "East", point, grid, otherGrids);
+            row[5] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "South", point, grid, otherGrids);
+            row[6] = FSharpFunc<string, Tuple<int, int>>.InvokeFast<Tuple<int, int>[], Tuple<int, int>[][], string>(detGlueType, "West", point, grid, otherGrids);
             return row;
         }
     }
