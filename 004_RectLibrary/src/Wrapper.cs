@@ -61,7 +61,7 @@ public static class Wrapper
     {
         int position = tileID.IndexOf('x');
         int x = LanguagePrimitives.ParseInt32(tileID.Substring(1, position - 1));
-        int y = LanguagePrimitives.ParseInt32(tileID.Substring(position + 1, tileID.Length - 1 - (position + 1) + 1));
+        int y = LanguagePrimitives.ParseInt32(tileID.Substring(position + 1));
         return ArrayModule.Append(listTiles, new Tuple<int,int>[]{new Tuple<int,int> (x, y)});
     
     }
@@ -69,7 +69,7 @@ public static class Wrapper
     {
         int position = tileID.IndexOf('x');
         int x = LanguagePrimitives.ParseInt32(tileID.Substring(1, position - 1));
-        int y = LanguagePrimitives.ParseInt32(tileID.Substring(position + 1, tileID.Length - 1 - (position + 1) + 1));
+        int y = LanguagePrimitives.ParseInt32(tileID.Substring(position + 1));
         
         int removeIndex = ArrayModule.FindIndex(FSharpFunc<Tuple<int,int>, bool>.FromConverter(elem =>
             elem.Item1 == x && elem.Item2 == y), listTiles);

@@ -166,7 +166,7 @@ public static partial class produceOutput
 
             // glue info
             string tileInfo = "<td style=\"border-bottom: thin solid black;\">"; // each cell should have the HTML necessary to generate it, plus glue info as text
-            for (int j = 3; j <= 0 + 6; j++)
+            for (int j = 3; j <= 6; j++)
             {
                 string tileSide = "";
                 if (j == 3)
@@ -278,7 +278,7 @@ public static partial class produceOutput
             int[] classInputs = new int[] { classA, classB, classF }; // corresponds to classification above
 
             int[] glueAmounts = ArrayModule.ZeroCreate<int>(3); // store our found values for glue requirements
-            for (int i = 0; i < 0 + 3; i++)        // for each class
+            for (int i = 0; i < 3; i++)        // for each class
             {
                 if (classInputs[i] == 0) continue;  // no glues of this class: length stays 0, no rows
                 double c1 = FSvars.c1(classtify[i]);

@@ -31,7 +31,7 @@ public static partial class tilingTools
         for (int i = 0; i <= count - 1; i++)
         {
             Tuple<int, int>[] sorted = ArrayModule.Sort<Tuple<int, int>>(rectangles[i]);
-            Tuple<int, int>[] corners = new Tuple<int, int>[] { ArrayModule.Find<Tuple<int, int>>(new tilingTools.TopLeftCornerTest(sorted), sorted), sorted[sorted.GetLength(0) + -1], ArrayModule.Find<Tuple<int, int>>(new tilingTools.BottomRightCornerTest(sorted), sorted), sorted[0] };
+            Tuple<int, int>[] corners = new Tuple<int, int>[] { ArrayModule.Find<Tuple<int, int>>(new tilingTools.TopLeftCornerTest(sorted), sorted), sorted[sorted.GetLength(0) - 1], ArrayModule.Find<Tuple<int, int>>(new tilingTools.BottomRightCornerTest(sorted), sorted), sorted[0] };
             cornerSets = ArrayModule.Append<Tuple<int, int>[]>(cornerSets, new Tuple<int, int>[][] { corners });
         }
         Tuple<int, int>[][] cornerCells = new Tuple<int, int>[0][];
@@ -40,7 +40,7 @@ public static partial class tilingTools
             Tuple<int, int>[] corners = cornerSets[i];
             int maxX = (from el in corners select el.Item1).Max();
             int maxY = (from el in corners select el.Item2).Max();
-            for (int j = 0; j < 3 + 1; j++)
+            for (int j = 0; j < 4; j++)
             {
                 if (Operators.Fst(corners[j]) == maxX && Operators.Snd(corners[j]) == maxY)
                     corners[j] = new Tuple<int, int>(Operators.Fst(corners[j]) - 1, Operators.Snd(corners[j]) - 1);
@@ -1114,7 +1114,7 @@ public static partial class tilingTools
             int count = closedVertices.Length;
             tilingTools.conWindow.addText(string.Concat("Determining " + (count - 1).ToString(CultureInfo.InvariantCulture), " borders..."));
             Tuple<int, int>[] border = new Tuple<int, int>[0];
-            for (int k = 1; k < 1 + 4; k++)
+            for (int k = 1; k <= 4; k++)
             {
                 tilingTools.conTextAdd(string.Concat("Determining border " + k.ToString(CultureInfo.InvariantCulture), "..."));
                 int x0 = Operators.Fst(closedVertices[k - 1]);
