@@ -95,25 +95,25 @@ public static partial class tilingTools
                 int northIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "North", stats[j][1], stats[j][2], finalTiles[j][3], finalTiles);
                 if (string.Equals(finalTiles[j][3], "2N"))
                 {
-                    stats[j][3] = string.Concat("A", (countA.ToString()));
-                    stats[northIndex][5] = string.Concat("A", (countA.ToString()), "c");
+                    stats[j][3] = string.Concat("A", countA.ToString());
+                    stats[northIndex][5] = string.Concat("A", countA.ToString(), "c");
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][3], "2B"))
                 {
-                    stats[j][3] = string.Concat("B", (countB.ToString()));
-                    stats[northIndex][5] = string.Concat("B", (countB.ToString()), "c");
+                    stats[j][3] = string.Concat("B", countB.ToString());
+                    stats[northIndex][5] = string.Concat("B", countB.ToString(), "c");
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][3], "1F"))
                 {
-                    stats[j][3] = string.Concat("F", (countF.ToString()));
-                    stats[northIndex][5] = string.Concat("F", (countF.ToString()), "c");
+                    stats[j][3] = string.Concat("F", countF.ToString());
+                    stats[northIndex][5] = string.Concat("F", countF.ToString(), "c");
                 }
             }
             else if (string.Equals(finalTiles[j][3], "0X") && string.Equals(stats[j][3], ""))
             {
-                stats[j][3] = ("N0X");
+                stats[j][3] = "N0X";
             }
             if (!string.Equals(finalTiles[j][4], "0X") && string.Equals(stats[j][4], ""))
             {
@@ -121,25 +121,25 @@ public static partial class tilingTools
                 int eastIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "East", stats[j][1], stats[j][2], finalTiles[j][4], finalTiles);
                 if (string.Equals(finalTiles[j][4], "2N"))
                 {
-                    stats[j][4] = (string.Concat("A", (countA.ToString())));
-                    stats[eastIndex][6] = (string.Concat("A", (countA.ToString()), "c"));
+                    stats[j][4] = string.Concat("A", countA.ToString());
+                    stats[eastIndex][6] = string.Concat("A", countA.ToString(), "c");
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][4], "2B"))
                 {
-                    stats[j][4] = (string.Concat("B", (countB.ToString())));
-                    stats[eastIndex][6] = (string.Concat("B", (countB.ToString()), "c"));
+                    stats[j][4] = string.Concat("B", countB.ToString());
+                    stats[eastIndex][6] = string.Concat("B", countB.ToString(), "c");
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][4], "1F"))
                 {
-                    stats[j][4] = (string.Concat("F", (countF.ToString())));
-                    stats[eastIndex][6] = (string.Concat("F", (countF.ToString()), "c"));
+                    stats[j][4] = string.Concat("F", countF.ToString());
+                    stats[eastIndex][6] = string.Concat("F", countF.ToString(), "c");
                 }
             }
             else if (string.Equals(finalTiles[j][4], "0X") && string.Equals(stats[j][4], ""))
             {
-                stats[j][4] = ("N0X");
+                stats[j][4] = "N0X";
             }
             if (!string.Equals(finalTiles[j][5], "0X") && string.Equals(stats[j][5], ""))
             {
@@ -147,25 +147,25 @@ public static partial class tilingTools
                 int southIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "South", stats[j][1], stats[j][2], finalTiles[j][5], finalTiles);
                 if (string.Equals(finalTiles[j][5], "2N"))
                 {
-                    stats[j][5] = (string.Concat("A", (countA.ToString())));
-                    stats[southIndex][3] = (string.Concat("A", (countA.ToString()), "c"));
+                    stats[j][5] = string.Concat("A", countA.ToString());
+                    stats[southIndex][3] = string.Concat("A", countA.ToString(), "c");
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][5], "2B"))
                 {
-                    stats[j][5] = (string.Concat("B", (countB.ToString())));
-                    stats[southIndex][3] = (string.Concat("B", (countB.ToString()), "c"));
+                    stats[j][5] = string.Concat("B", countB.ToString());
+                    stats[southIndex][3] = string.Concat("B", countB.ToString(), "c");
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][5], "1F"))
                 {
-                    stats[j][5] = (string.Concat("F", (countF.ToString())));
-                    stats[southIndex][3] = (string.Concat("F", (countF.ToString()), "c"));
+                    stats[j][5] = string.Concat("F", countF.ToString());
+                    stats[southIndex][3] = string.Concat("F", countF.ToString(), "c");
                 }
             }
             else if (string.Equals(finalTiles[j][5], "0X") && string.Equals(stats[j][5], ""))
             {
-                stats[j][5] = ("N0X");
+                stats[j][5] = "N0X";
             }
             if (!string.Equals(finalTiles[j][6], "0X") && string.Equals(stats[j][6], ""))
             {
@@ -173,29 +173,29 @@ public static partial class tilingTools
                 int westIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "West", stats[j][1], stats[j][2], finalTiles[j][6], finalTiles);
                 if (string.Equals(finalTiles[j][6], "2N"))
                 {
-                    stats[j][6] = (string.Concat("A", (countA.ToString())));
-                    stats[westIndex][4] = (string.Concat("A", (countA.ToString()), "c"));
+                    stats[j][6] = string.Concat("A", countA.ToString());
+                    stats[westIndex][4] = string.Concat("A", countA.ToString(), "c");
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][6], "2B"))
                 {
-                    stats[j][6] = (string.Concat("B", (countB.ToString())));
-                    stats[westIndex][4] = (string.Concat("B", (countB.ToString()), "c"));
+                    stats[j][6] = string.Concat("B", countB.ToString());
+                    stats[westIndex][4] = string.Concat("B", countB.ToString(), "c");
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][6], "1F"))
                 {
-                    stats[j][6] = (string.Concat("F", (countF.ToString())));
-                    stats[westIndex][4] = (string.Concat("F", (countF.ToString()), "c"));
+                    stats[j][6] = string.Concat("F", countF.ToString());
+                    stats[westIndex][4] = string.Concat("F", countF.ToString(), "c");
                 }
             }
             else if (string.Equals(finalTiles[j][6], "0X") && string.Equals(stats[j][6], ""))
             {
-                stats[j][6] = ("N0X");
+                stats[j][6] = "N0X";
             }
         }
         string[][] statistics = new string[][] {
-        new string[] { "Statistics:", "A = ", (countA.ToString()), "B = ", (countB.ToString()), "F = ", (countF + 1).ToString() }, };
+        new string[] { "Statistics:", "A = ", countA.ToString(), "B = ", countB.ToString(), "F = ", (countF + 1).ToString() }, };
 
         return ArrayModule.Append<string[]>(stats, statistics);
     }
