@@ -16,24 +16,24 @@ public static class Wrapper
         Tuple<int,int>[] lowerRight = new Tuple<int,int>[0];
         Tuple<int,int>[] upperRight = new Tuple<int,int>[0];
         Tuple<int,int>[] wrappedVertex = (Tuple<int,int>[])vertices.Clone();
-        bool cond = false;
-        bool startRight = false;
-        while(!(cond && startRight))
+        bool lowerDone = false;
+        bool upperDone = false;
+        while(!(lowerDone && upperDone))
         {
             Tuple<int,int>[] list = wrappedVertex;
-            if(!startRight)
+            if(!upperDone)
             {
                 int index1 = ArrayModule.SortBy(FSharpFunc<int, int>.FromConverter(i => list[i].Item1 + list[i].Item2 * maxY),
                     SeqModule.ToArray(Operators.CreateSequence(Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))))[0];
                 upperRight = ArrayModule.Append(upperRight, new Tuple<int,int>[] { list[index1] });
                 if(list[index1].Equals(endVertex))
                 {
-                    startRight = true;
+                    upperDone = true;
                 }
                 wrappedVertex = ArrayModule.Append(ArrayModule.GetSubArray(list, 0, index1),
                     ArrayModule.GetSubArray(list, index1 + 1, list.Length - index1 - 1));
             }
-            if(!cond)
+            if(!lowerDone)
             {
                 int index2 = ArrayModule.SortBy(FSharpFunc<int, int>.FromConverter(i => list[i].Item1 * maxX + list[i].Item2),
                     SeqModule.ToArray(Operators.CreateSequence(Operators.OperatorIntrinsics.RangeInt32(0, 1, list.Length - 1))))[0];
@@ -43,7 +43,7 @@ public static class Wrapper
                 lowerRight = ArrayModule.Append(lowerRight, new Tuple<int,int>[] { list[index2] });
                 if(list[index2].Equals(endVertex))
                 {
-                    cond = true;
+                    lowerDone = true;
                 }
                 wrappedVertex = ArrayModule.Append(ArrayModule.GetSubArray(list, 0, index2),
                     ArrayModule.GetSubArray(list, index2 + 1, list.Length - index2 - 1));
@@ -98,28 +98,28 @@ public static class Wrapper
         int sizeX = maxX - minX + 1;
         int sizeY = maxY - minY + 1;
         Tuple<int,int>[] shiftTiles = 
-            ArrayModule.Map(FSharpFunc<Tuple<int, int>, Tuple<int,int>>.FromConverter(tupledArg =>
-                new Tuple<int,int>(tupledArg.Item1 - minX, tupledArg.Item2 - minY)), listTiles);
+            ArrayModule.Map(FSharpFunc<Tuple<int, int>, Tuple<int,int>>.FromConverter(tile =>
+                new Tuple<int,int>(tile.Item1 - minX, tile.Item2 - minY)), listTiles);
         
         int[,] bMatrix = new int[sizeX, sizeY];
         for(int i =0; i < shiftTiles.Length; i += 1)
         {
-            int itemItem1 = shiftTiles[i].Item1;
-            int itemItem2 = shiftTiles[i].Item2;
-            bMatrix[itemItem1, itemItem2] = 1;
+            int x = shiftTiles[i].Item1;
+            int y = shiftTiles[i].Item2;
+            bMatrix[x, y] = 1;
         }
         return bMatrix;
     }
     
     public static Tuple<int,int>[] produceVertArray(string vertsIn)
     {
-        int[] intArray = new int[0];
+        int[] commaIndexArray = new int[0];
         int[] semiIndexArray = new int[]{-1};
         for(int jj = 0; jj < vertsIn.Length; jj += 1)
         {
             if(vertsIn[jj] == ',')
             {
-                intArray = ArrayModule.Append(intArray, new int[]{jj});
+                commaIndexArray = ArrayModule.Append(commaIndexArray, new int[]{jj});
             }
             else if(vertsIn[jj] == ';')
             {
@@ -129,10 +129,10 @@ public static class Wrapper
         // the last pair ends with the string
         semiIndexArray = ArrayModule.Append(semiIndexArray, new int[]{vertsIn.Length});
         Tuple<int,int>[] vertexArray = new Tuple<int,int>[]{};
-        for(int ii = 1; ii <= intArray.Length; ii += 1)
+        for(int ii = 1; ii <= commaIndexArray.Length; ii += 1)
         {
-            Tuple<int,int>[] tupleArray = new Tuple<int,int>[]{new Tuple<int,int>(LanguagePrimitives.ParseInt32(vertsIn.Substring(semiIndexArray[ii - 1] + 1, intArray[ii - 1] - semiIndexArray[ii - 1] - 1)), LanguagePrimitives.ParseInt32(vertsIn.Substring(intArray[ii - 1] + 1, semiIndexArray[ii] - intArray[ii - 1] - 1)))};
-            vertexArray = ArrayModule.Append(vertexArray, tupleArray);
+            Tuple<int,int>[] vertex = new Tuple<int,int>[]{new Tuple<int,int>(LanguagePrimitives.ParseInt32(vertsIn.Substring(semiIndexArray[ii - 1] + 1, commaIndexArray[ii - 1] - semiIndexArray[ii - 1] - 1)), LanguagePrimitives.ParseInt32(vertsIn.Substring(commaIndexArray[ii - 1] + 1, semiIndexArray[ii] - commaIndexArray[ii - 1] - 1)))};
+            vertexArray = ArrayModule.Append(vertexArray, vertex);
         }
         return vertexArray;
     
