@@ -6,51 +6,51 @@ namespace RectLibrary
     public static class findVertices
     {
 
-        public static Tuple<int, int>[] VertexFind(int[,] x)
+        public static Tuple<int, int>[] VertexFind(int[,] matrix)
         {
 
 
-            Tuple<int, int>[] emptyArray = new Tuple<int, int>[0];
+            Tuple<int, int>[] vertices = new Tuple<int, int>[0];
 
 
 
-            for (int i = 0; i <= x.Length - 1; i++)
+            for (int i = 0; i <= matrix.Length - 1; i++)
             {
 
                 //Up/down search ***********************************************************************
-                if (i < x.GetLength(0) - 1)
+                if (i < matrix.GetLength(0) - 1)
                 {
-                    if (x[i, 0] != x[i + 1, 0])
+                    if (matrix[i, 0] != matrix[i + 1, 0])
                     {
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>(i + 1, 0) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>(i + 1, 0) }).ToArray();
 
                     }
 
                 }
 
-                if (i % x.GetLength(0) == 0 && i < x.Length - (x.GetLength(0)))
+                if (i % matrix.GetLength(0) == 0 && i < matrix.Length - (matrix.GetLength(0)))
                 {
-                    if (x[0, i / x.GetLength(0)] != x[0, (i / x.GetLength(0)) + 1])
+                    if (matrix[0, i / matrix.GetLength(0)] != matrix[0, (i / matrix.GetLength(0)) + 1])
                     {
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>(0, (i / x.GetLength(0)) + 1) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>(0, (i / matrix.GetLength(0)) + 1) }).ToArray();
 
                     }
                 }
 
-                if (i % x.GetLength(0) == x.GetLength(0) - 1 && i < x.Length - (x.GetLength(0)))
+                if (i % matrix.GetLength(0) == matrix.GetLength(0) - 1 && i < matrix.Length - (matrix.GetLength(0)))
                 {
-                    if (x[x.GetLength(0) - 1, i / x.GetLength(0)] != x[x.GetLength(0) - 1, (i / x.GetLength(0)) + 1])
+                    if (matrix[matrix.GetLength(0) - 1, i / matrix.GetLength(0)] != matrix[matrix.GetLength(0) - 1, (i / matrix.GetLength(0)) + 1])
                     {
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((x.GetLength(0)), (i / x.GetLength(0)) + 1) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>((matrix.GetLength(0)), (i / matrix.GetLength(0)) + 1) }).ToArray();
 
                     }
                 }
 
-                if (i > x.Length - (x.GetLength(0)) - 1 && i < x.Length - 1)
+                if (i > matrix.Length - (matrix.GetLength(0)) - 1 && i < matrix.Length - 1)
                 {
-                    if (x[i % x.GetLength(0), (x.Length / x.GetLength(0) - 1)] != x[(i % x.GetLength(0)) + 1, ((x.Length / x.GetLength(0) - 1))])
+                    if (matrix[i % matrix.GetLength(0), (matrix.Length / matrix.GetLength(0) - 1)] != matrix[(i % matrix.GetLength(0)) + 1, ((matrix.Length / matrix.GetLength(0) - 1))])
                     {
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((i % x.GetLength(0)) + 1, ((x.Length / x.GetLength(0)))  ) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>((i % matrix.GetLength(0)) + 1, ((matrix.Length / matrix.GetLength(0)))  ) }).ToArray();
 
                     }
 
@@ -61,36 +61,36 @@ namespace RectLibrary
                 // Minimum / Maximum Value Vertex Search   +++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++
                
 
-                    if (i % x.GetLength(0) != x.GetLength(0) - 1 && i < x.Length - x.GetLength(0) - 1)
+                    if (i % matrix.GetLength(0) != matrix.GetLength(0) - 1 && i < matrix.Length - matrix.GetLength(0) - 1)
                     {
-                        int smallNumber = x[i % x.GetLength(0), i / x.GetLength(0)];
-                        int b = x[(i % x.GetLength(0)) + 1, i / x.GetLength(0)];
-                        int c = x[i % x.GetLength(0), i / x.GetLength(0) + 1];
-                        int d = x[(i % x.GetLength(0)) + 1, i / x.GetLength(0) + 1];
+                        int a = matrix[i % matrix.GetLength(0), i / matrix.GetLength(0)];
+                        int b = matrix[(i % matrix.GetLength(0)) + 1, i / matrix.GetLength(0)];
+                        int c = matrix[i % matrix.GetLength(0), i / matrix.GetLength(0) + 1];
+                        int d = matrix[(i % matrix.GetLength(0)) + 1, i / matrix.GetLength(0) + 1];
                          
-                        if (smallNumber == b && b == c && c != d)
+                        if (a == b && b == c && c != d)
                         {
 
-                            emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((i % x.GetLength(0) + 1), (i / x.GetLength(0) + 1)) }).ToArray();
+                            vertices = vertices.Concat(new[] { new Tuple<int, int>((i % matrix.GetLength(0) + 1), (i / matrix.GetLength(0) + 1)) }).ToArray();
 
                         }   
 
 
-                        else if (smallNumber == b && b == d && d != c)
+                        else if (a == b && b == d && d != c)
                         {
 
-                            emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((i % x.GetLength(0) + 1), (i / x.GetLength(0) + 1)) }).ToArray();
+                            vertices = vertices.Concat(new[] { new Tuple<int, int>((i % matrix.GetLength(0) + 1), (i / matrix.GetLength(0) + 1)) }).ToArray();
 
                         }
 
-                        else if (smallNumber == c && c == d && d != b)
+                        else if (a == c && c == d && d != b)
                         {
-                            emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((i % x.GetLength(0) + 1), (i / x.GetLength(0) + 1)) }).ToArray();
+                            vertices = vertices.Concat(new[] { new Tuple<int, int>((i % matrix.GetLength(0) + 1), (i / matrix.GetLength(0) + 1)) }).ToArray();
                         }
 
-                        else if (b == c && c == d && d != smallNumber)
+                        else if (b == c && c == d && d != a)
                         {
-                            emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((i % x.GetLength(0) + 1), (i / x.GetLength(0) + 1)) }).ToArray();
+                            vertices = vertices.Concat(new[] { new Tuple<int, int>((i % matrix.GetLength(0) + 1), (i / matrix.GetLength(0) + 1)) }).ToArray();
                         }
 
                         
@@ -98,27 +98,27 @@ namespace RectLibrary
 
 
                 //single pixel search ***********************************************************************
-                    if (i == 0 && x[0, 0] == 1)
+                    if (i == 0 && matrix[0, 0] == 1)
                     {
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>(0, 0) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>(0, 0) }).ToArray();
 
                     }
 
-                    if (i == x.GetLength(0) - 1 && x[x.GetLength(0) - 1, 0] == 1)
+                    if (i == matrix.GetLength(0) - 1 && matrix[matrix.GetLength(0) - 1, 0] == 1)
                     {
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((x.GetLength(0)), 0) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>((matrix.GetLength(0)), 0) }).ToArray();
 
                     }
 
-                    if (i == x.Length - x.GetLength(0) && x[0, ((x.Length / x.GetLength(0)) - 1)] == 1)
+                    if (i == matrix.Length - matrix.GetLength(0) && matrix[0, ((matrix.Length / matrix.GetLength(0)) - 1)] == 1)
                     {
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>(0, (x.Length / x.GetLength(0))) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>(0, (matrix.Length / matrix.GetLength(0))) }).ToArray();
 
                     }
 
-                    if (i == x.Length - 1 && x[(x.GetLength(0) - 1), ((x.Length / x.GetLength(0)) - 1)] == 1)
+                    if (i == matrix.Length - 1 && matrix[(matrix.GetLength(0) - 1), ((matrix.Length / matrix.GetLength(0)) - 1)] == 1)
                     {
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((x.GetLength(0)), (x.Length / x.GetLength(0) )) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>((matrix.GetLength(0)), (matrix.Length / matrix.GetLength(0) )) }).ToArray();
 
                     }
                 
@@ -127,79 +127,79 @@ namespace RectLibrary
                 
             }
 
-            Console.WriteLine("vertices: {0} ", "[|" + string.Join("; ", emptyArray.Select(t => t.ToString())) + "|]");
-            return emptyArray;
+            Console.WriteLine("vertices: {0} ", "[|" + string.Join("; ", vertices.Select(t => t.ToString())) + "|]");
+            return vertices;
         }
 
 
 
-        public static Tuple<int, int>[] ConcaveFilter(int[,] x, Tuple<int, int>[] a)
+        public static Tuple<int, int>[] ConcaveFilter(int[,] matrix, Tuple<int, int>[] vertices)
         {
 
-            Tuple<int, int>[] c;
+            Tuple<int, int>[] concave;
 
 
-            c = ConcaveVertexFind(x);
+            concave = ConcaveVertexFind(matrix);
          
-            String d = c.Aggregate("", (acc, tuple) => { return acc + tuple; });
+            String concaveText = concave.Aggregate("", (acc, tuple) => { return acc + tuple; });
         
 
-           Tuple<int, int>[] b = new Tuple<int, int>[0];
+           Tuple<int, int>[] filtered = new Tuple<int, int>[0];
 
-            for (int i = 0; i < a.Length; i++)
+            for (int i = 0; i < vertices.Length; i++)
             {
-                if (d.Contains(a[i].ToString()))
+                if (concaveText.Contains(vertices[i].ToString()))
                 {
-                    b = b.Concat(new[] { a[i] }).ToArray();
+                    filtered = filtered.Concat(new[] { vertices[i] }).ToArray();
                 }
             }
 
-            return b;
+            return filtered;
         }
 
 
 
-        public static Tuple<int, int>[] ConcaveVertexFind(int[,] x) 
+        public static Tuple<int, int>[] ConcaveVertexFind(int[,] matrix) 
         {
-            Tuple<int, int>[] emptyArray = new Tuple<int, int>[0];
+            Tuple<int, int>[] vertices = new Tuple<int, int>[0];
 
 
 
-            for (int k = 0; k <= x.Length - x.GetLength(0) - 1; k++) 
+            for (int k = 0; k <= matrix.Length - matrix.GetLength(0) - 1; k++) 
             {
-                if (k % x.GetLength(0) != x.GetLength(0) - 1)
+                if (k % matrix.GetLength(0) != matrix.GetLength(0) - 1)
                 {
 
 
-                    int a = x[k % x.GetLength(0), k / x.GetLength(0)];
-                    int b = x[(k % x.GetLength(0)) + 1, k / x.GetLength(0)];
-                    int c = x[k % x.GetLength(0), k / x.GetLength(0) + 1];
-                    int d = x[k % x.GetLength(0) + 1, k / x.GetLength(0) + 1];
+                    int a = matrix[k % matrix.GetLength(0), k / matrix.GetLength(0)];
+                    int b = matrix[(k % matrix.GetLength(0)) + 1, k / matrix.GetLength(0)];
+                    int c = matrix[k % matrix.GetLength(0), k / matrix.GetLength(0) + 1];
+                    int d = matrix[k % matrix.GetLength(0) + 1, k / matrix.GetLength(0) + 1];
 
 
                     if ((a == b && b == c && c != d) && d == 0)   // the differing cell must be 0 for a concave point
                     {
 
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((k % x.GetLength(0) + 1), (k / x.GetLength(0) + 1)) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>((k % matrix.GetLength(0) + 1), (k / matrix.GetLength(0) + 1)) }).ToArray();
 
                     }
 
                 
                     else if ((a == b && b == d && d != c) && c == 0)
                     {
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((k % x.GetLength(0) + 1), (k / x.GetLength(0) + 1)) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>((k % matrix.GetLength(0) + 1), (k / matrix.GetLength(0) + 1)) }).ToArray();
                     }
 
                   
                     else if ((a == c && c == d && d != b) && b == 0)
                     {
 
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((k % x.GetLength(0) + 1), (k / x.GetLength(0) + 1)) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>((k % matrix.GetLength(0) + 1), (k / matrix.GetLength(0) + 1)) }).ToArray();
                     }
                    
                     else if ((b == c && c == d && d != a) && a == 0)
                     {
-                        emptyArray = emptyArray.Concat(new[] { new Tuple<int, int>((k % x.GetLength(0) + 1), (k / x.GetLength(0) + 1)) }).ToArray();
+                        vertices = vertices.Concat(new[] { new Tuple<int, int>((k % matrix.GetLength(0) + 1), (k / matrix.GetLength(0) + 1)) }).ToArray();
                     }
 
 
@@ -207,7 +207,7 @@ namespace RectLibrary
 
                 }
             }
-            return emptyArray;
+            return vertices;
         }
 
 
