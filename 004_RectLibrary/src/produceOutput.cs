@@ -274,21 +274,20 @@ public static partial class produceOutput
         // recalculation of glues to check complexity
         if (lengthA == 0 && lengthB == 0 && lengthF == 0)
         {
-            int[] classtify = new int[] { 3, 3, 2 };
+            int[] deltas = new int[] { 3, 3, 2 };
             int[] classInputs = new int[] { classA, classB, classF }; // corresponds to classification above
 
             int[] glueAmounts = ArrayModule.ZeroCreate<int>(3); // store our found values for glue requirements
             for (int i = 0; i < 3; i++)        // for each class
             {
                 if (classInputs[i] == 0) continue;  // no glues of this class: length stays 0, no rows
-                double c1 = FSvars.c1(classtify[i]);
+                double c1 = FSvars.c1(deltas[i]);
                 double c_star = FSvars.c_star(c1);
                 double c2 = FSvars.c2(c1, c_star);
                 int k = FSvars.k<int>(3, 3);
                 int l = FSvars.l_star(classInputs[i], k, c1, c2); // for stage 1 of optimization (set class and k)
 
-                int br = ExpCount.findOptimalL(classInputs[i], l, 3, 3);
-                glueAmounts[i] = br;
+                glueAmounts[i] = ExpCount.findOptimalL(classInputs[i], l, 3, 3);
             }
             lengthA = glueAmounts[0];
             lengthB = glueAmounts[1];
