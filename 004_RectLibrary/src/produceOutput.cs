@@ -316,7 +316,7 @@ public static partial class produceOutput
     {
         var cg_time = Stopwatch.StartNew();
 
-        File.WriteAllText(@"" + filename, reportWrapper(tilesWithInfo, lengthA, lengthB, lengthF)); // take entire output via reportWrapper and output it as a string
+        File.WriteAllText(filename, reportWrapper(tilesWithInfo, lengthA, lengthB, lengthF)); // take entire output via reportWrapper and output it as a string
         cg_time.Stop();
         tilingTools.conTextAdd(">> Report generated in: " + cg_time.Elapsed.TotalMilliseconds.ToString(CultureInfo.InvariantCulture) + "milliseconds");
     }

@@ -12,8 +12,7 @@ namespace DnaTiling
         // class initialiser
         static TileLayouts()
         {
-            consoleApp.consoleWindow window = new consoleApp.consoleWindow();
-            Console = window;
+            Console = new consoleApp.consoleWindow();
 
             Console.Show();
             Console.addText("RectLibrary console: \n---------------------------------------");
