@@ -5,9 +5,9 @@ using System.IO;
 
 public static class Wrapper
 {
-    public static Tuple<int,int>[] testGiftWrap {get {return DnaTiling.TilingData.EdgeTable;}}
-    public static Tuple<int,int>[][] testCreateTiles {get {return DnaTiling.TilingData.TemplateSets;}}
-    public static Tuple<int,int>[][] Ltest {get {return DnaTiling.TilingData.AlternateSets;}}
+    public static Tuple<int,int>[] testGiftWrap {get {return DnaTiling.TilingData.GiftWrapVertices;}}
+    public static Tuple<int,int>[][] testCreateTiles {get {return DnaTiling.TilingData.CreateTilesRectangles;}}
+    public static Tuple<int,int>[][] Ltest {get {return DnaTiling.TilingData.LRectangles;}}
     public static Tuple<int,int>[][] seperateTopRight(Tuple<int,int>[] vertices)
     {
         int maxX = ArrayModule.Max(ArrayModule.Map(FSharpFunc<Tuple<int,int>, int>.FromConverter(elem => elem.Item1), vertices));

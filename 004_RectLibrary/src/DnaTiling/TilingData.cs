@@ -7,7 +7,7 @@ namespace DnaTiling
     // precomputed shape data for the tiling pipeline
     internal static class TilingData
     {
-        internal static readonly Tuple<int, int>[] EdgeTable = new Tuple<int, int>[]
+        internal static readonly Tuple<int, int>[] GiftWrapVertices = new Tuple<int, int>[]
         {
             Tuple.Create(0, 0),
             Tuple.Create(1, 0),
@@ -31,14 +31,14 @@ namespace DnaTiling
             Tuple.Create(0, 5)
         };
 
-        internal static readonly Tuple<int, int>[][] TemplateSets = new Tuple<int, int>[][]
+        internal static readonly Tuple<int, int>[][] CreateTilesRectangles = new Tuple<int, int>[][]
         {
             new Tuple<int, int>[] { Tuple.Create(5, 4), Tuple.Create(5, 0), Tuple.Create(0, 0), Tuple.Create(0, 4) },
             new Tuple<int, int>[] { Tuple.Create(0, 9), Tuple.Create(5, 5), Tuple.Create(5, 9), Tuple.Create(0, 5) },
             new Tuple<int, int>[] { Tuple.Create(6, 6), Tuple.Create(6, 0), Tuple.Create(9, 6), Tuple.Create(9, 0) }
         };
 
-        internal static readonly Tuple<int, int>[][] AlternateSets = new Tuple<int, int>[][]
+        internal static readonly Tuple<int, int>[][] LRectangles = new Tuple<int, int>[][]
         {
             new Tuple<int, int>[] { Tuple.Create(10, 4), Tuple.Create(10, 0), Tuple.Create(0, 0), Tuple.Create(0, 4) },
             new Tuple<int, int>[] { Tuple.Create(3, 5), Tuple.Create(0, 5), Tuple.Create(0, 11), Tuple.Create(3, 11) }
