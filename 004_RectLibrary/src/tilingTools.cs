@@ -82,122 +82,122 @@ public static partial class tilingTools
         FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string[][], int>>>>> findTile = new tilingTools.MatchingTileIndexFinder();
 
         string[][] finalTiles = ArrayModule.Copy<string[]>(allTiles);
-        string[][] stats = ArrayModule.Initialize<string[]>(ArrayModule.Length<string[]>(finalTiles), new tilingTools.TileRowFromCoordinates(finalTiles));
+        string[][] tileGlues = ArrayModule.Initialize<string[]>(ArrayModule.Length<string[]>(finalTiles), new tilingTools.TileRowFromCoordinates(finalTiles));
         int countA = 0;
         int countB = 0;
         int countF = 0;
 
-        for (int j = 0; j <= ArrayModule.Length<string[]>(stats) - 1; j++)
+        for (int j = 0; j <= ArrayModule.Length<string[]>(tileGlues) - 1; j++)
         {
-            if (!string.Equals(finalTiles[j][3], "0X") && string.Equals(stats[j][3], ""))
+            if (!string.Equals(finalTiles[j][3], "0X") && string.Equals(tileGlues[j][3], ""))
             {
                 ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile north of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][3]);
-                int northIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "North", stats[j][1], stats[j][2], finalTiles[j][3], finalTiles);
+                int northIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "North", tileGlues[j][1], tileGlues[j][2], finalTiles[j][3], finalTiles);
                 if (string.Equals(finalTiles[j][3], "2N"))
                 {
-                    stats[j][3] = string.Concat("A", countA.ToString());
-                    stats[northIndex][5] = string.Concat("A", countA.ToString(), "c");
+                    tileGlues[j][3] = string.Concat("A", countA.ToString());
+                    tileGlues[northIndex][5] = string.Concat("A", countA.ToString(), "c");
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][3], "2B"))
                 {
-                    stats[j][3] = string.Concat("B", countB.ToString());
-                    stats[northIndex][5] = string.Concat("B", countB.ToString(), "c");
+                    tileGlues[j][3] = string.Concat("B", countB.ToString());
+                    tileGlues[northIndex][5] = string.Concat("B", countB.ToString(), "c");
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][3], "1F"))
                 {
-                    stats[j][3] = string.Concat("F", countF.ToString());
-                    stats[northIndex][5] = string.Concat("F", countF.ToString(), "c");
+                    tileGlues[j][3] = string.Concat("F", countF.ToString());
+                    tileGlues[northIndex][5] = string.Concat("F", countF.ToString(), "c");
                 }
             }
-            else if (string.Equals(finalTiles[j][3], "0X") && string.Equals(stats[j][3], ""))
+            else if (string.Equals(finalTiles[j][3], "0X") && string.Equals(tileGlues[j][3], ""))
             {
-                stats[j][3] = "N0X";
+                tileGlues[j][3] = "N0X";
             }
-            if (!string.Equals(finalTiles[j][4], "0X") && string.Equals(stats[j][4], ""))
+            if (!string.Equals(finalTiles[j][4], "0X") && string.Equals(tileGlues[j][4], ""))
             {
                 ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile east of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][4]);
-                int eastIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "East", stats[j][1], stats[j][2], finalTiles[j][4], finalTiles);
+                int eastIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "East", tileGlues[j][1], tileGlues[j][2], finalTiles[j][4], finalTiles);
                 if (string.Equals(finalTiles[j][4], "2N"))
                 {
-                    stats[j][4] = string.Concat("A", countA.ToString());
-                    stats[eastIndex][6] = string.Concat("A", countA.ToString(), "c");
+                    tileGlues[j][4] = string.Concat("A", countA.ToString());
+                    tileGlues[eastIndex][6] = string.Concat("A", countA.ToString(), "c");
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][4], "2B"))
                 {
-                    stats[j][4] = string.Concat("B", countB.ToString());
-                    stats[eastIndex][6] = string.Concat("B", countB.ToString(), "c");
+                    tileGlues[j][4] = string.Concat("B", countB.ToString());
+                    tileGlues[eastIndex][6] = string.Concat("B", countB.ToString(), "c");
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][4], "1F"))
                 {
-                    stats[j][4] = string.Concat("F", countF.ToString());
-                    stats[eastIndex][6] = string.Concat("F", countF.ToString(), "c");
+                    tileGlues[j][4] = string.Concat("F", countF.ToString());
+                    tileGlues[eastIndex][6] = string.Concat("F", countF.ToString(), "c");
                 }
             }
-            else if (string.Equals(finalTiles[j][4], "0X") && string.Equals(stats[j][4], ""))
+            else if (string.Equals(finalTiles[j][4], "0X") && string.Equals(tileGlues[j][4], ""))
             {
-                stats[j][4] = "N0X";
+                tileGlues[j][4] = "N0X";
             }
-            if (!string.Equals(finalTiles[j][5], "0X") && string.Equals(stats[j][5], ""))
+            if (!string.Equals(finalTiles[j][5], "0X") && string.Equals(tileGlues[j][5], ""))
             {
                 ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile south of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][5]);
-                int southIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "South", stats[j][1], stats[j][2], finalTiles[j][5], finalTiles);
+                int southIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "South", tileGlues[j][1], tileGlues[j][2], finalTiles[j][5], finalTiles);
                 if (string.Equals(finalTiles[j][5], "2N"))
                 {
-                    stats[j][5] = string.Concat("A", countA.ToString());
-                    stats[southIndex][3] = string.Concat("A", countA.ToString(), "c");
+                    tileGlues[j][5] = string.Concat("A", countA.ToString());
+                    tileGlues[southIndex][3] = string.Concat("A", countA.ToString(), "c");
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][5], "2B"))
                 {
-                    stats[j][5] = string.Concat("B", countB.ToString());
-                    stats[southIndex][3] = string.Concat("B", countB.ToString(), "c");
+                    tileGlues[j][5] = string.Concat("B", countB.ToString());
+                    tileGlues[southIndex][3] = string.Concat("B", countB.ToString(), "c");
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][5], "1F"))
                 {
-                    stats[j][5] = string.Concat("F", countF.ToString());
-                    stats[southIndex][3] = string.Concat("F", countF.ToString(), "c");
+                    tileGlues[j][5] = string.Concat("F", countF.ToString());
+                    tileGlues[southIndex][3] = string.Concat("F", countF.ToString(), "c");
                 }
             }
-            else if (string.Equals(finalTiles[j][5], "0X") && string.Equals(stats[j][5], ""))
+            else if (string.Equals(finalTiles[j][5], "0X") && string.Equals(tileGlues[j][5], ""))
             {
-                stats[j][5] = "N0X";
+                tileGlues[j][5] = "N0X";
             }
-            if (!string.Equals(finalTiles[j][6], "0X") && string.Equals(stats[j][6], ""))
+            if (!string.Equals(finalTiles[j][6], "0X") && string.Equals(tileGlues[j][6], ""))
             {
                 ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<int, int, string>>("searching for a tile west of %d, %d with similar glue type of %s")).Invoke(Convert.ToInt32(finalTiles[j][1])).Invoke(Convert.ToInt32(finalTiles[j][2])).Invoke(finalTiles[j][6]);
-                int westIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "West", stats[j][1], stats[j][2], finalTiles[j][6], finalTiles);
+                int westIndex = FSharpFunc<string, string>.InvokeFast<string, string, string[][], int>(findTile, "West", tileGlues[j][1], tileGlues[j][2], finalTiles[j][6], finalTiles);
                 if (string.Equals(finalTiles[j][6], "2N"))
                 {
-                    stats[j][6] = string.Concat("A", countA.ToString());
-                    stats[westIndex][4] = string.Concat("A", countA.ToString(), "c");
+                    tileGlues[j][6] = string.Concat("A", countA.ToString());
+                    tileGlues[westIndex][4] = string.Concat("A", countA.ToString(), "c");
                     countA = countA + 1;
                 }
                 else if (string.Equals(finalTiles[j][6], "2B"))
                 {
-                    stats[j][6] = string.Concat("B", countB.ToString());
-                    stats[westIndex][4] = string.Concat("B", countB.ToString(), "c");
+                    tileGlues[j][6] = string.Concat("B", countB.ToString());
+                    tileGlues[westIndex][4] = string.Concat("B", countB.ToString(), "c");
                     countB = countB + 1;
                 }
                 else if (string.Equals(finalTiles[j][6], "1F"))
                 {
-                    stats[j][6] = string.Concat("F", countF.ToString());
-                    stats[westIndex][4] = string.Concat("F", countF.ToString(), "c");
+                    tileGlues[j][6] = string.Concat("F", countF.ToString());
+                    tileGlues[westIndex][4] = string.Concat("F", countF.ToString(), "c");
                 }
             }
-            else if (string.Equals(finalTiles[j][6], "0X") && string.Equals(stats[j][6], ""))
+            else if (string.Equals(finalTiles[j][6], "0X") && string.Equals(tileGlues[j][6], ""))
             {
-                stats[j][6] = "N0X";
+                tileGlues[j][6] = "N0X";
             }
         }
         string[][] statistics = new string[][] {
         new string[] { "Statistics:", "A = ", countA.ToString(), "B = ", countB.ToString(), "F = ", (countF + 1).ToString() }, };
 
-        return ArrayModule.Append<string[]>(stats, statistics);
+        return ArrayModule.Append<string[]>(tileGlues, statistics);
     }
 
     [CompilationMapping(SourceConstructFlags.Value)]
